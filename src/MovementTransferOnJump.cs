@@ -1,0 +1,9 @@
+using System;
+[Serializable]
+public enum MovementTransferOnJump
+{
+	None,
+	InitTransfer,
+	PermaTransfer,
+	PermaLocked
+}

@@ -1,0 +1,9 @@
+using System;
+[Serializable]
+public enum Target
+{
+	CameraAimTarget,
+	CameraFixedTarget,
+	CustomTarget,
+	EnemyWeapon
+}
