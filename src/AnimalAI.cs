@@ -243,13 +243,13 @@ public class AnimalAI : MonoBehaviour {
 					if(animalJumping.injured)
 					{
 						if(!underWater)
-							BroadcastMessage("ApplyDamage", 50);
+							BroadcastMessage("ApplyDamage", 50f);
 						animalJumping.injured = false;
 					}
 					if(animalJumping.dead)
 					{
 						if(!underWater)
-							BroadcastMessage("ApplyDamage", 150);
+							BroadcastMessage("ApplyDamage", 150f);
 						animalJumping.dead = false;
 					}
 				}
@@ -271,7 +271,7 @@ public class AnimalAI : MonoBehaviour {
 					animation[animalJumping.jumpingAnimation.name].time = animalJumping.jumpTimeStart;
 					animation[animalJumping.jumpingAnimation.name].wrapMode = WrapMode.ClampForever;
 				}
-			}else if(!grounded && animalJumping.fallingTimer > animalJumping.fallTimeThreshold){
+			}else if(!grounded && animalJumping.fallingTimer >= animalJumping.fallTimeThreshold){
 				animalJumping.fallingTimer += Time.deltaTime;
 				if(animalJumping.fallingTimer > 0.5f)
 					animalJumping.jumpSound = true;

@@ -225,7 +225,7 @@ public class Bomb : UnityEngine.MonoBehaviour
 			}
 			if (oneTimeUse)
 			{
-				Spawner.Destroy((UnityEngine.Object)this.gameObject);
+				Spawner.Destroy(this.gameObject);
 			}
 			else
 			{

@@ -64,7 +64,7 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 	{
 		if (underwaterScript != null)
 		{
-			underWater = t.position.y + this.collider.bounds.size.y * 0.5f + this.collider.bounds.center.y < underwaterScript.waterLevel;
+			underWater = this.collider.bounds.size.y * 0.5f + this.collider.bounds.center.y < underwaterScript.waterLevel;
 		}
 		if (regenerateHealth || underwaterDamage)
 		{
@@ -192,14 +192,14 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 		}
 		if (!respawn)
 		{
-			Spawner.Destroy((UnityEngine.Object)this.gameObject);
+			Spawner.Destroy(this.gameObject);
 		}
 		else
 		{
 			lives = lives - 1;
 			if (lives <= 0)
 			{
-				Spawner.Destroy((UnityEngine.Object)this.gameObject);
+				Spawner.Destroy(this.gameObject);
 			}
 			else
 			{

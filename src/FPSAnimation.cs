@@ -532,7 +532,7 @@ public class FPSAnimation : MonoBehaviour
 					animatedMesh[fpsJumping.jumpingAnimation.name].wrapMode = WrapMode.ClampForever;
 				}
 			}
-			else if (!grounded && fpsJumping.fallingTimer > fpsJumping.fallTimeThreshold)
+			else if (!grounded && fpsJumping.fallingTimer >= fpsJumping.fallTimeThreshold)
 			{
 				fpsJumping.fallingTimer += Time.deltaTime;
 				// During a long fall the body drops to crouch height, or 0.2 lower when already

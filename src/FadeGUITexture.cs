@@ -13,7 +13,7 @@ public class FadeGUITexture : MonoBehaviour {
 		timeLeft = fadeDuration;
 	}
 
-	void Fade(bool direction) {
+	public void Fade(bool direction) {
 		var t = 0.0f;
 
 		if(direction) { // true is fade out

@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Serializable]
 [AddComponentMenu("Shooter Engine/GUI/Hide GUI When Paused")]
 public class HideGuiWhenPaused : MonoBehaviour {
-	void DidPause(bool pause) {
+	public void DidPause(bool pause) {
 		// toggle gui when pause
 		if(guiTexture)
 			guiTexture.enabled = !pause;

@@ -35,7 +35,7 @@ public IEnumerator OnTriggerEnter(Collider col)
     {
         var destructors = destructed.gameObject.GetComponentsInChildren<TimedObjectDestructor>();
         // Every destructor in the hierarchy gets a three second timeout.
-        for(int i=0; i<destructors.Length; i++) destructors[i].timeOut = 3f;
+        for(int i=0; i<destructors.Length; i++) { destructors[i].timeOut = 3f; destructors[i].OnDisable(); destructors[i].OnEnable(); }
     }
     else if (col.transform.root == col.transform)
     {

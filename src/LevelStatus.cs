@@ -115,7 +115,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			{
 				this.levelGoalAnim.playAutomatically = false;
 			}
-			this.levelGoal.gameObject.SetActiveRecursively(false);
+			this.levelGoal.gameObject.SetActiveRecursively(this.needToKillAllEnemies || this.needToFindAllItems || this.needToOpenAllDoors || this.needToDestroyObjects);
 		}
 		if ((!this.needToKillAllEnemies && !this.needToFindAllItems && !this.needToOpenAllDoors && !this.needToDestroyObjects))
 		{
@@ -143,8 +143,8 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					{
 						if (((UnityEngine.Object)((EnemyRespawn)spawns[i]).enemyPrefab != (UnityEngine.Object)((UnityEngine.Object)null)))
 						{
-							CharacterDamage damage = ((CharacterDamage)((UnityEngine.Component)((EnemyRespawn)spawns[i]).enemyPrefab).GetComponent<CharacterDamage>());
-							DamageReceiver damage2 = ((DamageReceiver)((UnityEngine.Component)((EnemyRespawn)spawns[i]).enemyPrefab).GetComponent<DamageReceiver>());
+							CharacterDamage damage = ((CharacterDamage)((EnemyRespawn)spawns[i]).enemyPrefab.GetComponent<CharacterDamage>());
+							DamageReceiver damage2 = ((DamageReceiver)((EnemyRespawn)spawns[i]).enemyPrefab.GetComponent<DamageReceiver>());
 							if (((UnityEngine.Object)damage != (UnityEngine.Object)((UnityEngine.Object)null)))
 							{
 								if ((damage.isEnemy == (bool)ct))
@@ -184,8 +184,8 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					{
 						if (((UnityEngine.Object)((EnemyMassRespawn)massSpawns[j]).enemyPrefab != (UnityEngine.Object)((UnityEngine.Object)null)))
 						{
-							CharacterDamage damage3 = ((CharacterDamage)((UnityEngine.Component)((EnemyMassRespawn)massSpawns[j]).enemyPrefab).GetComponent<CharacterDamage>());
-							DamageReceiver damage4 = ((DamageReceiver)((UnityEngine.Component)((EnemyMassRespawn)massSpawns[j]).enemyPrefab).GetComponent<DamageReceiver>());
+							CharacterDamage damage3 = ((CharacterDamage)((EnemyMassRespawn)massSpawns[j]).enemyPrefab.GetComponent<CharacterDamage>());
+							DamageReceiver damage4 = ((DamageReceiver)((EnemyMassRespawn)massSpawns[j]).enemyPrefab.GetComponent<DamageReceiver>());
 							if (((UnityEngine.Object)damage3 != (UnityEngine.Object)((UnityEngine.Object)null)))
 							{
 								if ((damage3.isEnemy == (bool)ct))

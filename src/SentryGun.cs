@@ -72,7 +72,7 @@ public class SentryGun : MonoBehaviour {
 		busy = false;
 	}
 	
-	void GunEmpty() {
+	void GunIsEmpty() {
 		busy = true;
 	}
 	

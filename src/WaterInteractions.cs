@@ -429,6 +429,7 @@ public class WaterInteractions : MonoBehaviour
 		}
 		TimedObjectDestructor timedObjectDestructor = jumpParticleClone.AddComponent("TimedObjectDestructor") as TimedObjectDestructor;
 		timedObjectDestructor.timeOut = 2;
+		timedObjectDestructor.OnEnable();
 	}
 
 	/// <summary>
@@ -509,11 +510,13 @@ public class WaterInteractions : MonoBehaviour
 		{
 			TimedObjectDestructor timedObjectDestructor = movementContainer.gameObject.AddComponent("TimedObjectDestructor") as TimedObjectDestructor;
 			timedObjectDestructor.timeOut = 2;
+			timedObjectDestructor.OnEnable();
 		}
 		if (standingContainer != null)
 		{
 			TimedObjectDestructor timedObjectDestructor = standingContainer.gameObject.AddComponent("TimedObjectDestructor") as TimedObjectDestructor;
 			timedObjectDestructor.timeOut = 2;
+			timedObjectDestructor.OnEnable();
 		}
 	}
 }

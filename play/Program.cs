@@ -1,0 +1,39 @@
+// The start program: the host's part. It registers the game's scenes, loads the one named on the command line
+// (default StartMenu) and runs frames, reading one command per line from standard input.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		Driver.EchoLog = true;
+		Driver.PrefsPath = "game.prefs";
+		Scenes.Register();
+		Driver.LoadScene(args.Length > 0 ? args[0] : "StartMenu");
+		string line;
+		while ((line = Console.ReadLine()) != null && !Driver.QuitRequested)
+		{
+			string[] w = line.Trim().Split(' ');
+			string rest = line.Trim().Length > w[0].Length ? line.Trim().Substring(w[0].Length).Trim() : "";
+			try
+			{
+				switch (w[0])
+				{
+					case "frames": Driver.Step(int.Parse(w[1])); break;
+					case "hold": Driver.Hold(rest.Substring(0, rest.LastIndexOf(' ')), int.Parse(w[w.Length - 1])); break;
+					case "axis": Driver.SetAxis(rest.Substring(0, rest.LastIndexOf(' ')), float.Parse(w[w.Length - 1], System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "click": Driver.Click(rest); Driver.Step(1); break;
+					case "screen": Console.WriteLine(Driver.ScreenDump()); break;
+					case "quit": return;
+					case "": break;
+					default: Console.WriteLine("unknown command: " + w[0]); break;
+				}
+			}
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
+			{
+				Console.WriteLine("bad command: " + line);
+			}
+		}
+	}
+}

@@ -1,0 +1,447 @@
+// Builders of the game's scene parts, shared by the start program's scenes and the tests. Art is blank:
+// clips, sounds and textures are named placeholders.
+using UnityEngine;
+
+public static class Rigs
+{
+	// The GameStatus object that lives through all levels, with its SlowMo (Player.Die needs one).
+	public static GameStatus Game()
+	{
+		GameObject go = new GameObject("GameStatus");
+		GameStatus game = go.AddComponent<GameStatus>();
+		go.AddComponent<SlowMo>();
+		game.levels = new Levels[] {
+			LevelEntry("Level01", "Level 01 - Outpost"),
+			LevelEntry("Level02", "Level 02 - Exit") };
+		MainMenu menu = game.mainMenu;
+		menu.gameTitle = "Shooter";
+		menu.fadeTexture = Tex("Fade");
+		menu.creditIcons = new Texture[menu.credits.Length];
+		for (int i = 0; i < menu.credits.Length; i++)
+			menu.creditIcons[i] = Tex("Credit icon " + i);
+		IngameMenu ingame = game.ingameMenu;
+		ingame.fpsView = Tex("FPS view");
+		ingame.tpsView = Tex("TPS view");
+		ingame.inSight = Tex("In sight");
+		ingame.outOfSight = Tex("Out of sight");
+		ingame.crouched = Tex("Crouched");
+		ingame.standing = Tex("Standing");
+		ingame.singleFireMode = Tex("Single fire");
+		ingame.burstFireMode = Tex("Burst fire");
+		ingame.autoFireMode = Tex("Auto fire");
+		ingame.privaryMode = Tex("Primary");
+		ingame.secondaryMode = Tex("Secondary");
+		ingame.previousWeapon = Tex("Previous weapon");
+		ingame.nextWeapon = Tex("Next weapon");
+		ingame.dropWeapon = Tex("Drop weapon");
+		ingame.pauseMenu = Tex("Pause menu");
+		return game;
+	}
+
+	// The GameStatus left from an earlier scene, or a new one when the scene is loaded directly.
+	public static GameStatus EnsureGame()
+	{
+		GameStatus game = (GameStatus)Object.FindObjectOfType(typeof(GameStatus));
+		return game != null ? game : Game();
+	}
+
+	static Levels LevelEntry(string level, string description)
+	{
+		Levels entry = new Levels();
+		entry.level = level;
+		entry.levelDescription = description;
+		entry.levelThumbnail = Tex(level + " thumbnail");
+		entry.loadFadeTexture = Tex(level + " load");
+		return entry;
+	}
+
+	// The first-person player: root, body with its Animation, camera with the weapons, and the HUD beside it.
+	// Weapon slots: 0 hands (none), 1 rifle, 2 pistol, 3 the rifle's scope mode; holder children 0 hands,
+	// 1 rifle/scope, 2 pistol, so keys 1 and 2 pick the groups.
+	public static GameObject FpsPlayer(Vector3 position)
+	{
+		GameObject root = Obj("Player", null, position);
+		root.tag = "Player";
+		CharacterController controller = root.AddComponent<CharacterController>();
+		controller.height = 2f;
+		controller.radius = 0.4f;
+		controller.center = new Vector3(0f, 1f, 0f);
+		root.AddComponent<CharacterMotor>();
+		Player player = root.AddComponent<Player>();
+		FPSAnimation fpsAnim = root.AddComponent<FPSAnimation>();
+		root.AddComponent<AudioSource>();
+		Transform dropPosition = Obj("DropPosition", root.transform, new Vector3(0f, 1.2f, 1f)).transform;
+
+		GameObject body = Obj("Body", root.transform, new Vector3(0f, 1.6f, 0f));
+		Animation anim = body.AddComponent<Animation>();
+		fpsAnim.animatedMesh = anim;
+		fpsAnim.playerObject = body.transform;
+		fpsAnim.leftFoot = Obj("LeftFoot", root.transform, new Vector3(-0.15f, 0f, 0f)).transform;
+		fpsAnim.rightFoot = Obj("RightFoot", root.transform, new Vector3(0.15f, 0f, 0f)).transform;
+		fpsAnim.fpsAnims = new FPSAnims[] { Anims("hands"), Anims("rifle"), Anims("pistol"), Anims("scope") };
+		fpsAnim.fpsJumping.jumpingAnimation = AddClip(anim, "jump", 1f);
+		fpsAnim.fpsJumping.jumpingSound = Sound("land");
+		fpsAnim.fpsIdle.idleAnimations = new AnimationClip[] { AddClip(anim, "idle look", 3f), AddClip(anim, "idle stretch", 4f) };
+		fpsAnim.fpsIdle.idleSounds = new AudioClip[0];
+		fpsAnim.deactivateAnimation = AddClip(anim, "deactivate", 1f);
+
+		GameObject cam = Obj("Camera", body.transform, Vector3.zero);
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		FPSCamera fpsCam = cam.AddComponent<FPSCamera>();
+		fpsCam.headBobObject = body.transform;
+		CameraAimTargets aimTargets = cam.AddComponent<CameraAimTargets>();
+		aimTargets.angleFrom = root.transform;
+		aimTargets.distanceFrom = cam.transform;
+		GameObject downSight = Obj("DownSight", cam.transform, Vector3.zero);
+		fpsCam.downSightObject = downSight.transform;
+		GameObject holder = Obj("Weapons", downSight.transform, new Vector3(0.15f, -0.25f, 0.5f));
+		holder.AddComponent<PlayerWeapons>();
+		holder.AddComponent<AimWeapons>().targetType = Target.CameraFixedTarget;
+
+		Group(holder.transform, "Hands", 0, 0);
+		SwitchWeapons rifles = Group(holder.transform, "Rifle", 1, 3);
+		SwitchWeapons pistols = Group(holder.transform, "Pistol", 2, 2);
+		UniversalGun rifle = Gun(rifles.transform, "Rifle", BurstMode.Auto, 0.1f, 30, 4, 2f, 20f);
+		UniversalGun scope = Gun(rifles.transform, "Rifle scope", BurstMode.Single, 0.5f, 10, 3, 2f, 60f);
+		scope.scopeTexture = Tex("Scope");
+		UniversalGun pistol = Gun(pistols.transform, "Pistol", BurstMode.Single, 0.25f, 12, 3, 1.5f, 15f);
+		rifles.primaryWeapon = rifle.gameObject;
+		rifles.secondaryWeapon = scope.gameObject;
+		pistols.primaryWeapon = pistol.gameObject;
+		Rigidbody rifleDrop = WeaponPickup("Rifle pickup", PickupType.Ammo1);
+		player.weapons = new Weapons[] {
+			Slot(null, "Hands", "", null, dropPosition, 0),
+			Slot(rifle, "Rifle", "rifle clips", rifleDrop, dropPosition, 8),
+			Slot(pistol, "Pistol", "pistol clips", WeaponPickup("Pistol pickup", PickupType.Ammo2), dropPosition, 6),
+			Slot(scope, "Rifle scope", "scope clips", rifleDrop, dropPosition, 6) };
+		player.weaponChangeSound = Sound("weapon change");
+
+		PlayerHealth health = player.playerHealth;
+		health.painLittle = Sound("pain little");
+		health.painBig = Sound("pain big");
+		health.gaspLittle = Sound("gasp little");
+		health.gaspBig = Sound("gasp big");
+		health.dieSound = new AudioClip[] { Sound("die") };
+		health.deadReplacement = DeadPlayer();
+
+		Hud(player.playerGUI);
+		return root;
+	}
+
+	// A weapons group; a group without a secondary names its primary index twice.
+	static SwitchWeapons Group(Transform holder, string name, int primaryIndex, int secondaryIndex)
+	{
+		SwitchWeapons group = Obj(name, holder, Vector3.zero).AddComponent<SwitchWeapons>();
+		group.primaryIndex = primaryIndex;
+		group.secondaryIndex = secondaryIndex;
+		return group;
+	}
+
+	static FPSAnims Anims(string weapon)
+	{
+		FPSAnims a = new FPSAnims();
+		a.standAnim = new AnimationClip(weapon + " stand", 1f);
+		a.standAimAnim = new AnimationClip(weapon + " stand aim", 1f);
+		a.standShootAnim = new AnimationClip(weapon + " stand shoot", 1f);
+		a.walkAnim = new AnimationClip(weapon + " walk", 1f);
+		a.walkAimAnim = new AnimationClip(weapon + " walk aim", 1f);
+		a.walkShootAnim = new AnimationClip(weapon + " walk shoot", 1f);
+		a.runAnim = new AnimationClip(weapon + " run", 0.6f);
+		a.runAimAnim = new AnimationClip(weapon + " run aim", 0.6f);
+		a.runShootAnim = new AnimationClip(weapon + " run shoot", 0.6f);
+		a.reloadAnim = new AnimationClip(weapon + " reload", 1.5f);
+		a.changeWeaponAnim = new AnimationClip(weapon + " change", 0.5f);
+		return a;
+	}
+
+	static Weapons Slot(UniversalGun gun, string weaponName, string ammoName, Rigidbody drop, Transform dropPosition, int maxClips)
+	{
+		Weapons slot = new Weapons();
+		slot.weapon = gun;
+		slot.hasWeapon = gun != null;
+		slot.weaponName = weaponName;
+		slot.ammoName = ammoName;
+		slot.weaponMaxClips = maxClips;
+		if (gun != null)
+		{
+			slot.weaponTexture = Tex(weaponName + " icon");
+			slot.crosshairTexture = Tex("Crosshair");
+		}
+		slot.droppableWeapon = drop;
+		slot.dropPosition = dropPosition;
+		return slot;
+	}
+
+	// A player's gun firing rigidbody bullets, full clip, with a sight target for the down-sight.
+	public static UniversalGun Gun(Transform parent, string name, BurstMode mode, float fireRate, int bulletsPerClip, int clips, float reloadTime, float damage)
+	{
+		GameObject go = Obj(name, parent, Vector3.zero);
+		go.AddComponent<AudioSource>();
+		UniversalGun gun = go.AddComponent<UniversalGun>();
+		gun.bullet = new Rigidbody[] { Bullet(name + " bullet", damage) };
+		gun.burstMode = mode;
+		gun.fireRate = fireRate;
+		gun.bulletsPerClip = bulletsPerClip;
+		gun.bulletsLeft = bulletsPerClip;
+		gun.clips = clips;
+		gun.reloadTime = reloadTime;
+		gun.shotNearSound = Sound(name + " shot");
+		gun.shotFarSound = Sound(name + " far shot");
+		gun.emptySound = Sound(name + " empty");
+		gun.reloadSound = Sound(name + " reload");
+		gun.sightTarget = Obj("Sight", go.transform, new Vector3(0f, 0.08f, 0f)).transform;
+		return gun;
+	}
+
+	// Bullet prefab: a small sphere flying straight.
+	public static Rigidbody Bullet(string name, float damage)
+	{
+		GameObject go = new GameObject(name);
+		Rigidbody body = go.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		go.AddComponent<SphereCollider>().radius = 0.05f;
+		go.AddComponent<UniversalBullet>().damage = damage;
+		Driver.MarkPrefab(go);
+		return body;
+	}
+
+	// Prefab that Player.Drop throws: a rigidbody carrying the weapon's pickup (a solid box and a trigger to reach it).
+	public static Rigidbody WeaponPickup(string name, PickupType ammo)
+	{
+		GameObject go = new GameObject(name);
+		Rigidbody body = go.AddComponent<Rigidbody>();
+		go.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.8f);
+		SphereCollider reach = go.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 1f;
+		Pickup pickup = go.AddComponent<Pickup>();
+		pickup.pickupType = ammo;
+		pickup.isWeapon = true;
+		pickup.amountMin = 1;
+		pickup.amountMax = 1;
+		pickup.sound = Sound(name);
+		Driver.MarkPrefab(go);
+		return body;
+	}
+
+	// Prefab the player's body is replaced with while dead: a camera looking on, removed after deadTime.
+	static Transform DeadPlayer()
+	{
+		GameObject go = new GameObject("Dead player");
+		go.AddComponent<TimedObjectDestructor>();
+		GameObject cam = Obj("Dead camera", go.transform, new Vector3(0f, 3f, -3f));
+		cam.transform.localRotation = Quaternion.Euler(30f, 0f, 0f);
+		cam.AddComponent<Camera>();
+		Driver.MarkPrefab(go);
+		return go.transform;
+	}
+
+	// The HUD elements PlayerGUI reads (positions are viewport points, sizes pixel insets).
+	static void Hud(PlayerGUI gui)
+	{
+		Transform hud = new GameObject("HUD").transform;
+		gui.enemiesGUI = Text(hud, "Enemies", 0.02f, 0.95f);
+		gui.bossesGUI = Text(hud, "Bosses", 0.02f, 0.9f);
+		gui.itemsGUI = Text(hud, "Items", 0.02f, 0.85f);
+		gui.scoreGUI = Text(hud, "Score", 0.8f, 0.95f);
+		gui.livesGUI = Text(hud, "Lives", 0.02f, 0.1f);
+		gui.burstModeGUI = Text(hud, "BurstMode", 0.8f, 0.15f);
+		gui.bulletsLeftGUI = Text(hud, "BulletsLeft", 0.85f, 0.1f);
+		gui.clipsGUI = Text(hud, "Clips", 0.92f, 0.1f);
+		gui.infoTextGUI = Text(hud, "InfoText", 0.5f, 0.7f);
+		gui.infoTextGUI.gameObject.AddComponent<TimedFadeText>();
+		gui.healthGUI = Image(hud, "Health", 0.05f, 0.05f, new Rect(0f, 0f, 200f, 16f), Tex("Health bar"));
+		gui.oxigenGUI = Image(hud, "Oxygen", 0.05f, 0.08f, new Rect(0f, 0f, 200f, 8f), Tex("Oxygen bar"));
+		gui.oxigenGUI.color = new Color(0.5f, 0.5f, 0.5f, 0f);
+		gui.oxigenGUI.gameObject.AddComponent<FadeGUITexture>();
+		gui.weaponGUI = Image(hud, "Weapon", 0.85f, 0.15f, new Rect(0f, 0f, 128f, 64f), null);
+		gui.crosshairGUI = Image(hud, "Crosshair", 0.5f, 0.5f, new Rect(-16f, -16f, 32f, 32f), null);
+		gui.crosshairGUI.color = new Color(0.5f, 0.5f, 0.5f, 0f);
+		gui.crosshairGUI.gameObject.AddComponent<FadeGUITexture>();
+		gui.scopeGUI = Image(hud, "Scope", 0.5f, 0.5f, new Rect(-256f, -256f, 512f, 512f), null);
+		gui.scopeGUI.enabled = false;
+	}
+
+	static GUIText Text(Transform hud, string name, float x, float y)
+	{
+		GameObject go = Obj(name, hud, new Vector3(x, y, 0f));
+		go.AddComponent<HideGuiWhenPaused>();
+		return go.AddComponent<GUIText>();
+	}
+
+	static GUITexture Image(Transform hud, string name, float x, float y, Rect inset, Texture texture)
+	{
+		GameObject go = Obj(name, hud, new Vector3(x, y, 0f));
+		go.AddComponent<HideGuiWhenPaused>();
+		GUITexture image = go.AddComponent<GUITexture>();
+		image.pixelInset = inset;
+		image.texture = texture;
+		return image;
+	}
+
+	// A level's pickup: a trigger that gives its amount to the player and goes away.
+	public static GameObject PickupAt(PickupType type, Vector3 position, int amount)
+	{
+		GameObject go = Obj(type + " pickup", null, position);
+		SphereCollider reach = go.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 1f;
+		Pickup pickup = go.AddComponent<Pickup>();
+		pickup.pickupType = type;
+		pickup.amountMin = amount;
+		pickup.amountMax = amount;
+		pickup.deleteAfterUse = true;
+		pickup.sound = Sound(type + " pickup");
+		return go;
+	}
+
+	// A door that opens (hides) with the access card: the door box, and in front of it (toward -z) the card
+	// reader with its trigger.
+	public static KeyOpensDoor KeyDoor(Vector3 position, KeyType key)
+	{
+		GameObject door = Box("Door", position + new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 0.3f), false);
+		Audio(door, Sound("door open"));
+		GameObject reader = Obj("Card reader", null, position + new Vector3(0f, 1f, -1f));
+		SphereCollider reach = reader.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 1.5f;
+		Audio(reader, null);
+		KeyOpensDoor opener = reader.AddComponent<KeyOpensDoor>();
+		opener.keyType = key;
+		opener.doorObject = door;
+		opener.lockedSound = Sound("door locked");
+		opener.openSound = Sound("card used");
+		opener.openDistance = 3f;
+		opener.hideDoorOnAction = true;
+		return opener;
+	}
+
+	// A designer trigger box (one use).
+	public static Trigger TriggerAt(Vector3 center, Vector3 size, TriggerType type, ActionType action, string infoText)
+	{
+		GameObject go = Box("Trigger", center, size, true);
+		Trigger trigger = go.AddComponent<Trigger>();
+		trigger.triggerType = type;
+		trigger.actionType = action;
+		trigger.infoText = infoText;
+		trigger.oneTimeUse = true;
+		return trigger;
+	}
+
+	// A checkpoint: a trigger box with Respawn.
+	public static Respawn RespawnPoint(Vector3 position)
+	{
+		GameObject go = Obj("Respawn", null, position);
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.center = new Vector3(0f, 1f, 0f);
+		box.size = new Vector3(2f, 2f, 2f);
+		Respawn respawn = go.AddComponent<Respawn>();
+		respawn.effect = Obj("Respawn effect", go.transform, Vector3.zero);
+		respawn.respawnSound = Sound("respawn");
+		return respawn;
+	}
+
+	// Enemy prefab, minimal: tagged Enemy, a controller to be hit, and CharacterDamage.
+	public static GameObject Enemy(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.tag = "Enemy";
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.height = 2f;
+		controller.radius = 0.4f;
+		controller.center = new Vector3(0f, 1f, 0f);
+		go.AddComponent<AudioSource>();
+		CharacterDamage damage = go.AddComponent<CharacterDamage>();
+		damage.isEnemy = true;
+		damage.painLittle = Sound("enemy pain little");
+		damage.painBig = Sound("enemy pain big");
+		damage.dieSound = new AudioClip[] { Sound("enemy die") };
+		Driver.MarkPrefab(go);
+		return go;
+	}
+
+	// A group spawn that places its enemies in a circle when the player comes within spawnRange.
+	public static EnemyRespawn EnemySpawn(Vector3 position, GameObject enemyPrefab, int count, float spawnRange)
+	{
+		GameObject go = Obj("Enemy spawn", null, position);
+		EnemyRespawn spawn = go.AddComponent<EnemyRespawn>();
+		spawn.enemyPrefab = enemyPrefab;
+		spawn.respawnPoint = go;
+		spawn.numberOfEnemies = count;
+		spawn.radius = 2f;
+		spawn.spawnRange = spawnRange;
+		spawn.respawnSound = Sound("enemy spawn");
+		return spawn;
+	}
+
+	// The level's goal: a trigger box carrying LevelCompleted.
+	public static GameObject Goal(Vector3 position)
+	{
+		GameObject go = Box("Level goal", position + new Vector3(0f, 1.5f, 0f), new Vector3(4f, 3f, 2f), true);
+		go.AddComponent<LevelCompleted>().sound = Sound("goal reached");
+		return go;
+	}
+
+	// The level's state machine with its goals; build it after the player, pickups and spawns it counts.
+	public static LevelStatus Level(string title, bool killAll, bool findAll, GameObject goal, GameObject exitGateway)
+	{
+		LevelStatus level = new GameObject("LevelStatus").AddComponent<LevelStatus>();
+		level.levelNameToShow = title;
+		level.needToKillAllEnemies = killAll;
+		level.needToFindAllItems = findAll;
+		level.objectsToDestroy = new GameObject[0];
+		level.levelGoal = goal;
+		level.exitGateway = exitGateway;
+		level.unlockedGateSound = Sound("exit unlocked");
+		level.levelCompleteSound = Sound("level completed");
+		return level;
+	}
+
+	// A solid (or trigger) box: floors, walls, gates.
+	public static GameObject Box(string name, Vector3 center, Vector3 size, bool trigger)
+	{
+		GameObject go = Obj(name, null, center);
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = trigger;
+		return go;
+	}
+
+	static GameObject Obj(string name, Transform parent, Vector3 localPosition)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.parent = parent;
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	static AudioSource Audio(GameObject go, AudioClip clip)
+	{
+		AudioSource source = go.AddComponent<AudioSource>();
+		source.playOnAwake = false;
+		source.clip = clip;
+		return source;
+	}
+
+	static AnimationClip AddClip(Animation anim, string name, float length)
+	{
+		AnimationClip clip = new AnimationClip(name, length);
+		anim.AddClip(clip, name);
+		return clip;
+	}
+
+	static AudioClip Sound(string name)
+	{
+		return new AudioClip(name, 0.5f);
+	}
+
+	static Texture2D Tex(string name)
+	{
+		Texture2D texture = new Texture2D(64, 64);
+		texture.name = name;
+		return texture;
+	}
+}

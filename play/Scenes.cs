@@ -1,0 +1,59 @@
+// The game's scenes, built in code from its components (see Rigs). Every scene but the start menu finds the
+// GameStatus left by an earlier one, or builds it when loaded directly.
+using UnityEngine;
+
+public static class Scenes
+{
+	public static void Register()
+	{
+		Driver.RegisterScene("StartMenu", () => Rigs.EnsureGame());
+		Driver.RegisterScene("Level01", Level01);
+		Driver.RegisterScene("Level02", Level02);
+		Driver.RegisterScene("Score", () => { Rigs.EnsureGame(); new GameObject("Score").AddComponent<Score>(); });
+		Driver.RegisterScene("GameOver", () => { Rigs.EnsureGame(); new GameObject("GameOver").AddComponent<GameOver>(); });
+	}
+
+	// Kill the enemies and find the items; the card opens the door to the enemies, and the exit gateway
+	// in front of the goal opens once both are done.
+	static void Level01()
+	{
+		Rigs.EnsureGame();
+		Room(40f, 80f);
+		Rigs.FpsPlayer(Vector3.zero);
+		Rigs.RespawnPoint(Vector3.zero);
+		Rigs.PickupAt(PickupType.Health, new Vector3(3f, 0.5f, 6f), 25);
+		Rigs.PickupAt(PickupType.Item, new Vector3(-4f, 0.5f, 10f), 1);
+		Rigs.PickupAt(PickupType.Item, new Vector3(4f, 0.5f, 20f), 1);
+		Rigs.PickupAt(PickupType.FirstKey, new Vector3(0f, 0.5f, 15f), 1);
+		Rigs.Box("Wall west of door", new Vector3(-10.75f, 1.5f, 30f), new Vector3(18.5f, 3f, 0.3f), false);
+		Rigs.Box("Wall east of door", new Vector3(10.75f, 1.5f, 30f), new Vector3(18.5f, 3f, 0.3f), false);
+		Rigs.KeyDoor(new Vector3(0f, 0f, 30f), KeyType.FirstKey);
+		Rigs.TriggerAt(new Vector3(0f, 1f, 34f), new Vector3(40f, 2f, 1f), TriggerType.OnCollide, ActionType.InfoText, "Enemies ahead");
+		Rigs.EnemySpawn(new Vector3(0f, 0f, 45f), Rigs.Enemy("Soldier"), 2, 18f);
+		GameObject gateway = Rigs.Box("Exit gateway", new Vector3(0f, 1.5f, 60f), new Vector3(40f, 3f, 0.3f), false);
+		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 65f));
+		Rigs.Level("Level 01 - Outpost", true, true, goal, gateway);
+	}
+
+	// No requirements: the goal ahead is open from the start.
+	static void Level02()
+	{
+		Rigs.EnsureGame();
+		Room(20f, 20f);
+		Rigs.FpsPlayer(Vector3.zero);
+		Rigs.RespawnPoint(Vector3.zero);
+		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 10f));
+		Rigs.Level("Level 02 - Exit", false, false, goal, null);
+	}
+
+	// A floor with its top at y 0 and four walls, from z -5 to length - 5.
+	static void Room(float width, float length)
+	{
+		float mid = length * 0.5f - 5f;
+		Rigs.Box("Floor", new Vector3(0f, -0.5f, mid), new Vector3(width, 1f, length), false).tag = "Concrete";
+		Rigs.Box("Wall west", new Vector3(-width * 0.5f - 0.5f, 1.5f, mid), new Vector3(1f, 3f, length), false);
+		Rigs.Box("Wall east", new Vector3(width * 0.5f + 0.5f, 1.5f, mid), new Vector3(1f, 3f, length), false);
+		Rigs.Box("Wall south", new Vector3(0f, 1.5f, -5.5f), new Vector3(width, 3f, 1f), false);
+		Rigs.Box("Wall north", new Vector3(0f, 1.5f, length - 4.5f), new Vector3(width, 3f, 1f), false);
+	}
+}
