@@ -55,7 +55,8 @@ public static class Rigs
 		return entry;
 	}
 
-	// The first-person player: root, body with its Animation, camera with the weapons, and the HUD beside it.
+	// The first-person player: root, body with its Animation (moved by crouching), head (bobbing; it shares the
+	// camera's rest pose, as FPSCamera expects), camera with the weapons, and the HUD beside it.
 	// Weapon slots: 0 hands (none), 1 rifle, 2 pistol, 3 the rifle's scope mode; holder children 0 hands,
 	// 1 rifle/scope, 2 pistol, so keys 1 and 2 pick the groups.
 	public static GameObject FpsPlayer(Vector3 position)
@@ -85,11 +86,12 @@ public static class Rigs
 		fpsAnim.fpsIdle.idleSounds = new AudioClip[0];
 		fpsAnim.deactivateAnimation = AddClip(anim, "deactivate", 1f);
 
-		GameObject cam = Obj("Camera", body.transform, Vector3.zero);
+		GameObject head = Obj("Head", body.transform, Vector3.zero);
+		GameObject cam = Obj("Camera", head.transform, Vector3.zero);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		FPSCamera fpsCam = cam.AddComponent<FPSCamera>();
-		fpsCam.headBobObject = body.transform;
+		fpsCam.headBobObject = head.transform;
 		CameraAimTargets aimTargets = cam.AddComponent<CameraAimTargets>();
 		aimTargets.angleFrom = root.transform;
 		aimTargets.distanceFrom = cam.transform;

@@ -155,8 +155,13 @@ public class CharacterMotor : MonoBehaviour
 		float stick = 0f;
 		if (grounded)
 		{
+			// A steep slope pushes the controller out sideways only, so there the reach follows the
+			// slope closely; elsewhere it reaches a step down or a slope up to the slope limit.
 			float limit = controller.slopeLimit * Mathf.Deg2Rad;
-			stick = Mathf.Max(controller.stepOffset, horizontal.magnitude * dt * Mathf.Sin(limit) / Mathf.Max(Mathf.Cos(limit), 0.01f));
+			if (steep)
+				stick = horizontal.magnitude * dt * Mathf.Sqrt(1f - groundNormal.y * groundNormal.y) / Mathf.Max(groundNormal.y, 0.01f) + 0.01f;
+			else
+				stick = Mathf.Max(controller.stepOffset, horizontal.magnitude * dt * Mathf.Sin(limit) / Mathf.Max(Mathf.Cos(limit), 0.01f));
 			move.y -= stick;
 		}
 
@@ -231,7 +236,8 @@ public class CharacterMotor : MonoBehaviour
 		Vector3 input = new Vector3(inputMoveDirection.x, 0f, inputMoveDirection.z);
 		if (input.magnitude > 1f)
 			input = input.normalized;
-		float speed = sliding.slidingSpeed;
+		// slidingSpeed is the speed along the slope.
+		float speed = sliding.slidingSpeed * groundNormal.y;
 		return downhill * speed * (1f + Vector3.Dot(input, downhill) * sliding.speedControl)
 			+ side * speed * Vector3.Dot(input, side) * sliding.sidewaysControl;
 	}

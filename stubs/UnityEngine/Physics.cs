@@ -242,7 +242,7 @@ namespace UnityEngine
             return Math.Abs(d.x) <= e.x && Math.Abs(d.y) <= e.y && Math.Abs(d.z) <= e.z;
         }
 
-        internal static Bounds Grow(Bounds a, Bounds b, float margin)
+        internal static Bounds Union(Bounds a, Bounds b, float margin)
         {
             Vector3 lo = a.center - a.extents, hi = a.center + a.extents, lo2 = b.center - b.extents, hi2 = b.center + b.extents, m = new Vector3(margin, margin, margin);
             lo = new Vector3(Math.Min(lo.x, lo2.x), Math.Min(lo.y, lo2.y), Math.Min(lo.z, lo2.z)) - m;

@@ -125,7 +125,7 @@ namespace UnityEngine
             Shape s0 = ShapeAt(start);
             moveMotion = motion; feetY = s0.a.y - s0.r; cosLimit = (float)Math.Cos(slopeLimit * Math.PI / 180.0);
             Bounds b0 = Geo.BoundsOf(s0);
-            List<Solid> obst = Physics.Obstacles(Physics.LiveColliders(), transform, null, new List<Collider> { this }, Geo.Grow(b0, b0, motion.magnitude + stepOffset + 0.1f));
+            List<Solid> obst = Physics.Obstacles(Physics.LiveColliders(), transform, null, new List<Collider> { this }, Geo.Union(b0, b0, motion.magnitude + stepOffset + 0.1f));
             List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
             CollisionFlags f = CollisionFlags.None;
             bool steep = true;
@@ -138,6 +138,16 @@ namespace UnityEngine
                 steep = (f & CollisionFlags.Above) != 0;
             }
             if (steep) { pos = start; hits.Clear(); f = Slide(ref pos, motion, obst, hits, false); }
+            if (motion == Vector3.zero)
+            {
+                // Standing still: report what the capsule touches, without moving or hit callbacks.
+                s0.r += 0.01f;
+                foreach (Solid o in obst)
+                {
+                    Vector3 cn, cp; float cd;
+                    if (Geo.Penetrate(s0, o.s, out cn, out cd, out cp)) f |= Flag(cn);
+                }
+            }
             transform.position = pos;
             float dt = Time.deltaTime;
             velocity = pos == start || dt <= 0f ? Vector3.zero : (pos - start) / dt;
@@ -146,6 +156,8 @@ namespace UnityEngine
             if (detectCollisions && Live) Physics.UpdateTriggers(this);
             return f;
         }
+
+        static CollisionFlags Flag(Vector3 n) { return n.y > 0.01f ? CollisionFlags.Below : n.y < -0.01f ? CollisionFlags.Above : CollisionFlags.Sides; }
 
         bool Walkable(Solid o, Vector3 n) { return n.y >= cosLimit || (n.y > 0.01f && o.b.center.y + o.b.extents.y - feetY <= stepOffset); }
 
@@ -175,7 +187,7 @@ namespace UnityEngine
                     if (hitCol == null) break;
                     if (hits != null && !hits.Exists(h => ReferenceEquals(h.col, hitCol)))
                         hits.Add(new ControllerColliderHit { cc = this, col = hitCol, p = hp, n = hn, dir = moveMotion.normalized, len = moveMotion.magnitude });
-                    f |= hn.y > 0.01f ? CollisionFlags.Below : hn.y < -0.01f ? CollisionFlags.Above : CollisionFlags.Sides;
+                    f |= Flag(hn);
                     if (drop && hn.y > 0.01f)
                     {
                         pos.y += hd / hn.y;

@@ -96,8 +96,8 @@ namespace UnityEngine
             if (own.Count > 0)
             {
                 Bounds area = own[0].bounds;
-                foreach (Collider c in own) { area = Geo.Grow(area, c.bounds, 0f); minExt = Math.Min(minExt, Geo.MinExtent(c.GetShape())); }
-                obst = Physics.Obstacles(all, transform, this, own, Geo.Grow(area, area, move.magnitude + 0.1f));
+                foreach (Collider c in own) { area = Geo.Union(area, c.bounds, 0f); minExt = Math.Min(minExt, Geo.MinExtent(c.GetShape())); }
+                obst = Physics.Obstacles(all, transform, this, own, Geo.Union(area, area, move.magnitude + 0.1f));
             }
             int n = obst.Count == 0 ? 1 : Math.Min(100, Math.Max(1, (int)Math.Ceiling(move.magnitude / Math.Max(minExt * 0.5f, 0.01f))));
             Vector3 step = move / n;
