@@ -4,6 +4,9 @@ using UnityEngine;
 
 public static class Rigs
 {
+	// Trigger volumes and bullets sit on Unity's "Ignore Raycast" layer, so line-of-sight checks and bullets pass them.
+	const int IgnoreRaycast = 2;
+
 	// The GameStatus object that lives through all levels, with its SlowMo (Player.Die needs one).
 	public static GameStatus Game()
 	{
@@ -95,6 +98,8 @@ public static class Rigs
 		CameraAimTargets aimTargets = cam.AddComponent<CameraAimTargets>();
 		aimTargets.angleFrom = root.transform;
 		aimTargets.distanceFrom = cam.transform;
+		aimTargets.aimRaycastMask = Physics.DefaultRaycastLayers;
+		aimTargets.fixedRaycastMask = Physics.DefaultRaycastLayers;
 		GameObject downSight = Obj("DownSight", cam.transform, Vector3.zero);
 		fpsCam.downSightObject = downSight.transform;
 		GameObject holder = Obj("Weapons", downSight.transform, new Vector3(0.15f, -0.25f, 0.5f));
@@ -196,14 +201,19 @@ public static class Rigs
 		return gun;
 	}
 
-	// Bullet prefab: a small sphere flying straight.
+	// Bullet prefab: a small sphere flying straight; its collider is a trigger, so the bullet's own raycast finds the hit.
 	public static Rigidbody Bullet(string name, float damage)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = IgnoreRaycast;
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		body.useGravity = false;
-		go.AddComponent<SphereCollider>().radius = 0.05f;
-		go.AddComponent<UniversalBullet>().damage = damage;
+		SphereCollider shape = go.AddComponent<SphereCollider>();
+		shape.radius = 0.05f;
+		shape.isTrigger = true;
+		UniversalBullet bullet = go.AddComponent<UniversalBullet>();
+		bullet.damage = damage;
+		bullet.bulletLayerMask = Physics.DefaultRaycastLayers;
 		Driver.MarkPrefab(go);
 		return body;
 	}
@@ -212,7 +222,9 @@ public static class Rigs
 	public static Rigidbody WeaponPickup(string name, PickupType ammo)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = IgnoreRaycast;
 		Rigidbody body = go.AddComponent<Rigidbody>();
+		body.drag = 2f;
 		go.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.8f);
 		SphereCollider reach = go.AddComponent<SphereCollider>();
 		reach.isTrigger = true;
@@ -286,6 +298,7 @@ public static class Rigs
 	public static GameObject PickupAt(PickupType type, Vector3 position, int amount)
 	{
 		GameObject go = Obj(type + " pickup", null, position);
+		go.layer = IgnoreRaycast;
 		SphereCollider reach = go.AddComponent<SphereCollider>();
 		reach.isTrigger = true;
 		reach.radius = 1f;
@@ -305,6 +318,7 @@ public static class Rigs
 		GameObject door = Box("Door", position + new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 0.3f), false);
 		Audio(door, Sound("door open"));
 		GameObject reader = Obj("Card reader", null, position + new Vector3(0f, 1f, -1f));
+		reader.layer = IgnoreRaycast;
 		SphereCollider reach = reader.AddComponent<SphereCollider>();
 		reach.isTrigger = true;
 		reach.radius = 1.5f;
@@ -335,6 +349,7 @@ public static class Rigs
 	public static Respawn RespawnPoint(Vector3 position)
 	{
 		GameObject go = Obj("Respawn", null, position);
+		go.layer = IgnoreRaycast;
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.isTrigger = true;
 		box.center = new Vector3(0f, 1f, 0f);
@@ -405,6 +420,8 @@ public static class Rigs
 	public static GameObject Box(string name, Vector3 center, Vector3 size, bool trigger)
 	{
 		GameObject go = Obj(name, null, center);
+		if (trigger)
+			go.layer = IgnoreRaycast;
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = size;
 		box.isTrigger = trigger;

@@ -12,7 +12,7 @@ using System.Collections;
 using UnityEngine;
 
 [Serializable]
-[RequireComponent(typeof(CharacterController))]
+[RequireComponent(typeof(CharacterMotor))]
 [AddComponentMenu("Shooter Engine/Enemy/AI Animation")]
 public class AIAnimation : MonoBehaviour
 {
@@ -85,9 +85,9 @@ public class AIAnimation : MonoBehaviour
 		}
 		if (aiJumping.jumpingAnimation != null)
 		{
-			animation[aiJumping.jumpingAnimation.name].wrapMode = WrapMode.ClampForever;
+			State(aiJumping.jumpingAnimation).wrapMode = WrapMode.ClampForever;
 			if (aiNoLocomotion.hasNoLocomotion)
-				animation[aiJumping.jumpingAnimation.name].layer = 1;
+				State(aiJumping.jumpingAnimation).layer = 1;
 			aiJumping.doJumping = true;
 			grounded = false;
 		}
@@ -104,9 +104,9 @@ public class AIAnimation : MonoBehaviour
 				}
 				else
 				{
-					animation[aiIdle.idleAnimations[i].name].wrapMode = WrapMode.ClampForever;
+					State(aiIdle.idleAnimations[i]).wrapMode = WrapMode.ClampForever;
 					if (aiNoLocomotion.hasNoLocomotion)
-						animation[aiIdle.idleAnimations[i].name].layer = 1;
+						State(aiIdle.idleAnimations[i]).layer = 1;
 				}
 			}
 			aiIdle.doWaiting = true;
@@ -134,8 +134,16 @@ public class AIAnimation : MonoBehaviour
 
 	void SetLoop(AnimationClip clip)
 	{
-		if (clip != null && animation[clip.name] != null)
-			animation[clip.name].wrapMode = WrapMode.Loop;
+		if (clip != null)
+			State(clip).wrapMode = WrapMode.Loop;
+	}
+
+	// The clip's state, added under the clip's name when the Animation lacks it.
+	AnimationState State(AnimationClip clip)
+	{
+		if (animation[clip.name] == null)
+			animation.AddClip(clip, clip.name);
+		return animation[clip.name];
 	}
 
 	public virtual void Update()

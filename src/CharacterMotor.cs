@@ -139,10 +139,13 @@ public class CharacterMotor : MonoBehaviour
 		Vector3 start = tr.position;
 		if (grounded && !jumped && horizontal.x == 0f && horizontal.z == 0f)
 		{
-			// Standing: only feel for the ground. Where that shifts the controller, it is put back,
-			// so a character that stands still keeps its place and a velocity of exactly zero.
+			// Standing: only feel for the ground, and settle onto flat ground a little below. Any
+			// other shift (a push along a slope's normal) is undone, so a character that stands
+			// still keeps its place and a velocity of exactly zero.
 			grounded = (MoveController(Vector3.down * controller.stepOffset) & CollisionFlags.Below) != 0;
-			if (tr.position.x != start.x || tr.position.y != start.y || tr.position.z != start.z)
+			Vector3 shift = tr.position - start;
+			bool settled = grounded && shift.y < -0.01f && groundNormal.y > 0.999f;
+			if (!settled && shift != Vector3.zero)
 			{
 				tr.position = start;
 				controller.Move(Vector3.zero);
