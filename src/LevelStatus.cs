@@ -115,7 +115,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			{
 				this.levelGoalAnim.playAutomatically = false;
 			}
-			this.levelGoal.gameObject.SetActiveRecursively(this.needToKillAllEnemies || this.needToFindAllItems || this.needToOpenAllDoors || this.needToDestroyObjects);
+			this.levelGoal.gameObject.SetActiveRecursively(!(this.needToKillAllEnemies || this.needToFindAllItems || this.needToOpenAllDoors || this.needToDestroyObjects));
 		}
 		if ((!this.needToKillAllEnemies && !this.needToFindAllItems && !this.needToOpenAllDoors && !this.needToDestroyObjects))
 		{

@@ -78,7 +78,7 @@ namespace UnityEngine
 
         internal void Step(float dt, List<Collider> all, Dictionary<long, Physics.Contact> contacts)
         {
-            Vector3 f = force, a = accel, tq = torque;
+            Vector3 f = force, a = accel, tq = torque, pre = velocity; // contacts report the velocity before this step, so a resting body reports none
             force = accel = torque = Vector3.zero;
             if (isKinematic) return;
             Vector3 v = velocity + (a + f / Math.Max(mass, 1e-6f)) * dt;
@@ -90,7 +90,7 @@ namespace UnityEngine
 
             List<Collider> own = new List<Collider>();
             foreach (Collider c in all) if (!c.isTrigger && c.attachedRigidbody == this) own.Add(c);
-            Vector3 move = velocity * dt, pre = velocity;
+            Vector3 move = velocity * dt;
             List<Solid> obst = new List<Solid>();
             float minExt = float.MaxValue;
             if (own.Count > 0)

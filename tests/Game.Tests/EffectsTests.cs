@@ -16,7 +16,7 @@ public class EffectsProbe : SceneTest
 			s.hitSound = new[] { new AudioClip("hit", 0.3f) }; s.weakHitSound = new[] { new AudioClip("weak", 0.3f) }; s.moveSound = new[] { new AudioClip("slide", 1f) };
 			rb = crate.rigidbody;
 		});
-		for (int i = 0; i < 60; i++) { Driver.Step(1); sb.AppendLine(i + " y=" + rb.transform.position.y + " v=" + rb.velocity + " playing=" + s.audio.isPlaying + " clip=" + s.audio.clip + " played=" + string.Join(",", Driver.Played)); }
+		for (int i = 0; i < 60; i++) { if (i==30) rb.velocity = new Vector3(3,0,0); if (i==40) rb.velocity = Vector3.zero; Driver.Step(1); sb.AppendLine(i + " y=" + rb.transform.position.y + " v=" + rb.velocity + " playing=" + s.audio.isPlaying + " clip=" + s.audio.clip + " played=" + string.Join(",", Driver.Played)); }
 		System.IO.File.WriteAllText("/tmp/eff/probe.txt", sb + "\nLOG:\n" + string.Join("\n", Driver.Log));
 	}
 }
