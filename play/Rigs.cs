@@ -2,7 +2,7 @@
 // clips, sounds and textures are named placeholders.
 using UnityEngine;
 
-public static class Rigs
+public static partial class Rigs
 {
 	// Trigger volumes and bullets sit on Unity's "Ignore Raycast" layer, so line-of-sight checks and bullets pass them.
 	const int IgnoreRaycast = 2;
@@ -74,6 +74,7 @@ public static class Rigs
 		Player player = root.AddComponent<Player>();
 		FPSAnimation fpsAnim = root.AddComponent<FPSAnimation>();
 		root.AddComponent<AudioSource>();
+		root.AddComponent<FirstPersonPushBodies>();
 		Transform dropPosition = Obj("DropPosition", root.transform, new Vector3(0f, 1.2f, 1f)).transform;
 
 		GameObject body = Obj("Body", root.transform, new Vector3(0f, 1.6f, 0f));
@@ -102,7 +103,15 @@ public static class Rigs
 		aimTargets.fixedRaycastMask = Physics.DefaultRaycastLayers;
 		GameObject downSight = Obj("DownSight", cam.transform, Vector3.zero);
 		fpsCam.downSightObject = downSight.transform;
-		GameObject holder = Obj("Weapons", downSight.transform, new Vector3(0.15f, -0.25f, 0.5f));
+		Arm(player, downSight.transform, new Vector3(0.15f, -0.25f, 0.5f), dropPosition);
+		player.playerHealth.deadReplacement = DeadPlayer();
+		return root;
+	}
+
+	// The weapons holder with its groups and guns, the player's weapon slots and sounds, and the HUD; both rigs share them.
+	public static GameObject Arm(Player player, Transform parent, Vector3 localPosition, Transform dropPosition)
+	{
+		GameObject holder = Obj("Weapons", parent, localPosition);
 		holder.AddComponent<PlayerWeapons>();
 		holder.AddComponent<AimWeapons>().targetType = Target.CameraFixedTarget;
 
@@ -130,10 +139,9 @@ public static class Rigs
 		health.gaspLittle = Sound("gasp little");
 		health.gaspBig = Sound("gasp big");
 		health.dieSound = new AudioClip[] { Sound("die") };
-		health.deadReplacement = DeadPlayer();
 
 		Hud(player.playerGUI);
-		return root;
+		return holder;
 	}
 
 	// A weapons group; a group without a secondary names its primary index twice.
@@ -180,7 +188,7 @@ public static class Rigs
 		return slot;
 	}
 
-	// A player's gun firing rigidbody bullets, full clip, with a sight target for the down-sight.
+	// A player's gun firing rigidbody bullets, full clip, with a sight target for the down-sight and a port throwing shells.
 	public static UniversalGun Gun(Transform parent, string name, BurstMode mode, float fireRate, int bulletsPerClip, int clips, float reloadTime, float damage)
 	{
 		GameObject go = Obj(name, parent, Vector3.zero);
@@ -198,10 +206,14 @@ public static class Rigs
 		gun.emptySound = Sound(name + " empty");
 		gun.reloadSound = Sound(name + " reload");
 		gun.sightTarget = Obj("Sight", go.transform, new Vector3(0f, 0.08f, 0f)).transform;
+		gun.throwPos = Obj("Shell port", go.transform, new Vector3(0.05f, 0.03f, 0f)).transform;
+		gun.throwPos.localRotation = Quaternion.Euler(0f, 90f, 0f);
+		gun.emptyHull = WeaponRigs.Shell();
 		return gun;
 	}
 
-	// Bullet prefab: a small sphere flying straight; its collider is a trigger, so the bullet's own raycast finds the hit.
+	// Bullet prefab: a small sphere flying straight; its collider is a trigger, so the bullet's own raycast finds the hit
+	// (marks: a spark, a hole and a sound per surface tag).
 	public static Rigidbody Bullet(string name, float damage)
 	{
 		GameObject go = new GameObject(name);
@@ -214,6 +226,7 @@ public static class Rigs
 		UniversalBullet bullet = go.AddComponent<UniversalBullet>();
 		bullet.damage = damage;
 		bullet.bulletLayerMask = Physics.DefaultRaycastLayers;
+		WeaponRigs.Marks(bullet);
 		Driver.MarkPrefab(go);
 		return body;
 	}
@@ -273,6 +286,7 @@ public static class Rigs
 		gui.crosshairGUI = Image(hud, "Crosshair", 0.5f, 0.5f, new Rect(-16f, -16f, 32f, 32f), null);
 		gui.crosshairGUI.color = new Color(0.5f, 0.5f, 0.5f, 0f);
 		gui.crosshairGUI.gameObject.AddComponent<FadeGUITexture>();
+		gui.crosshairGUI.gameObject.AddComponent<CrosshairAnimator>();
 		gui.scopeGUI = Image(hud, "Scope", 0.5f, 0.5f, new Rect(-256f, -256f, 512f, 512f), null);
 		gui.scopeGUI.enabled = false;
 	}
@@ -360,7 +374,8 @@ public static class Rigs
 		return respawn;
 	}
 
-	// Enemy prefab, minimal: tagged Enemy, a controller to be hit, and CharacterDamage.
+	// Enemy soldier prefab: tagged Enemy, a controller to be hit, CharacterDamage, and the soldier's body, gun and
+	// EnemyAI (AiRigs.Soldier); it patrols the "Shared" waypoints.
 	public static GameObject Enemy(string name)
 	{
 		GameObject go = new GameObject(name);
@@ -375,6 +390,10 @@ public static class Rigs
 		damage.painLittle = Sound("enemy pain little");
 		damage.painBig = Sound("enemy pain big");
 		damage.dieSound = new AudioClip[] { Sound("enemy die") };
+		EnemyAI ai = go.AddComponent<EnemyAI>();
+		ai.lookFrom = AiRigs.Soldier(go);
+		ai.lookFromLayerMask = Physics.DefaultRaycastLayers;
+		ai.detectionSound = new AudioClip[] { Sound("enemy: contact") };
 		Driver.MarkPrefab(go);
 		return go;
 	}
@@ -413,6 +432,13 @@ public static class Rigs
 		level.exitGateway = exitGateway;
 		level.unlockedGateSound = Sound("exit unlocked");
 		level.levelCompleteSound = Sound("level completed");
+		GameStatus game = EnsureGame();
+		GUIButton pause = new GameObject("Pause button").AddComponent<GUIButton>();
+		pause.text = "";
+		pause.texture = game.ingameMenu.pauseMenu;
+		pause.x = 0.95f;
+		pause.y = 0.05f;
+		pause.target = game.gameObject;
 		return level;
 	}
 

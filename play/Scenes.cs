@@ -29,9 +29,24 @@ public static class Scenes
 		Rigs.Box("Wall east of door", new Vector3(10.75f, 1.5f, 30f), new Vector3(18.5f, 3f, 0.3f), false);
 		Rigs.KeyDoor(new Vector3(0f, 0f, 30f), KeyType.FirstKey);
 		Rigs.TriggerAt(new Vector3(0f, 1f, 34f), new Vector3(40f, 2f, 1f), TriggerType.OnCollide, ActionType.InfoText, "Enemies ahead");
-		Rigs.EnemySpawn(new Vector3(0f, 0f, 45f), Rigs.Enemy("Soldier"), 2, 18f);
+		// AI and spawning: two pooled soldiers (bullets pooled too) patrol the waypoints behind the door, two dogs come
+		// there one at a time; a friendly soldier and a friendly dog follow the player from the start.
+		GameObject soldier = Rigs.Enemy("Soldier");
+		Rigs.EnemySpawn(new Vector3(0f, 0f, 45f), soldier, 2, 18f);
+		AiRigs.Pool(4, soldier, soldier.GetComponentInChildren<BulletMachineGun>().bullet[0]);
+		AiRigs.Waypoints("Shared", 2f, new Vector3(-8f, 0f, 40f), new Vector3(8f, 0f, 40f), new Vector3(8f, 0f, 52f), new Vector3(-8f, 0f, 52f), new Vector3(0f, 0f, 8f));
+		AiRigs.MassSpawn(new Vector3(0f, 0f, 50f), AiRigs.DogPrefab(), 2, 15f, new Vector3(-6f, 0f, 50f), new Vector3(6f, 0f, 50f));
+		AiRigs.Friend(new Vector3(-2f, 0f, -2f));
+		AiRigs.Animal("Friendly dog", new Vector3(2f, 0f, -2f), true);
 		GameObject gateway = Rigs.Box("Exit gateway", new Vector3(0f, 1.5f, 60f), new Vector3(40f, 3f, 0.3f), false);
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 65f));
+		// First-person extras: a jump pad, a crate to push, the radar, and a ladder tower by the south wall
+		// whose top leads over the wall into the pool outside.
+		FpsRigs.JumpPad(new Vector3(-10f, 0f, 0f), 6f);
+		FpsRigs.Crate(new Vector3(-5f, 0f, 3f));
+		FpsRigs.Radar(30f);
+		FpsRigs.Ladder(new Vector3(15f, 0f, -4.5f), 3f);
+		FpsRigs.Pool(new Vector3(15f, -6f, -16f), -1f);
 		Rigs.Level("Level 01 - Outpost", true, true, goal, gateway);
 	}
 
@@ -40,8 +55,11 @@ public static class Scenes
 	{
 		Rigs.EnsureGame();
 		Room(20f, 20f);
-		Rigs.FpsPlayer(Vector3.zero);
+		Rigs.TpsPlayer(Vector3.zero);
 		Rigs.RespawnPoint(Vector3.zero);
+		Rigs.Water(new Vector3(-6f, 0.8f, 3f), 6f, 6f);
+		Rigs.FloatingCrate(new Vector3(-6f, 3f, 5f));
+		Rigs.Blood(new Vector3(5f, 0.05f, 3f), new Vector3(2f, 0.1f, 2f));
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 10f));
 		Rigs.Level("Level 02 - Exit", false, false, goal, null);
 	}

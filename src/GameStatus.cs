@@ -151,6 +151,10 @@ public class GameStatus : MonoBehaviour {
 	
 	private int[] bulletsLeft;
 	
+	private Page page = Page.Main;
+	
+	private bool paused;
+	
 	public void Awake() {
 		DontDestroyOnLoad(this);
 		if(mainMenu.progressBarPrefab != null) {
@@ -166,6 +170,21 @@ public class GameStatus : MonoBehaviour {
 	
 	public void Update() {
 		projectorsAllowed = (projectors >= maxProjectors) ? false : true;
+		if(currLevel == Application.loadedLevelName) {
+			if(Input.GetKeyDown("escape") && !LevelStatus.introIsPlaying)
+				InGameMenu();
+			else if(!paused)
+				Screen.lockCursor = true;
+		}
+	}
+	
+	public void InGameMenu() {
+		paused = !paused;
+		Time.timeScale = paused ? 0 : 1;
+		Screen.lockCursor = !paused;
+		foreach(GameObject go in FindObjectsOfType(typeof(GameObject)))
+			if(go.transform.parent == null)
+				go.BroadcastMessage("DidPause", paused, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public static bool projectorsAllowed = true;
@@ -196,6 +215,110 @@ public class GameStatus : MonoBehaviour {
 				isLoading = false;
 			}
 		}
+		if(page != Page.None && Application.loadedLevelName == mainMenuLevel) {
+			GUI.skin = mainMenu.guiSkin;
+			GUI.color = mainMenu.guiColor;
+			if(page != Page.Main && mainMenu.alternateBackground != null)
+				GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), mainMenu.alternateBackground);
+			else if(page != Page.Main)
+				GUI.Box(new Rect(0, 0, Screen.width, Screen.height), "", mainMenu.backGuiStyle);
+			GUILayout.BeginArea(new Rect((Screen.width - mainMenu.menuWidth) * 0.5f, (Screen.height - mainMenu.menuHeight) * 0.5f, mainMenu.menuWidth, mainMenu.menuHeight));
+			GUILayout.Label(page == Page.Main ? mainMenu.gameTitle : page.ToString(), mainMenu.titlesGuiStyle);
+			if(page == Page.Main) {
+				if(GUILayout.Button("New Game")) {
+					ResetTotalScore();
+					LoadLevelWithProgress(levels[0].level, levels[0].loadFadeTexture);
+					page = Page.None;
+				}
+				if(GUILayout.Button("Load Levels"))
+					page = Page.LoadLevels;
+				if(GUILayout.Button("Options"))
+					page = Page.Options;
+				if(GUILayout.Button("Credits"))
+					page = Page.Credits;
+				if(GUILayout.Button("Quit"))
+					Application.Quit();
+			} else if(page == Page.LoadLevels) {
+				for(var i = 0; i < levels.Length; i++) {
+					GUIContent entry = new GUIContent(levels[i].levelDescription, levels[i].levelThumbnail);
+					if(i > 0 && PlayerPrefs.GetInt(levels[i - 1].level) == 0)
+						GUILayout.Label(entry, mainMenu.textGuiStyle);
+					else if(GUILayout.Button(entry, mainMenu.textGuiStyle)) {
+						ResetTotalScore();
+						LoadLevelWithProgress(levels[i].level, levels[i].loadFadeTexture);
+						page = Page.None;
+					}
+				}
+			} else if(page == Page.Options) {
+				combinedControls = GUILayout.Toggle(combinedControls, "Combined Controls");
+				scrollSelectsWeapons = GUILayout.Toggle(scrollSelectsWeapons, "Scroll Selects Weapons");
+				if(showRadarMenu)
+					showRadar = GUILayout.Toggle(showRadar, "Show Radar");
+				GUILayout.Label("Mouse Sensitivity: " + mouseSensitivityX.ToString("0.0") + " x " + mouseSensitivityY.ToString("0.0"), mainMenu.textGuiStyle);
+				if(GUILayout.Button("Mouse X -")) mouseSensitivityX = Mathf.Max(0.5f, mouseSensitivityX - 0.5f);
+				if(GUILayout.Button("Mouse X +")) mouseSensitivityX += 0.5f;
+				if(GUILayout.Button("Mouse Y -")) mouseSensitivityY = Mathf.Max(0.2f, mouseSensitivityY - 0.2f);
+				if(GUILayout.Button("Mouse Y +")) mouseSensitivityY += 0.2f;
+				if(GUILayout.Toggle(fullscreenMode, "Fullscreen") != fullscreenMode) {
+					fullscreenMode = !fullscreenMode;
+					if(fullscreenMode) {
+						savedRes.width = Screen.width;
+						savedRes.height = Screen.height;
+						Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, true);
+					} else
+						Screen.SetResolution(savedRes.width, savedRes.height, false);
+				}
+				foreach(Quality quality in System.Enum.GetValues(typeof(Quality)))
+					if(GUILayout.Toggle(Shader.globalMaximumLOD == (int)quality, quality.ToString()) != (Shader.globalMaximumLOD == (int)quality))
+						Shader.globalMaximumLOD = (int)quality;
+			} else if(page == Page.Credits) {
+				for(var i = 0; i < mainMenu.credits.Length; i++)
+					GUILayout.Label(new GUIContent(mainMenu.credits[i], i < mainMenu.creditIcons.Length ? mainMenu.creditIcons[i] : null), mainMenu.textGuiStyle);
+			}
+			if(page != Page.Main && GUILayout.Button("Back"))
+				page = Page.Main;
+			GUILayout.EndArea();
+		}
+		if(paused) {
+			GUI.skin = mainMenu.guiSkin;
+			GUI.color = mainMenu.guiColor;
+			Rect box = new Rect((Screen.width - ingameMenu.ingameWidth) * 0.5f, (Screen.height - ingameMenu.ingameHeight) * 0.5f, ingameMenu.ingameWidth, ingameMenu.ingameHeight);
+			GUI.Box(box, "", ingameMenu.backGuiStyle);
+			Player player = (Player)FindObjectOfType(typeof(Player));
+			if(player) {
+				bool aim = player.fpsAnim ? player.fpsAnim.aim : player.tpsAnim.aim;
+				bool crouch = player.fpsAnim ? player.fpsAnim.crouch : player.tpsAnim.crouch;
+				UniversalGun gun = player.weapons[player.currentWeapon].weapon;
+				if(player.tpsCam && IngameButton(box, 0, player.tpsCam.startThirdPerson ? ingameMenu.tpsView : ingameMenu.fpsView))
+					player.BroadcastMessage("SwitchView", !player.tpsCam.startThirdPerson);
+				if(IngameButton(box, 1, aim ? ingameMenu.inSight : ingameMenu.outOfSight)) {
+					if(player.fpsAnim) player.fpsAnim.aim = !aim;
+					else player.tpsAnim.aim = !aim;
+				}
+				if(IngameButton(box, 2, crouch ? ingameMenu.crouched : ingameMenu.standing)) {
+					if(player.fpsAnim) player.fpsAnim.Crouch();
+					else player.tpsAnim.Crouch();
+				}
+				if(gun && IngameButton(box, 3, gun.burstMode == BurstMode.Single ? ingameMenu.singleFireMode : gun.burstMode == BurstMode.Burst ? ingameMenu.burstFireMode : ingameMenu.autoFireMode) && gun.switchModes)
+					gun.burstMode = gun.burstMode == BurstMode.Single ? BurstMode.Burst : gun.burstMode == BurstMode.Burst ? BurstMode.Auto : BurstMode.Single;
+				if(IngameButton(box, 4, player.primary ? ingameMenu.privaryMode : ingameMenu.secondaryMode))
+					foreach(SwitchWeapons switchWeapons in player.switchWeapons)
+						if(player.currentWeapon == switchWeapons.primaryIndex || player.currentWeapon == switchWeapons.secondaryIndex)
+							switchWeapons.SwitchWeapon();
+				if(IngameButton(box, 5, ingameMenu.previousWeapon))
+					PlayerWeapons.PreviousWeapon();
+				if(IngameButton(box, 6, ingameMenu.nextWeapon))
+					PlayerWeapons.NextWeapon();
+				if(IngameButton(box, 7, ingameMenu.dropWeapon))
+					player.Drop(player.currentWeapon, true);
+			}
+			if(IngameButton(box, 8, ingameMenu.pauseMenu))
+				InGameMenu();
+		}
+	}
+	
+	private bool IngameButton(Rect box, int index, Texture texture) {
+		return GUI.Button(new Rect(box.x + (index % 5) * box.width / 5, box.y + (index / 5) * box.height / 2, box.width / 5, box.height / 2), new GUIContent(texture), ingameMenu.buttonsGuiStyle);
 	}
 	
 	[ContextMenu("Delete All Saved Games")]

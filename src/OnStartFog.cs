@@ -32,6 +32,7 @@ public class OnStartFog : MonoBehaviour {
 		yield return StartCoroutine (DownFog (originalFogDensity, fogDensity, 0.5f));
 		yield return new WaitForSeconds (fogTime * 0.1f);
 		yield return StartCoroutine (DownFog (fogDensity, originalFogDensity, fogTime));
+		yield return null;
 		used = true;
 	}
 	

@@ -326,8 +326,8 @@ public class Player : MonoBehaviour
 		playerHealth.hitPoints = playerHealth.maximumHitPoints;
 		playerHealth.oxigenAmount = playerHealth.maxOxigenAmount;
 		BroadcastMessage("IsDead");
-		BroadcastMessage("SelectCurrentWeapon", currentWeapon);
 		levelStateMachine.ChangeCamera((!(fpsAnim != null)) ? tpsCam.gameObject : fpsCam.gameObject);
+		BroadcastMessage("SelectCurrentWeapon", currentWeapon);
 		Respawn.currentRespawn.StartCoroutine(Respawn.currentRespawn.FireEffect());
 		isDead = false;
 	}

@@ -24,7 +24,7 @@ namespace UnityEngine
             Debug.lines.Clear();
             PlayerPrefs.Path = null;
             Random.Seed(0);
-            Screen.width = 1024; Screen.height = 768; Screen.lockCursor = false;
+            Screen.width = 1024; Screen.height = 768; Screen.lockCursor = false; Screen.fullScreen = false; Shader.globalMaximumLOD = int.MaxValue;
             Application.loadedLevelName = "";
             QuitRequested = false;
             Physics.InternalReset();

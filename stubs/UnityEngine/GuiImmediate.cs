@@ -18,6 +18,7 @@ namespace UnityEngine
         public GUIContent() { }
         public GUIContent(string text) { this.text = text; }
         public GUIContent(Texture image) { this.image = image; }
+        public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
     }
 
     public sealed class GUIStyle
@@ -109,7 +110,7 @@ namespace UnityEngine
             {
                 sb.Append(i.kind).Append(' ');
                 if (i.kind == "texture" || (i.texture != null && string.IsNullOrEmpty(i.text))) sb.Append('<').Append(i.texture ?? "none").Append('>');
-                else sb.Append('"').Append(i.text).Append('"');
+                else { sb.Append('"').Append(i.text).Append('"'); if (i.texture != null) sb.Append(" <").Append(i.texture).Append('>'); }
                 sb.Append(' ').Append(R(i.rect));
                 if (!string.IsNullOrEmpty(i.style)) sb.Append(" style=").Append(i.style);
                 sb.Append('\n');
@@ -157,6 +158,17 @@ namespace UnityEngine
 
         public static void Label(string text, params GUILayoutOption[] options) { Label(text, null, options); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Record("label", Next(), text, null, style); }
+        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Record("label", Next(), content.text, content.image, style); }
+        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
+        {
+            GUI.Record("button", Next(), content.text, content.image, style);
+            return GUI.Clicked(content.text, content.image);
+        }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
+        {
+            GUI.Record("toggle", Next(), text + (value ? " [x]" : " [ ]"), null, null);
+            return GUI.Clicked(text, null) ? !value : value;
+        }
         public static bool Button(string text, params GUILayoutOption[] options) { return Button(text, null, options); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
         {

@@ -88,6 +88,11 @@ namespace UnityEngine
         }
     }
 
+    public sealed class Shader : Object
+    {
+        public static int globalMaximumLOD { get; set; } = int.MaxValue;
+    }
+
     public class Texture : Object
     {
         public int width { get; set; }

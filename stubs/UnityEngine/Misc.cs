@@ -69,6 +69,10 @@ namespace UnityEngine
         public static int width { get; internal set; } = 1024;
         public static int height { get; internal set; } = 768;
         public static bool lockCursor { get; set; }
+        public static bool fullScreen { get; set; }
+        // The desktop's resolution (fixed in the stand-in).
+        public static Resolution currentResolution { get { Resolution r; r.width = 1920; r.height = 1080; r.refreshRate = 60; return r; } }
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
     }
 
     public sealed class Application

@@ -186,7 +186,7 @@ namespace UnityEngine
                     }
                     if (hitCol == null) break;
                     if (hits != null && !hits.Exists(h => ReferenceEquals(h.col, hitCol)))
-                        hits.Add(new ControllerColliderHit { cc = this, col = hitCol, p = hp, n = hn, dir = moveMotion.normalized, len = moveMotion.magnitude });
+                        hits.Add(new ControllerColliderHit { cc = this, col = hitCol, p = hp, n = hn, dir = motion.normalized, len = moveMotion.magnitude }); // dir: this pass's (up, side or down), as PhysX reports it
                     f |= Flag(hn);
                     if (drop && hn.y > 0.01f)
                     {

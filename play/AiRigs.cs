@@ -1,0 +1,213 @@
+// Builders of the AI and spawning parts (jobs A1–A10): the soldier's body and gun (shared by the enemy in Rigs.Enemy and
+// the friend), waypoint groups, animals, the trickle spawn and the pool. Art is blank placeholders.
+using UnityEngine;
+
+public static class AiRigs
+{
+	const int IgnoreRaycast = 2;
+
+	// What EnemyAI and FriendlyAI drive: motor, animation with the "aiming0/shoot0/reload0" clips, the gun in slot 0,
+	// the path agent, eyes (lookFrom), a random outfit and skin, and a dead body that drops the gun.
+	public static Transform Soldier(GameObject go)
+	{
+		go.AddComponent<CharacterMotor>();
+		go.AddComponent<Animation>();
+		go.AddComponent<PathAgent>();
+		AIAnimation anim = go.AddComponent<AIAnimation>();
+		AIAnims clips = new AIAnims();
+		clips.aimingAnim = new AnimationClip("rifle aim", 1f);
+		clips.shootAnim = new AnimationClip("rifle shoot", 0.1f);
+		clips.reloadAnim = new AnimationClip("rifle reload", 1.5f);
+		anim.aiAnims = new AIAnims[] { clips };
+		AIWeapons weapons = go.AddComponent<AIWeapons>();
+		weapons.weapons = new GameObject[] { Gun(go.transform, "Machine gun").gameObject };
+		RandomCharacter outfit = go.AddComponent<RandomCharacter>();
+		outfit.faces = new GameObject[] { Obj("Face A", go.transform, Vector3.up * 1.7f), Obj("Face B", go.transform, Vector3.up * 1.7f) };
+		outfit.tops = new GameObject[] { Obj("Jacket", go.transform, Vector3.up * 1.3f), Obj("Vest", go.transform, Vector3.up * 1.3f) };
+		GameObject skin = Obj("Skin", go.transform, Vector3.up);
+		skin.AddComponent<MeshRenderer>();
+		skin.AddComponent<RandomMaterial>().materials = new Material[] { Mat("Camo green"), Mat("Camo sand") };
+		CharacterDamage damage = go.GetComponent<CharacterDamage>();
+		GameObject dead = new GameObject(go.name + " body");
+		AIWeapons dropped = dead.AddComponent<AIWeapons>();
+		dropped.weapons = new GameObject[] { Obj("Dropped gun", dead.transform, new Vector3(0.2f, 1.4f, 0.5f)) };
+		dropped.detachWeapon = true;
+		Driver.MarkPrefab(dead);
+		damage.deadReplacement = dead.transform;
+		return Obj("Eyes", go.transform, Vector3.up * 1.6f).transform;
+	}
+
+	// The AI's machine gun: short clips, so it reloads now and then; it fires Bullet prefabs.
+	public static BulletMachineGun Gun(Transform parent, string name)
+	{
+		GameObject go = Obj(name, parent, new Vector3(0.2f, 1.4f, 0.5f));
+		go.AddComponent<AudioSource>();
+		BulletMachineGun gun = go.AddComponent<BulletMachineGun>();
+		gun.bullet = new GameObject[] { Bullet(name + " bullet", 5f) };
+		gun.switchModes = false;
+		gun.fireRate = 0.15f;
+		gun.bulletsPerClip = 10;
+		gun.bulletsLeft = 10;
+		gun.clips = 50;
+		gun.reloadTime = 1.5f;
+		gun.shotNearSound = Sound(name + " shot");
+		gun.shotFarSound = Sound(name + " far shot");
+		gun.reloadSound = Sound(name + " reload");
+		return gun;
+	}
+
+	public static GameObject Bullet(string name, float damage)
+	{
+		GameObject go = new GameObject(name);
+		go.layer = IgnoreRaycast;
+		Bullet bullet = go.AddComponent<Bullet>();
+		bullet.damage = damage;
+		bullet.speed = 200f;
+		bullet.bulletLayerMask = Physics.DefaultRaycastLayers;
+		Driver.MarkPrefab(go);
+		return go;
+	}
+
+	// A friendly soldier that follows the player and fights enemies; its radio lines for Conversation.
+	public static FriendlyAI Friend(Vector3 position)
+	{
+		GameObject go = Character("Friend", "Friend", position, 100f, false);
+		Transform eyes = Soldier(go);
+		FriendlyAI ai = go.AddComponent<FriendlyAI>();
+		ai.lookFrom = eyes;
+		ai.lookFromLayerMask = Physics.DefaultRaycastLayers;
+		ai.conversationSound = new AudioClip[] { Sound("friend: ready"), Sound("friend: clear") };
+		return ai;
+	}
+
+	// A dog: hostile (hunts Player/Friend) or friendly (follows the player, hunts enemies); it bites through its mouth
+	// trigger while attacking, and takes fall damage.
+	public static AnimalAI Animal(string name, Vector3 position, bool friendly)
+	{
+		GameObject go = Character(name, friendly ? "Friend" : "Enemy", position, 40f, !friendly);
+		go.GetComponent<CharacterController>().height = 1f;
+		go.GetComponent<CharacterController>().center = new Vector3(0f, 0.5f, 0f);
+		go.AddComponent<CharacterMotor>();
+		go.AddComponent<PathAgent>();
+		Animation anim = go.AddComponent<Animation>();
+		AnimalAI ai = go.AddComponent<AnimalAI>();
+		ai.animalNoLocomotion.hasNoLocomotion = true;
+		ai.animalNoLocomotion.standingAnim = Clip(anim, "dog stand", 1f);
+		ai.animalNoLocomotion.walkAnim = Clip(anim, "dog walk", 1f);
+		ai.animalNoLocomotion.runAnim = Clip(anim, "dog run", 0.5f);
+		ai.animalJumping.jumpAnim = new AnimationClip[] { Clip(anim, "dog jump", 1f) };
+		ai.barkSound = new AudioClip[] { Sound("bark") };
+		ai.lookFrom = Obj("Eyes", go.transform, new Vector3(0f, 0.7f, 0.3f)).transform;
+		ai.lookFrom.gameObject.tag = friendly ? "Friend" : "Enemy";
+		ai.lookFromLayerMask = Physics.DefaultRaycastLayers;
+		GameObject mouth = Obj("Mouth", go.transform, new Vector3(0f, 0.5f, 0.6f));
+		mouth.layer = IgnoreRaycast;
+		SphereCollider reach = mouth.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 0.5f;
+		MeleeStrike bite = mouth.AddComponent<MeleeStrike>();
+		bite.continuous = true;
+		bite.damage = 10f;
+		bite.damageLayers = 1;
+		return ai;
+	}
+
+	// The hostile dog as a spawn prefab.
+	public static GameObject DogPrefab()
+	{
+		GameObject go = Animal("Dog", Vector3.zero, false).gameObject;
+		Driver.MarkPrefab(go);
+		return go;
+	}
+
+	// Waypoints of one group at the given points; each links at Start to those of its group it can see.
+	public static AutoWayPoint[] Waypoints(string group, float pauseTime, params Vector3[] points)
+	{
+		AutoWayPoint[] res = new AutoWayPoint[points.Length];
+		for (int i = 0; i < points.Length; i++)
+		{
+			res[i] = Obj("Waypoint " + group + " " + i, null, points[i]).AddComponent<AutoWayPoint>();
+			res[i].groupName = group;
+			res[i].pauseTime = pauseTime;
+		}
+		return res;
+	}
+
+	// One enemy at a time at a random point of the given ones, up to count, while the player is within spawnRange.
+	public static EnemyMassRespawn MassSpawn(Vector3 position, GameObject enemyPrefab, int count, float spawnRange, params Vector3[] points)
+	{
+		GameObject go = Obj("Enemy mass spawn", null, position);
+		EnemyMassRespawn spawn = go.AddComponent<EnemyMassRespawn>();
+		spawn.enemyPrefab = enemyPrefab;
+		spawn.numberOfEnemies = count;
+		spawn.startRateEnemies = count;
+		spawn.spawnRange = spawnRange;
+		spawn.respawnSound = Sound("enemy spawn");
+		spawn.respawnPoint = new GameObject[points.Length];
+		for (int i = 0; i < points.Length; i++)
+			spawn.respawnPoint[i] = Obj("Respawn point " + i, go.transform, points[i] - position);
+		return spawn;
+	}
+
+	// The level's pool: size copies of each prefab, reused by Spawner.Spawn and returned by Spawner.Destroy.
+	public static Spawner Pool(int size, params GameObject[] prefabs)
+	{
+		Spawner spawner = new GameObject("Spawner").AddComponent<Spawner>();
+		spawner.caches = new ObjectCache[prefabs.Length];
+		for (int i = 0; i < prefabs.Length; i++)
+		{
+			spawner.caches[i] = new ObjectCache();
+			spawner.caches[i].prefab = prefabs[i];
+			spawner.caches[i].cacheSize = size;
+		}
+		return spawner;
+	}
+
+	// Root of an AI character: tag, controller, voice and CharacterDamage (counted as an enemy or not).
+	static GameObject Character(string name, string tag, Vector3 position, float hitPoints, bool enemy)
+	{
+		GameObject go = Obj(name, null, position);
+		go.tag = tag;
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.height = 2f;
+		controller.radius = 0.4f;
+		controller.center = new Vector3(0f, 1f, 0f);
+		go.AddComponent<AudioSource>();
+		CharacterDamage damage = go.AddComponent<CharacterDamage>();
+		damage.isEnemy = enemy;
+		damage.maximumHitPoints = hitPoints;
+		damage.hitPoints = hitPoints;
+		damage.painLittle = Sound(name + " pain little");
+		damage.painBig = Sound(name + " pain big");
+		damage.dieSound = new AudioClip[] { Sound(name + " die") };
+		return go;
+	}
+
+	static GameObject Obj(string name, Transform parent, Vector3 localPosition)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.parent = parent;
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	static AnimationClip Clip(Animation anim, string name, float length)
+	{
+		AnimationClip clip = new AnimationClip(name, length);
+		anim.AddClip(clip, name);
+		return clip;
+	}
+
+	static AudioClip Sound(string name)
+	{
+		return new AudioClip(name, 0.5f);
+	}
+
+	static Material Mat(string name)
+	{
+		Material m = new Material();
+		m.name = name;
+		return m;
+	}
+}
