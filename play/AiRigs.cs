@@ -100,13 +100,12 @@ public static class AiRigs
 		ai.lookFrom = Obj("Eyes", go.transform, new Vector3(0f, 0.7f, 0.3f)).transform;
 		ai.lookFrom.gameObject.tag = friendly ? "Friend" : "Enemy";
 		ai.lookFromLayerMask = Physics.DefaultRaycastLayers;
-		GameObject mouth = Obj("Mouth", go.transform, new Vector3(0f, 0.5f, 0.6f));
+		GameObject mouth = Obj("Mouth", go.transform, new Vector3(0f, 0.5f, 0.8f));
 		mouth.layer = IgnoreRaycast;
 		SphereCollider reach = mouth.AddComponent<SphereCollider>();
 		reach.isTrigger = true;
-		reach.radius = 0.5f;
+		reach.radius = 0.7f;
 		MeleeStrike bite = mouth.AddComponent<MeleeStrike>();
-		bite.continuous = true;
 		bite.damage = 10f;
 		bite.damageLayers = 1;
 		return ai;

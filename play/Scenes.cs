@@ -29,6 +29,15 @@ public static class Scenes
 		Rigs.Box("Wall east of door", new Vector3(10.75f, 1.5f, 30f), new Vector3(18.5f, 3f, 0.3f), false);
 		Rigs.KeyDoor(new Vector3(0f, 0f, 30f), KeyType.FirstKey);
 		Rigs.TriggerAt(new Vector3(0f, 1f, 34f), new Vector3(40f, 2f, 1f), TriggerType.OnCollide, ActionType.InfoText, "Enemies ahead");
+		// Weapons and hazards off the main path (x beyond 10): a ghost bomb to arm, a laser trap, spikes, a barrel that
+		// flies off, a pit, a crate dropping pistol clips, and a short-ranged sentry behind the door.
+		WeaponRigs.BombAt(new Vector3(-16f, 0.2f, 20f), BombType.ActivateBomb, false, 15f);
+		WeaponRigs.LaserTrapAt(new Vector3(16f, 0.2f, 12f), Quaternion.Euler(0f, 90f, 0f), 4f, 10f);
+		WeaponRigs.Spikes(new Vector3(14f, 0.25f, 24f), new Vector3(2f, 0.5f, 2f), 10f, 1);
+		WeaponRigs.Barrel(new Vector3(14f, 0.6f, 4f), 10f).transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		WeaponRigs.DeathZone(new Vector3(-16f, 0.1f, 10f), new Vector3(3f, 0.2f, 3f));
+		WeaponRigs.LootCrate(new Vector3(-12f, 0f, 4f), PickupType.Ammo2, 2, 2f);
+		WeaponRigs.Sentry(new Vector3(16f, 0f, 48f), WeaponRigs.AiBullet("Sentry bullet", 5f), 6f, 10, 2);
 		// AI and spawning: two pooled soldiers (bullets pooled too) patrol the waypoints behind the door, two dogs come
 		// there one at a time; a friendly soldier and a friendly dog follow the player from the start.
 		GameObject soldier = Rigs.Enemy("Soldier");

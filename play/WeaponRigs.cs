@@ -132,6 +132,7 @@ public static class WeaponRigs
 		GameObject go = new GameObject("Homing missile");
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		body.useGravity = false;
+		body.mass = 0.2f;
 		go.AddComponent<SphereCollider>().radius = 0.1f;
 		HomingMissile missile = go.AddComponent<HomingMissile>();
 		missile.enemyTag = enemyTag;
@@ -156,6 +157,7 @@ public static class WeaponRigs
 		gun.clips = 3;
 		gun.baseInaccuracy = 0f;
 		gun.shotNearSound = Sound("missile launch");
+		gun.shotFarSound = Sound("missile launch (far)");
 		return gun;
 	}
 
@@ -256,6 +258,23 @@ public static class WeaponRigs
 		return Rigs.Box("Death zone", center, size, true).AddComponent<InstantDeathCollider>();
 	}
 
+	// A target dummy: a character (controller, CharacterDamage as an enemy, no regeneration) leaving a bleeding body.
+	public static GameObject Dummy(string name, Vector3 position)
+	{
+		GameObject go = Obj(name, null, position);
+		go.tag = "Enemy";
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.center = new Vector3(0f, 1f, 0f);
+		go.AddComponent<AudioSource>();
+		CharacterDamage damage = go.AddComponent<CharacterDamage>();
+		damage.regenerateHealth = false;
+		damage.painLittle = Sound("dummy pain little");
+		damage.painBig = Sound("dummy pain big");
+		damage.dieSound = new AudioClip[] { Sound("dummy die") };
+		damage.deadReplacement = DeadBody("Dead " + name).transform;
+		return go;
+	}
+
 	// A body left by a dead character: a rigidbody that bleeds a growing pool once it lies still.
 	public static GameObject DeadBody(string name)
 	{
@@ -281,7 +300,7 @@ public static class WeaponRigs
 		Projector projector = Obj("Projector", go.transform, Vector3.zero).AddComponent<Projector>();
 		projector.orthographicSize = 0.1f;
 		TimedObjectDestructor timer = go.AddComponent<TimedObjectDestructor>();
-		timer.timeOut = 20f;
+		timer.timeOut = 5f;
 		timer.isProjector = true;
 		Driver.MarkPrefab(go);
 		return go;

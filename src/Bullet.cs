@@ -192,7 +192,7 @@ public class Bullet : MonoBehaviour {
 			}
 		}
 		
-		oldPos = t.position;
+		oldPos = newPos;
 		t.position = newPos;
 	}
 

@@ -170,12 +170,8 @@ public class GameStatus : MonoBehaviour {
 	
 	public void Update() {
 		projectorsAllowed = (projectors >= maxProjectors) ? false : true;
-		if(currLevel == Application.loadedLevelName) {
-			if(Input.GetKeyDown("escape") && !LevelStatus.introIsPlaying)
-				InGameMenu();
-			else if(!paused)
-				Screen.lockCursor = true;
-		}
+		if(currLevel == Application.loadedLevelName && Input.GetKeyDown("escape") && !LevelStatus.introIsPlaying)
+			InGameMenu();
 	}
 	
 	public void InGameMenu() {
@@ -376,6 +372,7 @@ public class GameStatus : MonoBehaviour {
 		levelScore = 0;
 		projectors = 0;
 		currLevel = Application.loadedLevelName;
+		Screen.lockCursor = true;
 		numberOfWeapons = !player ? PlayerPrefs.GetInt("numberOfWeapons") : player.weapons.Length;
 		for(var i = 0; i < levels.Length; i++) {
 			if(levels[i].level == currLevel) {

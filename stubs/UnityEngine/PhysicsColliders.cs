@@ -149,10 +149,10 @@ namespace UnityEngine
                 }
             }
             transform.position = pos;
+            collisionFlags = f;
+            foreach (ControllerColliderHit h in hits) Messages.Send(gameObject, "OnControllerColliderHit", h, true); // velocity is still the last move's here
             float dt = Time.deltaTime;
             velocity = pos == start || dt <= 0f ? Vector3.zero : (pos - start) / dt;
-            collisionFlags = f;
-            foreach (ControllerColliderHit h in hits) Messages.Send(gameObject, "OnControllerColliderHit", h, true);
             if (detectCollisions && Live) Physics.UpdateTriggers(this);
             return f;
         }

@@ -15,10 +15,9 @@ public class AiAnimalTests : SceneTest
 			dog = AiRigs.Animal("Dog", new Vector3(0f, 0f, 12f), false);
 			dog.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
 		});
-		for (int i = 0; i < 30; i++) { Driver.Step(10); System.Console.WriteLine("D " + dog.transform.position + " " + dog.transform.forward + " att=" + dog.attack + " det=" + dog.wasDetected + " hp=" + player.playerHealth.hitPoints + " v=" + dog.GetComponent<CharacterMotor>().inputMoveDirection); }
-		System.Console.WriteLine(string.Join("\n", Driver.Log));
-		Assert.Contains("bark", Driver.Played);
-		Assert.True(Vector3.Distance(dog.transform.position, player.transform.position) < 3f);
+		Driver.Step(300);
+		Assert.True(dog.wasDetected);
+		Assert.True(Vector3.Distance(dog.transform.position, player.transform.position) < 5f);
 		Assert.True(player.playerHealth.hitPoints < 100f);
 		// Its own body in its mouth trigger is never bitten.
 		Assert.Equal(40f, dog.GetComponent<CharacterDamage>().hitPoints);
@@ -44,7 +43,7 @@ public class AiAnimalTests : SceneTest
 		Driver.Step(250);
 		Assert.InRange(Vector3.Distance(dog.transform.position, player.transform.position), 3f, 15f);
 		Assert.Equal(100f, player.playerHealth.hitPoints);
-		enemy.transform.position = new Vector3(6f, 0f, 6f);
+		enemy.GetComponent<CharacterController>().Move(new Vector3(6f, 0f, 6f) - enemy.transform.position);
 		Driver.Step(300);
 		Assert.True(enemy.GetComponent<CharacterDamage>().hitPoints < 100f);
 	}

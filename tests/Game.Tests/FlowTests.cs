@@ -83,6 +83,8 @@ public class FlowTests : SceneTest
 		Assert.True(Screen.fullScreen && GameStatus.fullscreenMode);
 		Assert.Equal(1024, GameStatus.savedRes.width);
 		Assert.Equal((int)Quality.High, Shader.globalMaximumLOD);
+		GameStatus.combinedControls = true;   // statics outlive the test
+		GameStatus.mouseSensitivityX = 4f;
 		Click("Fullscreen");
 		Assert.Equal(1024, Screen.width);
 		Click("Back");

@@ -352,15 +352,17 @@ public class FpsTests : SceneTest
 		CharacterMotor cm = root.GetComponent<CharacterMotor>();
 		Driver.Step(2);
 		Assert.True(cm.ladderClimbing);
+		Driver.Press("Crouch");
 		Driver.SetAxis("Vertical", 1f);
-		var sb = new System.Text.StringBuilder();
-		for (int i = 0; i < 100; i++) { Driver.Step(1); sb.AppendLine(i + " " + root.transform.position + " " + cm.ladderClimbing + " " + ladder.ladderTop.active + " g" + anim.grounded); }
-		System.IO.File.WriteAllText("/tmp/ladder.txt", sb.ToString());
+		Driver.Step(30);
+		Assert.Equal(2f, controller.height);
 		Assert.False(cm.ladderClimbing);
 		Assert.True(ladder.ladderTop.active);
-		Driver.Step(40);
-		Assert.True(root.transform.position.y > 2.9f);
-		Assert.False(cm.ladderClimbing);
+		Driver.Step(12);
+		Assert.True(root.transform.position.y > 2.9f && root.transform.position.z > lad.position.z);
+		Driver.SetAxis("Vertical", 0f);
+		Driver.Step(60);
+		Assert.False(ladder.ladderTop.active);
 	}
 
 	[Fact]
@@ -372,29 +374,29 @@ public class FpsTests : SceneTest
 		Driver.Step(100);
 		Assert.True(Vector3.Distance(root.transform.position, to) < 2f);
 		anim.StartCoroutine(anim.DeactivateBomb(2f));
-		Driver.Step(10);
+		Driver.Step(40);
 		Assert.True(anim.crouch && FPSAnimation.busy);
 		Assert.False(Gun("Rifle").gameObject.active);
-		Driver.Step(100);
+		Driver.Step(110);
 		Assert.False(anim.crouch || FPSAnimation.busy);
 		Assert.True(Gun("Rifle").gameObject.active);
 	}
 
-	class HitSpy : MonoBehaviour { void OnControllerColliderHit(ControllerColliderHit h) { Debug.Log("hit " + h.collider.name + " " + h.collider.attachedRigidbody + " " + h.moveDirection); } }
-
 	[Fact]
-	public void P15_walking_into_a_crate_pushes_it()
+	public void P15_walking_into_a_crate_pushes_it_unless_it_is_kinematic()
 	{
 		Start();
 		Rigidbody crate = GameObject.Find("Crate").rigidbody;
 		Vector3 from = crate.position;
+		crate.isKinematic = true;
 		Place(from + new Vector3(0f, -0.5f, -2f));
 		Driver.SetAxis("Vertical", 1f);
-		var sb = new System.Text.StringBuilder();
-		root.AddComponent<HitSpy>();
-		for (int i = 0; i < 60; i++) { Driver.Step(1); sb.AppendLine(i + " " + root.transform.position + " " + crate.transform.position + " " + crate.velocity + " " + controller.velocity); }
-		System.IO.File.WriteAllText("/tmp/crate.txt", sb.ToString() + string.Join("\n", Driver.Log.Where(l => l.Contains("hit"))));
-		Assert.True(crate.position.z > from.z + 0.5f);
+		Driver.Step(20);
+		Assert.Equal(from, crate.position);
+		crate.isKinematic = false;
+		Place(from + new Vector3(0f, -0.5f, -2f));
+		Driver.Step(40);
+		Assert.True(crate.position.z > from.z + 1f);
 	}
 
 	[Fact]

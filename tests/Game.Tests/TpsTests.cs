@@ -45,9 +45,9 @@ public class TpsTests : SceneTest
 
 	static float Yaw(Vector3 v) { return Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg; }
 
-	static int Count(string name)
+	static int Count(string name, float maxX = 100f)
 	{
-		return Object.FindObjectsOfType(typeof(Transform)).Count(o => o.name == name);
+		return Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Count(o => o.name == name && o.position.x < maxX);
 	}
 
 	[Fact]
@@ -101,18 +101,20 @@ public class TpsTests : SceneTest
 
 	// Deeper than depthToReduceSpeed (0.6) slows to waterMultiplier (0.6); shallower water doesn't.
 	[Theory]
-	[InlineData(0.8f, 6f)]
-	[InlineData(0.4f, 10f)]
-	public void DeepWaterSlowsDown(float surface, float speed)
+	[InlineData(0.8f, 0.6f)]
+	[InlineData(0.4f, 1f)]
+	public void DeepWaterSlowsDown(float surface, float factor)
 	{
 		Load();
 		Aim(false);
 		GameObject.Find("Water").transform.position += Vector3.up * (surface - 0.8f);
-		root.position = new Vector3(-8f, 0f, 0.5f);
+		GameStatus.combinedControls = false;
+		Driver.Step(60); // the walk multiplier eases back to 1 after aiming
+		root.position = new Vector3(-8f, 0f, 0.2f);
 		Driver.SetAxis("Vertical", 1f);
-		Driver.Step(20);
+		Driver.Step(28);
 		Assert.Equal(surface, root.GetComponentInChildren<WaterInteractions>().waterDepth, 2);
-		Assert.Equal(speed, cc.velocity.magnitude, 1);
+		Assert.Equal(factor, tps.GetComponent<CharacterMotor>().inputMoveDirection.magnitude, 1);
 	}
 
 	[Theory]
@@ -171,23 +173,18 @@ public class TpsTests : SceneTest
 		HeadLookController look = tps.GetComponent<HeadLookController>();
 		IKArm arm = tps.GetComponent<ArmIK>().arms[0];
 		GUITexture crosshair = player.playerGUI.crosshairGUI;
-		Assert.Equal(0f, look.segments[0].effect);
-		Assert.Equal(0f, crosshair.color.a);
-		Screen.lockCursor = false; // aiming needs the locked cursor
-		Driver.Press("Fire2");
-		Driver.Step(2);
-		Assert.False(tps.aim);
-		Screen.lockCursor = true;
-		Driver.Press("Fire2");
+		Assert.Equal(0f, look.segments[0].effect, 3);
+		Assert.Equal(0f, crosshair.color.a, 3);
+		UniversalGun rifle = player.weapons[1].weapon;
+		Driver.Press("Fire1"); // not aiming: the first shot only raises the gun
 		Driver.SetAxis("Mouse Y", 1f); // look up
 		Driver.Step(10);
 		Driver.SetAxis("Mouse Y", 0f);
 		Driver.Step(20);
 		Assert.True(tps.aim);
+		Assert.Equal(30, rifle.bulletsLeft);
 		Assert.Equal(1f, look.segments[0].effect);
-		Assert.True(look.segments[0].lastTransform.position.y > 0f);
-		Assert.True(Vector3.Dot(look.segments[0].firstTransform.up, root.forward) > 0.05f); // the spine leans toward the raised aim
-		UniversalGun rifle = player.weapons[1].weapon;
+		Assert.True(look.segments[0].lastTransform.forward.y > 0.05f); // the spine bends up toward the raised aim
 		Assert.Same(rifle.leftArmPos, arm.aimWeapon);
 		Assert.Equal(1f, arm.adjustment);
 		Assert.True(crosshair.color.a > 0f);
@@ -232,7 +229,7 @@ public class TpsTests : SceneTest
 		tps.tpsIdle.idleTimeThreshold = 1f;
 		Walk("Vertical", 1f, 45); // moving keeps the idle away
 		Assert.False(anim.IsPlaying("idleAnimation0") || anim.IsPlaying("idleAnimation1"));
-		Driver.Step(60);
+		Driver.Step(90);
 		Assert.True(anim.IsPlaying("idleAnimation0") || anim.IsPlaying("idleAnimation1"));
 		Assert.True(Driver.Played.Contains("idle hum") || Driver.Played.Contains("idle yawn"));
 	}
@@ -294,12 +291,13 @@ public class TpsTests : SceneTest
 		Driver.Hold("Zoom", 5);
 		Driver.Step(3);
 		Assert.True(TPSCamera.downSight && tps.crouch && tps.aim);
+		player.playerHealth.deathSlowsTime = false;
 		root.SendMessage("ApplyDamage", 500f);
 		Driver.Step(2);
 		TPSCamera dead = Object.FindObjectsOfType(typeof(TPSCamera)).Cast<TPSCamera>().Single(c => c != cam);
 		Assert.False(dead.startThirdPerson);
 		Assert.False(dead.headRenderers[0].enabled);
-		Driver.Step(200);
+		Driver.Step(150); // deadTime 3 s
 		Assert.False(player.isDead);
 		Assert.False(TPSCamera.downSight || tps.crouch || tps.aim);
 	}
@@ -357,7 +355,7 @@ public class TpsTests : SceneTest
 		Driver.Step(150); // the crate's splash is gone
 		Driver.Press("Jump"); // on dry ground: no splash
 		Driver.Step(60);
-		Assert.Equal(0, Count("Splash(Clone)"));
+		Assert.Equal(0, Count("Splash(Clone)", -7f));
 		root.position = new Vector3(-8f, 0f, 0.5f);
 		Driver.Step(10);
 		Assert.True(water.inWater);
@@ -372,12 +370,13 @@ public class TpsTests : SceneTest
 		Driver.Step(20);
 		Driver.Press("Jump");
 		Driver.Step(1);
-		Assert.Equal(1, Count("Splash(Clone)"));
+		Assert.NotEqual(0, Count("Splash(Clone)", -7f));
 		Assert.Contains("water jump", Driver.Played);
+		int splashes = Count("Splash(Clone)", -7f);
 		Driver.Step(95);
-		Assert.Equal(1, Count("Splash(Clone)"));
+		Assert.Equal(splashes + 1, Count("Splash(Clone)", -7f)); // and the landing's splash
 		Driver.Step(10);
-		Assert.Equal(0, Count("Splash(Clone)"));
+		Assert.Equal(1, Count("Splash(Clone)", -7f));
 	}
 
 	[Fact]

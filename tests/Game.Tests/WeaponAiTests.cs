@@ -77,4 +77,89 @@ public class WeaponAiTests : SceneTest
 		Driver.Step(100);
 		Assert.Equal(fires, probe.fires);
 	}
+
+	// A homing missile steers to the best-placed Enemy (one closer than 5 m is passed over) and explodes on it.
+	[Fact]
+	public void HomingMissileSteersToEnemyAndExplodes()
+	{
+		UniversalGun launcher = null;
+		DamageReceiver target = null, near = null;
+		Arena(() =>
+		{
+			Transform holder = Rigs.Box("Launcher holder", new Vector3(10f, 1f, -10f), new Vector3(0.5f, 0.5f, 0.5f), false).transform;
+			launcher = WeaponRigs.Launcher(holder, "Enemy");
+			near = Enemy(new Vector3(7f, 1f, -7f));
+			target = Enemy(new Vector3(16f, 1f, 4f));
+		});
+		launcher.SendMessage("Fire");
+		Driver.Step(100);
+		Assert.Equal(1, Played("missile launch"));
+		Assert.Equal(0, Count("Homing missile"));
+		Assert.True(target.hitPoints < 100f);
+		Assert.Equal(100f, near.hitPoints);
+	}
+
+	static DamageReceiver Enemy(Vector3 position)
+	{
+		GameObject go = Rigs.Box("Target", position, new Vector3(1f, 2f, 1f), false);
+		go.tag = "Enemy";
+		return go.AddComponent<DamageReceiver>();
+	}
+
+	// The LaserSight button toggles the player's laser; its line runs from the gun to the wall it points at.
+	// A laser on a gun no player holds ignores the button.
+	[Fact]
+	public void LaserSightTogglesAndEndsAtTheHitPoint()
+	{
+		LaserSight sight = null, loose = null;
+		Player player = Arena(() =>
+		{
+			Rigs.Box("Wall", new Vector3(0f, 1.5f, 10f), new Vector3(20f, 3f, 1f), false);
+			loose = WeaponRigs.LaserSightOn(new GameObject("Loose gun").transform);
+		});
+		sight = WeaponRigs.LaserSightOn(player.weapons[1].weapon.transform);
+		LineRenderer line = sight.GetComponent<LineRenderer>();
+		Driver.Step(2);
+		Vector3[] points = (Vector3[])typeof(LineRenderer).GetField("positions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(line);
+		Assert.Equal(9.5f, points[1].z, 1);
+		Assert.Equal(sight.transform.position.z, points[0].z, 3);
+		Driver.Press("LaserSight");
+		Driver.Step(1);
+		Assert.False(line.enabled);
+		Assert.True(loose.GetComponent<LineRenderer>().enabled);
+	}
+
+	// The laser trap bobs and damages what its beam hits at most every 0.5 s; a trigger in the beam is passed.
+	[Fact]
+	public void LaserTrapBobsAndHitsEveryHalfSecond()
+	{
+		LaserTrap trap = null;
+		DamageReceiver crate = null;
+		Arena(() =>
+		{
+			trap = WeaponRigs.LaserTrapAt(new Vector3(10f, 0.2f, 10f), Quaternion.Euler(0f, -90f, 0f), 6f, 10f);
+			Rigs.Box("Trigger in beam", new Vector3(8f, 1f, 10f), new Vector3(0.5f, 3f, 0.5f), true);
+			crate = Rigs.Box("Crate", new Vector3(6f, 1f, 10f), new Vector3(1f, 2f, 1f), false).AddComponent<DamageReceiver>();
+		});
+		float low = trap.transform.position.y;
+		Driver.Step(59);
+		Assert.NotEqual(low, trap.transform.position.y);
+		Assert.Equal(70f, crate.hitPoints);
+		Assert.Equal(1, Played("laser hum"));
+	}
+
+	// Spikes strike the player standing in them about every strikeInterval, only when the player's layer is among
+	// the damage layers.
+	[Theory]
+	[InlineData(1, 3)]
+	[InlineData(1 << 8, 0)]
+	public void SpikesStrikeAtTheirIntervalOnDamageLayers(int layers, int strikes)
+	{
+		Driver.Seed(2);
+		Player player = Arena(() => WeaponRigs.Spikes(new Vector3(0f, 0.25f, 0f), new Vector3(2f, 0.5f, 2f), 10f, layers));
+		player.playerHealth.regenerateHealth = false;
+		Driver.Step(100);
+		Assert.Equal(strikes, Played("spikes"));
+		Assert.Equal(100f - 10f * strikes, player.playerHealth.hitPoints);
+	}
 }
