@@ -142,4 +142,21 @@ public class WeaponGunTests : SceneTest
 		Assert.True(probe.empty > 0);
 		Assert.Equal(1, Played("Rifle reload"));
 	}
+
+	// Each shot throws a shell that clinks when it lands hard and is gone after its life; none without a shot.
+	[Fact]
+	public void ShotsThrowShellsThatClinkAndGo()
+	{
+		UniversalGun gun = Shooter(BurstMode.Single, out _, () =>
+			Rigs.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 20f), false));
+		Driver.Step(20);
+		Assert.Equal(0, Count("Shell"));
+		Hold(gun, 1);
+		Assert.Equal(1, Count("Shell"));
+		Driver.Step(50);
+		Assert.Equal(1, Played("shell clink"));
+		Assert.True(GameObject.Find("Shell(Clone)").transform.position.x > 0.05f);
+		Driver.Step(200);
+		Assert.Equal(0, Count("Shell"));
+	}
 }
