@@ -403,7 +403,8 @@ public class FpsTests : SceneTest
 	public void P16_radar_shows_enemies_within_range()
 	{
 		Start();
-		Radar radar = Object.FindObjectOfType(typeof(Radar)) as Radar;
+		GameStatus.fade = false;
+		GameStatus.showRadar = true;
 		GameObject enemy = (GameObject)Object.Instantiate(Rigs.Enemy("Radar enemy"), new Vector3(5f, 0f, 5f), Quaternion.identity);
 		Object.Instantiate(Rigs.Enemy("Far enemy"), new Vector3(0f, 0f, 70f), Quaternion.identity);
 		Driver.Step(60);

@@ -150,13 +150,13 @@ public class WeaponGunTests : SceneTest
 		UniversalGun gun = Shooter(BurstMode.Single, out _, () =>
 			Rigs.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 20f), false));
 		Driver.Step(20);
-		Assert.Equal(0, Count("Shell"));
+		Assert.Equal(0, Count("Shell(Clone)"));
 		Hold(gun, 1);
-		Assert.Equal(1, Count("Shell"));
+		Assert.Equal(1, Count("Shell(Clone)"));
 		Driver.Step(50);
 		Assert.Equal(1, Played("shell clink"));
 		Assert.True(GameObject.Find("Shell(Clone)").transform.position.x > 0.05f);
 		Driver.Step(200);
-		Assert.Equal(0, Count("Shell"));
+		Assert.Equal(0, Count("Shell(Clone)"));
 	}
 }
