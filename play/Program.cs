@@ -1,5 +1,6 @@
 // The start program: the host's part. It registers the game's scenes, loads the one named on the command line
-// (default StartMenu) and runs frames, reading one command per line from standard input.
+// (default StartMenu) and runs frames, reading one command per line from standard input ("sounds" lists and clears
+// what was played since).
 using System;
 using UnityEngine;
 
@@ -25,6 +26,7 @@ public static class Program
 					case "axis": Driver.SetAxis(rest.Substring(0, rest.LastIndexOf(' ')), float.Parse(w[w.Length - 1], System.Globalization.CultureInfo.InvariantCulture)); break;
 					case "click": Driver.Click(rest); Driver.Step(1); break;
 					case "screen": Console.WriteLine(Driver.ScreenDump()); break;
+					case "sounds": Console.WriteLine("played: " + string.Join(", ", Driver.Played)); Driver.Played.Clear(); break;
 					case "quit": return;
 					case "": break;
 					default: Console.WriteLine("unknown command: " + w[0]); break;

@@ -105,6 +105,7 @@ public static partial class Rigs
 		fpsCam.downSightObject = downSight.transform;
 		Arm(player, downSight.transform, new Vector3(0.15f, -0.25f, 0.5f), dropPosition);
 		player.playerHealth.deadReplacement = DeadPlayer();
+		TouchControls(fpsAnim.fpsMovement, fpsCam);
 		return root;
 	}
 
@@ -296,6 +297,27 @@ public static partial class Rigs
 		GameObject go = Obj(name, hud, new Vector3(x, y, 0f));
 		go.AddComponent<HideGuiWhenPaused>();
 		return go.AddComponent<GUIText>();
+	}
+
+	// The on-screen sticks the first-person rig reads beside the keyboard: move (bottom left), jump and fire (bottom
+	// right, double taps), look (a pad right of the middle). At 1024x768 their centres are (128,192), (768,192),
+	// (896,192) and (768,480).
+	static void TouchControls(FPSMovement movement, FPSCamera cam)
+	{
+		Transform hud = new GameObject("Touch HUD").transform;
+		movement.movementJoystick = Stick(hud, "Move stick", 0.125f, 0.25f, new Rect(-40f, -40f, 80f, 80f), JoystickType.Joystick);
+		movement.jumpJoystick = Stick(hud, "Jump button", 0.75f, 0.25f, new Rect(-40f, -40f, 80f, 80f), JoystickType.Button);
+		movement.fireJoystick = Stick(hud, "Fire button", 0.875f, 0.25f, new Rect(-40f, -40f, 80f, 80f), JoystickType.Button);
+		cam.cameraJoystick = Stick(hud, "Look pad", 0.75f, 0.625f, new Rect(-128f, -96f, 256f, 192f), JoystickType.TouchPad);
+	}
+
+	static Joystick Stick(Transform hud, string name, float x, float y, Rect inset, JoystickType type)
+	{
+		GUITexture image = Image(hud, name, x, y, inset, Tex(name));
+		image.transform.localScale = Vector3.zero;
+		Joystick stick = image.gameObject.AddComponent<Joystick>();
+		stick.type = type;
+		return stick;
 	}
 
 	static GUITexture Image(Transform hud, string name, float x, float y, Rect inset, Texture texture)

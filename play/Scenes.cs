@@ -11,6 +11,7 @@ public static class Scenes
 		Driver.RegisterScene("Level02", Level02);
 		Driver.RegisterScene("Score", () => { Rigs.EnsureGame(); new GameObject("Score").AddComponent<Score>(); });
 		Driver.RegisterScene("GameOver", () => { Rigs.EnsureGame(); new GameObject("GameOver").AddComponent<GameOver>(); });
+		Driver.RegisterScene("Intro", () => FlowExtraRigs.IntroLevel(3f));   // an intro-only level before the start menu
 	}
 
 	// Kill the enemies and find the items; the card opens the door to the enemies, and the exit gateway
@@ -19,7 +20,8 @@ public static class Scenes
 	{
 		Rigs.EnsureGame();
 		Room(40f, 80f);
-		Rigs.FpsPlayer(Vector3.zero);
+		FlowExtraRigs.Speech(Rigs.FpsPlayer(Vector3.zero));
+		FlowExtraRigs.Music();
 		Rigs.RespawnPoint(Vector3.zero);
 		Rigs.PickupAt(PickupType.Health, new Vector3(3f, 0.5f, 6f), 25);
 		Rigs.PickupAt(PickupType.Item, new Vector3(-4f, 0.5f, 10f), 1);
@@ -28,6 +30,7 @@ public static class Scenes
 		Rigs.Box("Wall west of door", new Vector3(-10.75f, 1.5f, 30f), new Vector3(18.5f, 3f, 0.3f), false);
 		Rigs.Box("Wall east of door", new Vector3(10.75f, 1.5f, 30f), new Vector3(18.5f, 3f, 0.3f), false);
 		Rigs.KeyDoor(new Vector3(0f, 0f, 30f), KeyType.FirstKey);
+		FlowExtraRigs.SpeechTrigger(new Vector3(0f, 1f, 26f), new Vector3(20f, 2f, 1f), 0);
 		Rigs.TriggerAt(new Vector3(0f, 1f, 34f), new Vector3(40f, 2f, 1f), TriggerType.OnCollide, ActionType.InfoText, "Enemies ahead");
 		// Weapons and hazards off the main path (x beyond 10): a ghost bomb to arm, a laser trap, spikes, a barrel that
 		// flies off, a pit, a crate dropping pistol clips, and a short-ranged sentry behind the door.
@@ -44,7 +47,7 @@ public static class Scenes
 		Rigs.EnemySpawn(new Vector3(0f, 0f, 45f), soldier, 2, 18f);
 		AiRigs.Pool(4, soldier, soldier.GetComponentInChildren<BulletMachineGun>().bullet[0]);
 		AiRigs.Waypoints("Shared", 2f, new Vector3(-8f, 0f, 40f), new Vector3(8f, 0f, 40f), new Vector3(8f, 0f, 52f), new Vector3(-8f, 0f, 52f), new Vector3(0f, 0f, 8f));
-		AiRigs.MassSpawn(new Vector3(0f, 0f, 50f), AiRigs.DogPrefab(), 2, 15f, new Vector3(-6f, 0f, 50f), new Vector3(6f, 0f, 50f));
+		AiRigs.MassSpawn(new Vector3(0f, 0f, 50f), AiRigs.DogPrefab(), 2, 15f, new Vector3(0f, 0f, 50f), new Vector3(0f, 0f, 54f));
 		AiRigs.Friend(new Vector3(-2f, 0f, -2f));
 		AiRigs.Animal("Friendly dog", new Vector3(2f, 0f, -2f), true);
 		GameObject gateway = Rigs.Box("Exit gateway", new Vector3(0f, 1.5f, 60f), new Vector3(40f, 3f, 0.3f), false);

@@ -434,9 +434,6 @@ public class FPSAnimation : MonoBehaviour
 		}
 		if (fpsJumping.doJumping)
 		{
-			// The motor keeps jumping while the button is held or while a joystick or SuperJump
-			// request is still pending.
-			cm.inputJump = Input.GetButton("Jump") || fpsJumping.doJump;
 			if (fpsMovement.jumpJoystick != null && fpsMovement.jumpJoystick.tapCount == 2 && !fpsMovement.jumpJoystick.IsFingerDown())
 			{
 				fpsJumping.canJump = true;
@@ -452,6 +449,9 @@ public class FPSAnimation : MonoBehaviour
 				fpsJumping.doJump = true;
 				fpsJumping.canJump = false;
 			}
+			// The motor jumps while the button is held or while a joystick or SuperJump request is
+			// pending (a joystick's request is set just above and taken below in this frame).
+			cm.inputJump = Input.GetButton("Jump") || fpsJumping.doJump;
 			// The local grounded flag leads the motor's flag: it is cleared when a jump starts or
 			// when the motor reports leaving the ground, and set again only in the landing branch.
 			if (grounded)
