@@ -25,6 +25,8 @@ public static class Program
 					case "hold": Driver.Hold(rest.Substring(0, rest.LastIndexOf(' ')), int.Parse(w[w.Length - 1])); break;
 					case "axis": Driver.SetAxis(rest.Substring(0, rest.LastIndexOf(' ')), float.Parse(w[w.Length - 1], System.Globalization.CultureInfo.InvariantCulture)); break;
 					case "click": Driver.Click(rest); Driver.Step(1); break;
+					case "touch": Driver.TouchDown(int.Parse(w[1]), float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "lift": Driver.TouchUp(int.Parse(w[1])); break;
 					case "screen": Console.WriteLine(Driver.ScreenDump()); break;
 					case "sounds": Console.WriteLine("played: " + string.Join(", ", Driver.Played)); Driver.Played.Clear(); break;
 					case "quit": return;

@@ -39,6 +39,6 @@ public class FPSJumping
 		fallingDamage = true;
 		injuredTimeThreshold = 1;
 		deadTimeThreshold = 2;
-		canJump = true;
+		canJump = false;
 	}
 }
