@@ -68,11 +68,13 @@ public static class Scenes
 	{
 		Rigs.EnsureGame();
 		Room(20f, 20f);
-		Rigs.TpsPlayer(Vector3.zero);
+		GameObject player = Rigs.TpsPlayer(Vector3.zero);
 		Rigs.RespawnPoint(Vector3.zero);
 		Rigs.Water(new Vector3(-6f, 0.8f, 3f), 6f, 6f);
 		Rigs.FloatingCrate(new Vector3(-6f, 3f, 5f));
 		Rigs.Blood(new Vector3(5f, 0.05f, 3f), new Vector3(2f, 0.1f, 2f));
+		Rigs.Slope(new Vector3(7.5f, 0f, 11f), 60f, 2.5f, 3f); // too steep to stand on: slides down
+		PropRigs.Level02(player);
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 10f));
 		Rigs.Level("Level 02 - Exit", false, false, goal, null);
 	}

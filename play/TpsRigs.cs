@@ -240,4 +240,14 @@ public static partial class Rigs
 		starter.footprintsType = FootprintsType.Blood;
 		return starter;
 	}
+
+	// A ramp rising angle degrees toward +x: a slab whose top face starts on the floor at foot and runs length
+	// up the slope, width along z. Steeper than the controller's slope limit (45), the player slides down it.
+	public static GameObject Slope(Vector3 foot, float angle, float length, float width)
+	{
+		Quaternion tilt = Quaternion.Euler(0f, 0f, angle);
+		GameObject go = Box("Slope", foot - tilt * new Vector3(-length * 0.5f, 0.25f, 0f), new Vector3(length, 0.5f, width), false);
+		go.transform.rotation = tilt;
+		return go;
+	}
 }

@@ -280,6 +280,31 @@ public class TpsTests : SceneTest
 		Assert.True(anim.IsPlaying("climb"));
 	}
 
+	// Level02's 60° slope is steeper than the slope limit (45): the motor slides down it and TPSAnimation plays the
+	// slide clip, busy, with the head look off, until the floor. A walkable 30° slope holds the player still.
+	[Fact]
+	public void SteepSlopeSlides()
+	{
+		Load();
+		CharacterMotor cm = tps.GetComponent<CharacterMotor>();
+		Rigs.Slope(new Vector3(1f, 0f, 0f), 30f, 3f, 3f); // walkable: no sliding
+		Walk("Horizontal", 1f, 25);
+		Driver.Step(10);
+		Vector3 held = root.position;
+		Driver.Step(20);
+		Assert.True(held.y > 0.3f && held == root.position);
+		Assert.False(cm.IsSliding() || anim.IsPlaying("slide") || TPSAnimation.busy);
+		Assert.True(tps.GetComponent<HeadLookController>().segments[0].effect > 0f); // aiming
+		root.position = new Vector3(8.4f, 2f, 11f); // on the steep slope
+		Driver.Step(12);
+		Assert.True(cm.IsSliding() && anim.IsPlaying("slide") && TPSAnimation.busy);
+		Assert.True(root.position.x < 8.3f && root.position.y < 1.8f);
+		Assert.Equal(0f, tps.GetComponent<HeadLookController>().segments[0].effect);
+		Driver.Step(20);
+		Assert.True(root.position.y < 0.05f);
+		Assert.False(cm.IsSliding() || anim.IsPlaying("slide") || TPSAnimation.busy);
+	}
+
 	[Fact]
 	public void RespawnResetsAimCrouchLadderAndDownSightAndTheDeadCameraTakesTheView()
 	{
