@@ -6,7 +6,8 @@ public static class PropRigs
 {
 	// Level02's props and HUD extras: a flickering lamp, the exit sign, a spinning health pack, crates that sound (one
 	// beside a bush), a gas barrel whose blast walls stop, ambience, a silent generator, fog, the FPS counter (key 0), a
-	// vignette, the Resume button while paused, the crosshairs, and a friend whose gun aims at its target while unseen.
+	// vignette, the Resume button while paused, the crosshairs, and a friend (patrolling by the south wall till it sees
+	// the player) whose gun aims at its target while unseen.
 	public static void Level02(GameObject player)
 	{
 		Lamp("Lamp", new Vector3(0f, 2.8f, 14f), true);
@@ -28,6 +29,7 @@ public static class PropRigs
 		FixedCrosshair(cam.transform, cam.distanceFrom, mask);
 		MissileCrosshair(cam.transform);
 		FriendlyAI friend = AiRigs.Friend(new Vector3(-3f, 0f, -3f));
+		AiRigs.Waypoints("Shared", 2f, new Vector3(-3f, 0f, -3f), new Vector3(-8f, 0f, -3f));
 		OffscreenAim(friend.transform.Find("Skin"), friend.GetComponentInChildren<BulletMachineGun>().transform);
 	}
 
@@ -156,7 +158,7 @@ public static class PropRigs
 		return when;
 	}
 
-	// A gas barrel that explodes when shot; walls shield from its blast (DetonatorDamageCheckVisibility).
+	// A gas barrel that explodes at the first hit; walls shield from its blast (DetonatorDamageCheckVisibility).
 	public static DamageReceiver GasBarrel(Vector3 position)
 	{
 		GameObject go = Obj("Gas barrel", null, position);
@@ -164,7 +166,7 @@ public static class PropRigs
 		go.AddComponent<CapsuleCollider>();
 		go.AddComponent<Rigidbody>();
 		DamageReceiver receiver = go.AddComponent<DamageReceiver>();
-		receiver.maximumHitPoints = 30f;
+		receiver.maximumHitPoints = 10f;
 		GameObject blast = new GameObject("Gas explosion");
 		blast.AddComponent<DetonatorDamageCheckVisibility>();
 		blast.AddComponent<TimedObjectDestructor>().timeOut = 2f;

@@ -6,19 +6,12 @@ using static EffectsTests;
 
 public class CrosshairTests : SceneTest
 {
-	static GUITexture Crosshair()
-	{
-		return Obj("Crosshair").AddComponent<GUITexture>();
-	}
-
 	[Fact]
 	public void CrosshairRayCastOnHitOrRange()
 	{
 		GUITexture crosshair = null; GameObject wall = null; CrosshairRayCast unset = null;
 		Driver.BuildScene(() => {
-			var cam = MainCamera();
-			crosshair = Crosshair();
-			cam.gameObject.AddComponent<CrosshairRayCast>().crosshair = crosshair;
+			crosshair = PropRigs.GunCrosshair(MainCamera().transform, -1).crosshair;
 			unset = Obj("Gun without crosshair").AddComponent<CrosshairRayCast>();
 			wall = Rigs.Box("Wall", new Vector3(0, 0, 10), new Vector3(10, 10, 1), false);
 		});
@@ -36,10 +29,7 @@ public class CrosshairTests : SceneTest
 		GUITexture crosshair = null; GameObject near = null; CrosshairFixedRayCast unset = null;
 		Driver.BuildScene(() => {
 			var cam = MainCamera();
-			crosshair = Crosshair();
-			CrosshairFixedRayCast fixedCast = cam.gameObject.AddComponent<CrosshairFixedRayCast>();
-			fixedCast.crosshair = crosshair;
-			fixedCast.distanceFrom = cam.transform;
+			crosshair = PropRigs.FixedCrosshair(cam.transform, cam.transform, -1).crosshair;
 			unset = cam.gameObject.AddComponent<CrosshairFixedRayCast>();
 			unset.crosshair = crosshair;
 			Rigs.Box("Far wall", new Vector3(0, 0, 10), new Vector3(10, 10, 1), false);
@@ -58,11 +48,7 @@ public class CrosshairTests : SceneTest
 	public void CrosshairMissileTargetPicksEnemyAhead()
 	{
 		GUITexture crosshair = null;
-		Driver.BuildScene(() => {
-			var cam = MainCamera();
-			crosshair = Crosshair();
-			cam.gameObject.AddComponent<CrosshairMissileTarget>().crosshair = crosshair;
-		});
+		Driver.BuildScene(() => crosshair = PropRigs.MissileCrosshair(MainCamera().transform).crosshair);
 		Driver.Step(1);
 		Assert.Equal(new Vector3(-1000, -1000, -1000), crosshair.transform.position);
 		Obj("Tank ahead", new Vector3(0, 0, 20)).tag = "Enemy";
@@ -82,8 +68,7 @@ public class CrosshairTests : SceneTest
 			enemy.AddComponent<MeshRenderer>();
 			gun = Obj("Gun", new Vector3(0, 1, 10)).transform;
 			gun.parent = enemy.transform;
-			aim = enemy.AddComponent<AimOffscreen>();
-			aim.aimObject = gun;
+			aim = PropRigs.OffscreenAim(enemy.transform, gun);
 		});
 		Driver.Step(1);
 		cam.transform.rotation = Quaternion.Euler(0, 180, 0);

@@ -1,5 +1,5 @@
 // Props, sounds, HUD text and fades, time, fog, outfits, explosions and flying barrels (W17, F15, F14, F13,
-// DidPause, A10, W10, W11), each in a scene built as the start program builds one.
+// DidPause, A10, W10, W11), each in a scene built as the start program builds one (the props by PropRigs, as Level02 has them).
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -20,11 +20,6 @@ public class EffectsTests : SceneTest
 		return go.AddComponent<Camera>();
 	}
 
-	static AudioClip[] Clip(string name)
-	{
-		return new[] { new AudioClip(name, 0.5f) };
-	}
-
 	static Player Level02()
 	{
 		Driver.LoadScene("Level02");
@@ -35,12 +30,9 @@ public class EffectsTests : SceneTest
 	[Fact]
 	public void FadeLightDimsThenSwitchesOff()
 	{
-		Light lamp = null; FadeLight fade = null, bare = null;
+		Light lamp = null; FadeLight bare = null;
 		Driver.BuildScene(() => {
-			lamp = Obj("Muzzle light").AddComponent<Light>();
-			lamp.intensity = 2f;
-			fade = lamp.gameObject.AddComponent<FadeLight>();
-			fade.delay = 0.1f;
+			lamp = PropRigs.Flash(null, 2f);
 			bare = Obj("No light").AddComponent<FadeLight>();
 		});
 		Driver.Step(15);
@@ -48,7 +40,7 @@ public class EffectsTests : SceneTest
 		Assert.True(bare == null);
 		Driver.Step(25);
 		Assert.False(lamp.enabled);
-		fade.enabled = false;
+		lamp.GetComponent<FadeLight>().enabled = false;
 		Assert.Equal(2f, lamp.intensity);
 	}
 
@@ -57,13 +49,12 @@ public class EffectsTests : SceneTest
 	{
 		FlickeringLight flicker = null, silent = null;
 		Driver.BuildScene(() => {
-			foreach (string name in new[] { "Lamp", "Lamp without sounds" })
+			flicker = PropRigs.Lamp("Lamp", Vector3.zero, true);
+			silent = PropRigs.Lamp("Lamp without sounds", Vector3.zero, false);
+			foreach (var light in new[] { flicker, silent })
 			{
-				var light = Obj(name).AddComponent<FlickeringLight>();
-				light.gameObject.AddComponent<AudioSource>();
 				light.@base = 0.5f; light.amplitude = 0.25f;
 				light.flickeringProbability = light.soundProbability = 1f;
-				if (flicker == null) { flicker = light; light.sounds = Clip("buzz"); } else silent = light;
 			}
 		});
 		Driver.Step(1);
@@ -84,9 +75,7 @@ public class EffectsTests : SceneTest
 		ObjectRotator rotator = null;
 		Driver.BuildScene(() => {
 			MainCamera();
-			var go = Obj("Pickup", new Vector3(0, 0, 10));
-			go.AddComponent<MeshRenderer>();
-			rotator = go.AddComponent<ObjectRotator>();
+			rotator = PropRigs.SpinningPickup(PickupType.Health, new Vector3(0, 0, 10), 10);
 		});
 		Driver.Step(10);
 		Assert.Equal(9f, rotator.transform.eulerAngles.y, 2);
@@ -105,9 +94,7 @@ public class EffectsTests : SceneTest
 		Camera cam = null; Transform prop = null;
 		Driver.BuildScene(() => {
 			cam = MainCamera();
-			prop = Obj("Billboard", new Vector3(3, 0, 10)).transform;
-			prop.gameObject.AddComponent<MeshRenderer>();
-			prop.gameObject.AddComponent<PropEffectsLookAt>();
+			prop = PropRigs.Billboard("Exit sign", new Vector3(3, 0, 10)).transform;
 		});
 		Driver.Step(1);
 		Assert.True(Vector3.Angle(prop.forward, -prop.position) < 0.1f);
@@ -120,17 +107,6 @@ public class EffectsTests : SceneTest
 		Assert.Equal(0f, Quaternion.Angle(hidden, prop.rotation), 3);
 	}
 
-	static OnCollisionSound Crate(Vector3 position)
-	{
-		var crate = Obj("Crate", position);
-		crate.AddComponent<BoxCollider>();
-		var sound = crate.AddComponent<OnCollisionSound>();
-		sound.hitSound = Clip("hit");
-		sound.weakHitSound = Clip("weak hit");
-		sound.moveSound = Clip("slide");
-		return sound;
-	}
-
 	// Impacts faster than 2 m/s sound, on a SmallThing with the weak clip; a soft landing is silent.
 	[Theory]
 	[InlineData("Untagged", 1.5f, "hit")]
@@ -140,7 +116,7 @@ public class EffectsTests : SceneTest
 	{
 		Driver.BuildScene(() => {
 			Rigs.Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20), false).tag = floorTag;
-			Crate(new Vector3(0, 0.5f + dropHeight, 0));
+			PropRigs.SoundCrate(new Vector3(0, 0.5f + dropHeight, 0));
 		});
 		Driver.Step(40);
 		Assert.Equal(expected ?? "", string.Join(",", Driver.Played));
@@ -152,7 +128,7 @@ public class EffectsTests : SceneTest
 		OnCollisionSound crate = null;
 		Driver.BuildScene(() => {
 			Rigs.Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 40), false);
-			crate = Crate(new Vector3(0, 0.5f, 0));
+			crate = PropRigs.SoundCrate(new Vector3(0, 0.5f, 0));
 			crate.audio.volume = 0.8f;
 		});
 		Driver.Step(5);
@@ -177,14 +153,9 @@ public class EffectsTests : SceneTest
 	{
 		Driver.BuildScene(() => {
 			Rigs.Box("Bush", new Vector3(0, 0, 2), new Vector3(2, 2, 1), true).tag = triggerTag;
-			var barrel = Obj("Barrel");
-			barrel.AddComponent<BoxCollider>();
-			var sound = barrel.AddComponent<OnTriggerSound>();
-			sound.hitSound = Clip("hit");
-			sound.weakHitSound = Clip("weak hit");
-			sound.moveSound = Clip("slide");
-			barrel.rigidbody.useGravity = false;
-			barrel.rigidbody.velocity = new Vector3(0, 0, speed);
+			var barrel = PropRigs.TriggerSoundCrate("Barrel", Vector3.zero).rigidbody;
+			barrel.useGravity = false;
+			barrel.velocity = new Vector3(0, 0, speed);
 		});
 		Driver.Step(50);
 		Assert.Equal(expected ?? "", string.Join(",", Driver.Played));
@@ -195,14 +166,7 @@ public class EffectsTests : SceneTest
 	{
 		AudioSource source = null;
 		Driver.Seed(3);
-		Driver.BuildScene(() => {
-			var go = Obj("Ambience");
-			go.AddComponent<AudioSource>();
-			var ambience = go.AddComponent<AmbienceRandomSound>();
-			ambience.clips = new[] { new AudioClip("crickets", 1f), null };
-			ambience.fromStartDelay = 0.5f;
-			source = go.audio;
-		});
+		Driver.BuildScene(() => source = PropRigs.Ambience(Vector3.zero, 0.5f, new AudioClip("crickets", 1f), null).audio);
 		Driver.Step(20);
 		Assert.Empty(Driver.Played);
 		Driver.Step(150);
@@ -215,12 +179,7 @@ public class EffectsTests : SceneTest
 	public void ForcedAudioSourceRestartOnShrink()
 	{
 		GameObject corpse = null;
-		Driver.BuildScene(() => {
-			corpse = Obj("Corpse");
-			var source = corpse.AddComponent<AudioSource>();
-			source.volume = 0.7f; source.minDistance = 2f; source.maxDistance = 40f;
-			corpse.AddComponent<ForcedAudioSourceRestart>();
-		});
+		Driver.BuildScene(() => corpse = PropRigs.RestartingSource("Corpse", Vector3.zero).gameObject);
 		var first = corpse.audio;
 		first.maxDistance = 100f;
 		Driver.Step(2);
@@ -258,10 +217,8 @@ public class EffectsTests : SceneTest
 	{
 		GUIText text = null;
 		Driver.BuildScene(() => {
-			var go = Obj("FPS", new Vector3(0.9f, 0.9f, 0));
-			text = go.AddComponent<GUIText>();
+			text = PropRigs.FpsCounter().guiText;
 			text.text = "stale";
-			go.AddComponent<FramesPerSecond>();
 		});
 		Driver.Step(30);
 		Assert.Equal("", text.text);
@@ -276,12 +233,7 @@ public class EffectsTests : SceneTest
 	[Fact]
 	public void OnStartFogKeepsFogThroughDelay()
 	{
-		Driver.BuildScene(() => {
-			RenderSettings.fogDensity = 0.02f;
-			var fog = Obj("Fog event").AddComponent<OnStartFog>();
-			fog.fromStartDelay = 0.5f;
-			fog.fogTime = 1f;
-		});
+		Driver.BuildScene(() => PropRigs.Fog(0.02f, 0.5f, 1f));
 		Driver.Step(20);
 		Assert.True(RenderSettings.fog);
 		Assert.Equal(0.02f, RenderSettings.fogDensity);
@@ -329,18 +281,9 @@ public class EffectsTests : SceneTest
 	{
 		Driver.BuildScene(() => {
 			MainCamera();
-			var other = Obj("Cutscene camera").AddComponent<Camera>();
-			string[] names = { "Inscribed", "Covering", "Other camera" };
-			for (int i = 0; i < 3; i++)
-			{
-				var go = Obj(names[i]);
-				var texture = new Texture2D(64, 32);
-				texture.name = names[i];
-				go.AddComponent<GUITexture>().texture = texture;
-				var full = go.AddComponent<FullscreenGUITexture>();
-				full.inscribed = i == 0;
-				if (i == 2) full.onlySpecificCamera = other;
-			}
+			PropRigs.Overlay("Inscribed", 64, 32, true, null);
+			PropRigs.Overlay("Covering", 64, 32, false, null);
+			PropRigs.Overlay("Other camera", 64, 32, false, Obj("Cutscene camera").AddComponent<Camera>());
 		});
 		Driver.Step(3);
 		string screen = Driver.ScreenDump();
@@ -353,15 +296,7 @@ public class EffectsTests : SceneTest
 	public void EnableWhenPausedFollowsPause()
 	{
 		GameObject menu = null;
-		Driver.BuildScene(() => {
-			Rigs.Game();
-			menu = Obj("Pause menu");
-			var resume = menu.AddComponent<GUIButton>();
-			resume.text = "Resume";
-			resume.showWhenPaused = true;
-			resume.enabled = false;
-			menu.AddComponent<EnableWhenPaused>().target = resume;
-		});
+		Driver.BuildScene(() => menu = PropRigs.ResumeButton(Rigs.Game()).gameObject);
 		Time.timeScale = 0f;
 		menu.SendMessage("DidPause", true);
 		Driver.Step(1);
@@ -474,13 +409,14 @@ public class EffectsTests : SceneTest
 	[Fact]
 	public void DetonatorVisibilityWallShields()
 	{
-		DamageReceiver open = null, covered = null;
+		DamageReceiver open = null, covered = null, gas = null;
 		Driver.BuildScene(() => {
 			open = Target("Open barrel", new Vector3(3, 0, 0), 8);
 			covered = Target("Covered barrel", new Vector3(-3, 0, 0), 8);
 			Rigs.Box("Wall", new Vector3(-1.5f, 0, 0), new Vector3(0.2f, 4, 4), false);
-			Obj("Explosion").AddComponent<DetonatorDamageCheckVisibility>();
+			gas = PropRigs.GasBarrel(Vector3.zero);
 		});
+		gas.ApplyDamage(30f);
 		Driver.Step(1);
 		Assert.Equal(875f, open.hitPoints);
 		Assert.Equal(1000f - 7.5f, covered.hitPoints);
