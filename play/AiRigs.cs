@@ -22,25 +22,25 @@ public static class AiRigs
 		AIWeapons weapons = go.AddComponent<AIWeapons>();
 		weapons.weapons = new GameObject[] { Gun(go.transform, "Machine gun").gameObject };
 		RandomCharacter outfit = go.AddComponent<RandomCharacter>();
-		outfit.faces = new GameObject[] { Obj("Face A", go.transform, Vector3.up * 1.7f), Obj("Face B", go.transform, Vector3.up * 1.7f) };
-		outfit.tops = new GameObject[] { Obj("Jacket", go.transform, Vector3.up * 1.3f), Obj("Vest", go.transform, Vector3.up * 1.3f) };
-		GameObject skin = Obj("Skin", go.transform, Vector3.up);
+		outfit.faces = new GameObject[] { Rigs.Obj("Face A", go.transform, Vector3.up * 1.7f), Rigs.Obj("Face B", go.transform, Vector3.up * 1.7f) };
+		outfit.tops = new GameObject[] { Rigs.Obj("Jacket", go.transform, Vector3.up * 1.3f), Rigs.Obj("Vest", go.transform, Vector3.up * 1.3f) };
+		GameObject skin = Rigs.Obj("Skin", go.transform, Vector3.up);
 		skin.AddComponent<MeshRenderer>();
 		skin.AddComponent<RandomMaterial>().materials = new Material[] { Mat("Camo green"), Mat("Camo sand") };
 		CharacterDamage damage = go.GetComponent<CharacterDamage>();
 		GameObject dead = new GameObject(go.name + " body");
 		AIWeapons dropped = dead.AddComponent<AIWeapons>();
-		dropped.weapons = new GameObject[] { Obj("Dropped gun", dead.transform, new Vector3(0.2f, 1.4f, 0.5f)) };
+		dropped.weapons = new GameObject[] { Rigs.Obj("Dropped gun", dead.transform, new Vector3(0.2f, 1.4f, 0.5f)) };
 		dropped.detachWeapon = true;
 		Driver.MarkPrefab(dead);
 		damage.deadReplacement = dead.transform;
-		return Obj("Eyes", go.transform, Vector3.up * 1.6f).transform;
+		return Rigs.Obj("Eyes", go.transform, Vector3.up * 1.6f).transform;
 	}
 
 	// The AI's machine gun: short clips, so it reloads now and then; it fires Bullet prefabs.
 	public static BulletMachineGun Gun(Transform parent, string name)
 	{
-		GameObject go = Obj(name, parent, new Vector3(0.2f, 1.4f, 0.5f));
+		GameObject go = Rigs.Obj(name, parent, new Vector3(0.2f, 1.4f, 0.5f));
 		go.AddComponent<AudioSource>();
 		BulletMachineGun gun = go.AddComponent<BulletMachineGun>();
 		gun.bullet = new GameObject[] { Bullet(name + " bullet", 5f) };
@@ -50,9 +50,9 @@ public static class AiRigs
 		gun.bulletsLeft = 10;
 		gun.clips = 50;
 		gun.reloadTime = 1.5f;
-		gun.shotNearSound = Sound(name + " shot");
-		gun.shotFarSound = Sound(name + " far shot");
-		gun.reloadSound = Sound(name + " reload");
+		gun.shotNearSound = Rigs.Sound(name + " shot");
+		gun.shotFarSound = Rigs.Sound(name + " far shot");
+		gun.reloadSound = Rigs.Sound(name + " reload");
 		return gun;
 	}
 
@@ -76,7 +76,7 @@ public static class AiRigs
 		FriendlyAI ai = go.AddComponent<FriendlyAI>();
 		ai.lookFrom = eyes;
 		ai.lookFromLayerMask = Physics.DefaultRaycastLayers;
-		ai.conversationSound = new AudioClip[] { Sound("friend: ready"), Sound("friend: clear") };
+		ai.conversationSound = new AudioClip[] { Rigs.Sound("friend: ready"), Rigs.Sound("friend: clear") };
 		return ai;
 	}
 
@@ -92,15 +92,15 @@ public static class AiRigs
 		Animation anim = go.AddComponent<Animation>();
 		AnimalAI ai = go.AddComponent<AnimalAI>();
 		ai.animalNoLocomotion.hasNoLocomotion = true;
-		ai.animalNoLocomotion.standingAnim = Clip(anim, "dog stand", 1f);
-		ai.animalNoLocomotion.walkAnim = Clip(anim, "dog walk", 1f);
-		ai.animalNoLocomotion.runAnim = Clip(anim, "dog run", 0.5f);
-		ai.animalJumping.jumpAnim = new AnimationClip[] { Clip(anim, "dog jump", 1f) };
-		ai.barkSound = new AudioClip[] { Sound("bark") };
-		ai.lookFrom = Obj("Eyes", go.transform, new Vector3(0f, 0.7f, 0.3f)).transform;
+		ai.animalNoLocomotion.standingAnim = Rigs.AddClip(anim, "dog stand", 1f);
+		ai.animalNoLocomotion.walkAnim = Rigs.AddClip(anim, "dog walk", 1f);
+		ai.animalNoLocomotion.runAnim = Rigs.AddClip(anim, "dog run", 0.5f);
+		ai.animalJumping.jumpAnim = new AnimationClip[] { Rigs.AddClip(anim, "dog jump", 1f) };
+		ai.barkSound = new AudioClip[] { Rigs.Sound("bark") };
+		ai.lookFrom = Rigs.Obj("Eyes", go.transform, new Vector3(0f, 0.7f, 0.3f)).transform;
 		ai.lookFrom.gameObject.tag = friendly ? "Friend" : "Enemy";
 		ai.lookFromLayerMask = Physics.DefaultRaycastLayers;
-		GameObject mouth = Obj("Mouth", go.transform, new Vector3(0f, 0.5f, 0.8f));
+		GameObject mouth = Rigs.Obj("Mouth", go.transform, new Vector3(0f, 0.5f, 0.8f));
 		mouth.layer = IgnoreRaycast;
 		SphereCollider reach = mouth.AddComponent<SphereCollider>();
 		reach.isTrigger = true;
@@ -125,7 +125,7 @@ public static class AiRigs
 		AutoWayPoint[] res = new AutoWayPoint[points.Length];
 		for (int i = 0; i < points.Length; i++)
 		{
-			res[i] = Obj("Waypoint " + group + " " + i, null, points[i]).AddComponent<AutoWayPoint>();
+			res[i] = Rigs.Obj("Waypoint " + group + " " + i, null, points[i]).AddComponent<AutoWayPoint>();
 			res[i].groupName = group;
 			res[i].pauseTime = pauseTime;
 		}
@@ -135,16 +135,16 @@ public static class AiRigs
 	// One enemy at a time at a random point of the given ones, up to count, while the player is within spawnRange.
 	public static EnemyMassRespawn MassSpawn(Vector3 position, GameObject enemyPrefab, int count, float spawnRange, params Vector3[] points)
 	{
-		GameObject go = Obj("Enemy mass spawn", null, position);
+		GameObject go = Rigs.Obj("Enemy mass spawn", null, position);
 		EnemyMassRespawn spawn = go.AddComponent<EnemyMassRespawn>();
 		spawn.enemyPrefab = enemyPrefab;
 		spawn.numberOfEnemies = count;
 		spawn.startRateEnemies = count;
 		spawn.spawnRange = spawnRange;
-		spawn.respawnSound = Sound("enemy spawn");
+		spawn.respawnSound = Rigs.Sound("enemy spawn");
 		spawn.respawnPoint = new GameObject[points.Length];
 		for (int i = 0; i < points.Length; i++)
-			spawn.respawnPoint[i] = Obj("Respawn point " + i, go.transform, points[i] - position);
+			spawn.respawnPoint[i] = Rigs.Obj("Respawn point " + i, go.transform, points[i] - position);
 		return spawn;
 	}
 
@@ -165,7 +165,7 @@ public static class AiRigs
 	// Root of an AI character: tag, controller, voice and CharacterDamage (counted as an enemy or not).
 	static GameObject Character(string name, string tag, Vector3 position, float hitPoints, bool enemy)
 	{
-		GameObject go = Obj(name, null, position);
+		GameObject go = Rigs.Obj(name, null, position);
 		go.tag = tag;
 		CharacterController controller = go.AddComponent<CharacterController>();
 		controller.height = 2f;
@@ -176,31 +176,10 @@ public static class AiRigs
 		damage.isEnemy = enemy;
 		damage.maximumHitPoints = hitPoints;
 		damage.hitPoints = hitPoints;
-		damage.painLittle = Sound(name + " pain little");
-		damage.painBig = Sound(name + " pain big");
-		damage.dieSound = new AudioClip[] { Sound(name + " die") };
+		damage.painLittle = Rigs.Sound(name + " pain little");
+		damage.painBig = Rigs.Sound(name + " pain big");
+		damage.dieSound = new AudioClip[] { Rigs.Sound(name + " die") };
 		return go;
-	}
-
-	static GameObject Obj(string name, Transform parent, Vector3 localPosition)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent;
-		go.transform.localPosition = localPosition;
-		return go;
-	}
-
-	static AnimationClip Clip(Animation anim, string name, float length)
-	{
-		AnimationClip clip = new AnimationClip(name, length);
-		anim.AddClip(clip, name);
-		return clip;
-	}
-
-	static AudioClip Sound(string name)
-	{
-		return new AudioClip(name, 0.5f);
 	}
 
 	static Material Mat(string name)

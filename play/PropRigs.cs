@@ -36,18 +36,18 @@ public static class PropRigs
 	// A lamp that flickers now and then, buzzing (or not) during a flicker.
 	public static FlickeringLight Lamp(string name, Vector3 position, bool buzzing)
 	{
-		GameObject go = Obj(name, null, position);
+		GameObject go = Rigs.Obj(name, null, position);
 		go.AddComponent<Light>();
 		go.AddComponent<AudioSource>().playOnAwake = false;
 		FlickeringLight flicker = go.AddComponent<FlickeringLight>();
-		flicker.sounds = buzzing ? new AudioClip[] { Sound("buzz") } : new AudioClip[0];
+		flicker.sounds = buzzing ? new AudioClip[] { Rigs.Sound("buzz") } : new AudioClip[0];
 		return flicker;
 	}
 
 	// An explosion's flash: a light that fades out after a moment.
 	public static Light Flash(Transform parent, float intensity)
 	{
-		Light light = Obj("Flash", parent, Vector3.zero).AddComponent<Light>();
+		Light light = Rigs.Obj("Flash", parent, Vector3.zero).AddComponent<Light>();
 		light.intensity = intensity;
 		light.gameObject.AddComponent<FadeLight>().delay = 0.1f;
 		return light;
@@ -64,7 +64,7 @@ public static class PropRigs
 	// A sign that turns to the camera while it is seen.
 	public static PropEffectsLookAt Billboard(string name, Vector3 position)
 	{
-		GameObject go = Obj(name, null, position);
+		GameObject go = Rigs.Obj(name, null, position);
 		go.AddComponent<MeshRenderer>();
 		return go.AddComponent<PropEffectsLookAt>();
 	}
@@ -72,7 +72,7 @@ public static class PropRigs
 	// A loose crate that thumps when it lands and scrapes while it slides.
 	public static OnCollisionSound SoundCrate(Vector3 position)
 	{
-		GameObject go = Obj("Crate", null, position);
+		GameObject go = Rigs.Obj("Crate", null, position);
 		go.AddComponent<BoxCollider>();
 		OnCollisionSound sound = go.AddComponent<OnCollisionSound>();
 		sound.hitSound = Clips("hit");
@@ -84,7 +84,7 @@ public static class PropRigs
 	// A loose body that sounds when it passes through triggers (bushes) at speed.
 	public static OnTriggerSound TriggerSoundCrate(string name, Vector3 position)
 	{
-		GameObject go = Obj(name, null, position);
+		GameObject go = Rigs.Obj(name, null, position);
 		go.AddComponent<BoxCollider>();
 		OnTriggerSound sound = go.AddComponent<OnTriggerSound>();
 		sound.hitSound = Clips("hit");
@@ -96,7 +96,7 @@ public static class PropRigs
 	// Background sounds played one after another from fromStartDelay on (a null clip is a pause).
 	public static AmbienceRandomSound Ambience(Vector3 position, float fromStartDelay, params AudioClip[] clips)
 	{
-		GameObject go = Obj("Ambience", null, position);
+		GameObject go = Rigs.Obj("Ambience", null, position);
 		go.AddComponent<AudioSource>();
 		AmbienceRandomSound ambience = go.AddComponent<AmbienceRandomSound>();
 		ambience.clips = clips;
@@ -107,7 +107,7 @@ public static class PropRigs
 	// A silent sound source whose attenuation is restored (a new source) when its range shrinks.
 	public static ForcedAudioSourceRestart RestartingSource(string name, Vector3 position)
 	{
-		GameObject go = Obj(name, null, position);
+		GameObject go = Rigs.Obj(name, null, position);
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.volume = 0.7f;
 		source.minDistance = 2f;
@@ -119,7 +119,7 @@ public static class PropRigs
 	public static OnStartFog Fog(float density, float fromStartDelay, float fogTime)
 	{
 		RenderSettings.fogDensity = density;
-		OnStartFog fog = Obj("Fog event", null, Vector3.zero).AddComponent<OnStartFog>();
+		OnStartFog fog = Rigs.Obj("Fog event", null, Vector3.zero).AddComponent<OnStartFog>();
 		fog.fromStartDelay = fromStartDelay;
 		fog.fogTime = fogTime;
 		return fog;
@@ -128,7 +128,7 @@ public static class PropRigs
 	// The frame counter in the top right corner, toggled with the 0 key.
 	public static FramesPerSecond FpsCounter()
 	{
-		GameObject go = Obj("FPS counter", null, new Vector3(0.9f, 0.9f, 0f));
+		GameObject go = Rigs.Obj("FPS counter", null, new Vector3(0.9f, 0.9f, 0f));
 		go.AddComponent<HideGuiWhenPaused>();
 		go.AddComponent<GUIText>();
 		return go.AddComponent<FramesPerSecond>();
@@ -146,7 +146,7 @@ public static class PropRigs
 	// The Resume button, enabled only while the game is paused; it sends InGameMenu to the GameStatus.
 	public static EnableWhenPaused ResumeButton(GameStatus game)
 	{
-		GUIButton resume = Obj("Resume button", null, Vector3.zero).AddComponent<GUIButton>();
+		GUIButton resume = Rigs.Obj("Resume button", null, Vector3.zero).AddComponent<GUIButton>();
 		resume.text = "Resume";
 		resume.y = 0.85f;
 		resume.buttonWidth = 128f;
@@ -161,7 +161,7 @@ public static class PropRigs
 	// A gas barrel that explodes at the first hit; walls shield from its blast (DetonatorDamageCheckVisibility).
 	public static DamageReceiver GasBarrel(Vector3 position)
 	{
-		GameObject go = Obj("Gas barrel", null, position);
+		GameObject go = Rigs.Obj("Gas barrel", null, position);
 		go.tag = "Metal";
 		go.AddComponent<CapsuleCollider>();
 		go.AddComponent<Rigidbody>();
@@ -214,7 +214,7 @@ public static class PropRigs
 	// A HUD image at the screen centre, hidden with the rest of the HUD.
 	static GUITexture Image(string name, int width, int height)
 	{
-		GameObject go = Obj(name, null, new Vector3(0.5f, 0.5f, 0f));
+		GameObject go = Rigs.Obj(name, null, new Vector3(0.5f, 0.5f, 0f));
 		go.AddComponent<HideGuiWhenPaused>();
 		GUITexture image = go.AddComponent<GUITexture>();
 		Texture2D texture = new Texture2D(width, height);
@@ -224,22 +224,8 @@ public static class PropRigs
 		return image;
 	}
 
-	static GameObject Obj(string name, Transform parent, Vector3 localPosition)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent;
-		go.transform.localPosition = localPosition;
-		return go;
-	}
-
-	static AudioClip Sound(string name)
-	{
-		return new AudioClip(name, 0.5f);
-	}
-
 	static AudioClip[] Clips(string name)
 	{
-		return new AudioClip[] { Sound(name) };
+		return new AudioClip[] { Rigs.Sound(name) };
 	}
 }

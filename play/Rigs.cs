@@ -476,7 +476,7 @@ public static partial class Rigs
 		return go;
 	}
 
-	static GameObject Obj(string name, Transform parent, Vector3 localPosition)
+	internal static GameObject Obj(string name, Transform parent, Vector3 localPosition)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
@@ -485,7 +485,7 @@ public static partial class Rigs
 		return go;
 	}
 
-	static AudioSource Audio(GameObject go, AudioClip clip)
+	internal static AudioSource Audio(GameObject go, AudioClip clip)
 	{
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.playOnAwake = false;
@@ -493,19 +493,19 @@ public static partial class Rigs
 		return source;
 	}
 
-	static AnimationClip AddClip(Animation anim, string name, float length)
+	internal static AnimationClip AddClip(Animation anim, string name, float length)
 	{
 		AnimationClip clip = new AnimationClip(name, length);
 		anim.AddClip(clip, name);
 		return clip;
 	}
 
-	static AudioClip Sound(string name)
+	internal static AudioClip Sound(string name)
 	{
 		return new AudioClip(name, 0.5f);
 	}
 
-	static Texture2D Tex(string name)
+	internal static Texture2D Tex(string name)
 	{
 		Texture2D texture = new Texture2D(64, 64);
 		texture.name = name;

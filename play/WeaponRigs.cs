@@ -39,7 +39,7 @@ public static class WeaponRigs
 	// An AI machine gun (Auto) under parent, firing the given prefabs along its forward.
 	public static BulletMachineGun MachineGun(Transform parent, GameObject bullet, int bulletsPerClip, int clips, float reloadTime)
 	{
-		GameObject go = Obj("Machine gun", parent, Vector3.zero);
+		GameObject go = Rigs.Obj("Machine gun", parent, Vector3.zero);
 		go.AddComponent<AudioSource>();
 		BulletMachineGun gun = go.AddComponent<BulletMachineGun>();
 		gun.bullet = new GameObject[] { bullet };
@@ -48,10 +48,10 @@ public static class WeaponRigs
 		gun.bulletsLeft = bulletsPerClip;
 		gun.clips = clips;
 		gun.reloadTime = reloadTime;
-		gun.shotNearSound = Sound("machine gun shot");
-		gun.shotFarSound = Sound("machine gun shot (far)");
-		gun.emptySound = Sound("machine gun empty");
-		gun.reloadSound = Sound("machine gun reload");
+		gun.shotNearSound = Rigs.Sound("machine gun shot");
+		gun.shotFarSound = Rigs.Sound("machine gun shot (far)");
+		gun.emptySound = Rigs.Sound("machine gun empty");
+		gun.reloadSound = Rigs.Sound("machine gun reload");
 		gun.switchModes = false;
 		return gun;
 	}
@@ -60,7 +60,7 @@ public static class WeaponRigs
 	// the base takes damage and explodes.
 	public static SentryGun Sentry(Vector3 position, GameObject bullet, float range, int bulletsPerClip, int clips)
 	{
-		GameObject go = Obj("Sentry gun", null, position);
+		GameObject go = Rigs.Obj("Sentry gun", null, position);
 		go.tag = "Metal";
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = new Vector3(0f, 0.5f, 0f);
@@ -72,8 +72,8 @@ public static class WeaponRigs
 		sentry.attackRange = range;
 		sentry.targetOffset = new Vector3(0f, 1f, 0f);
 		sentry.rotationSpeed = 4f;
-		sentry.detectionSound = Sound("sentry detection");
-		GameObject turret = Obj("Turret", go.transform, new Vector3(0f, 1.5f, 0f));
+		sentry.detectionSound = Rigs.Sound("sentry detection");
+		GameObject turret = Rigs.Obj("Turret", go.transform, new Vector3(0f, 1.5f, 0f));
 		sentry.rotationObject = turret.transform;
 		sentry.lookFrom = turret.transform;
 		MachineGun(turret.transform, bullet, bulletsPerClip, clips, 2f);
@@ -97,17 +97,17 @@ public static class WeaponRigs
 	// An ActivateBomb starts as a ghost armed with Action; a DeactivateBomb is live (timed, or a tripwire).
 	public static Bomb BombAt(Vector3 position, BombType type, bool timed, float timeToDetonate)
 	{
-		GameObject go = Obj("Bomb", null, position);
+		GameObject go = Rigs.Obj("Bomb", null, position);
 		go.layer = IgnoreRaycast;
 		SphereCollider reach = go.AddComponent<SphereCollider>();
 		reach.isTrigger = true;
 		reach.radius = 1f;
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.playOnAwake = false;
-		GameObject mesh = Obj("Bomb mesh", go.transform, Vector3.zero);
+		GameObject mesh = Rigs.Obj("Bomb mesh", go.transform, Vector3.zero);
 		mesh.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 		mesh.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { new Material() };
-		Obj("Tripwire", go.transform, Vector3.zero).AddComponent<LineRenderer>();
+		Rigs.Obj("Tripwire", go.transform, Vector3.zero).AddComponent<LineRenderer>();
 		Bomb bomb = go.AddComponent<Bomb>();
 		bomb.bombType = type;
 		bomb.ghostMaterial = new Material[] { new Material() };
@@ -117,8 +117,8 @@ public static class WeaponRigs
 		bomb.detonatorLayerMask = 1;
 		bomb.activateTime = 1f;
 		bomb.deactivateTime = 2f;
-		bomb.activatedSound = Sound("bomb activated");
-		bomb.counterSound = Sound("bomb counter");
+		bomb.activatedSound = Rigs.Sound("bomb activated");
+		bomb.counterSound = Rigs.Sound("bomb counter");
 		DamageReceiver receiver = go.GetComponent<DamageReceiver>();
 		receiver.maximumHitPoints = 20f;
 		receiver.detonationDelay = 0.5f;
@@ -144,7 +144,7 @@ public static class WeaponRigs
 	// A missile launcher (a UniversalGun firing homing missiles) under parent.
 	public static UniversalGun Launcher(Transform parent, string enemyTag)
 	{
-		GameObject go = Obj("Missile launcher", parent, Vector3.zero);
+		GameObject go = Rigs.Obj("Missile launcher", parent, Vector3.zero);
 		go.AddComponent<AudioSource>();
 		UniversalGun gun = go.AddComponent<UniversalGun>();
 		gun.bullet = new Rigidbody[] { Missile(enemyTag) };
@@ -156,15 +156,15 @@ public static class WeaponRigs
 		gun.bulletsLeft = 1;
 		gun.clips = 3;
 		gun.baseInaccuracy = 0f;
-		gun.shotNearSound = Sound("missile launch");
-		gun.shotFarSound = Sound("missile launch (far)");
+		gun.shotNearSound = Rigs.Sound("missile launch");
+		gun.shotFarSound = Rigs.Sound("missile launch (far)");
 		return gun;
 	}
 
 	// A laser sight on a gun: a line from the gun to what it points at, toggled with the LaserSight button.
 	public static LaserSight LaserSightOn(Transform gun)
 	{
-		GameObject go = Obj("Laser sight", gun, Vector3.zero);
+		GameObject go = Rigs.Obj("Laser sight", gun, Vector3.zero);
 		LaserSight sight = go.AddComponent<LaserSight>();
 		sight.raycastMask = Physics.DefaultRaycastLayers;
 		return sight;
@@ -173,7 +173,7 @@ public static class WeaponRigs
 	// A laser trap bobbing up and down, its beam along its forward for width metres.
 	public static LaserTrap LaserTrapAt(Vector3 position, Quaternion rotation, float width, float damage)
 	{
-		GameObject go = Obj("Laser trap", null, position);
+		GameObject go = Rigs.Obj("Laser trap", null, position);
 		go.transform.rotation = rotation;
 		go.AddComponent<AudioSource>();
 		LaserTrap trap = go.AddComponent<LaserTrap>();
@@ -182,7 +182,7 @@ public static class WeaponRigs
 		trap.damage = damage;
 		trap.damageLayerMask = Physics.DefaultRaycastLayers;
 		trap.hitEffect = Effect("Laser spark", 0.5f);
-		trap.workingSound = Sound("laser hum");
+		trap.workingSound = Rigs.Sound("laser hum");
 		return trap;
 	}
 
@@ -196,14 +196,14 @@ public static class WeaponRigs
 		strike.continuous = true;
 		strike.damage = damage;
 		strike.damageLayers = damageLayers;
-		strike.sounds = new AudioClip[] { Sound("spikes") };
+		strike.sounds = new AudioClip[] { Rigs.Sound("spikes") };
 		return strike;
 	}
 
 	// A barrel: a rigidbody that explodes when shot (DamageReceiver) and flies off after fromStartDelay (FlyingBarrels).
 	public static GameObject Barrel(Vector3 position, float fromStartDelay)
 	{
-		GameObject go = Obj("Barrel", null, position);
+		GameObject go = Rigs.Obj("Barrel", null, position);
 		go.tag = "Metal";
 		go.AddComponent<CapsuleCollider>();
 		go.AddComponent<Rigidbody>();
@@ -223,7 +223,7 @@ public static class WeaponRigs
 		go.AddComponent<BoxCollider>().size = new Vector3(0.02f, 0.02f, 0.05f);
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.playOnAwake = false;
-		source.clip = Sound("shell clink");
+		source.clip = Rigs.Sound("shell clink");
 		go.AddComponent<EmptyHull>().life = 5f;
 		Driver.MarkPrefab(go);
 		return body;
@@ -243,7 +243,7 @@ public static class WeaponRigs
 		pickup.amountMin = amount;
 		pickup.amountMax = amount;
 		pickup.deleteAfterUse = true;
-		pickup.sound = Sound(type + " pickup");
+		pickup.sound = Rigs.Sound(type + " pickup");
 		Driver.MarkPrefab(loot);
 		GameObject crate = Rigs.Box("Loot crate", position + new Vector3(0f, 0.5f, 0f), Vector3.one, false);
 		Droppable drop = crate.AddComponent<Droppable>();
@@ -261,16 +261,16 @@ public static class WeaponRigs
 	// A target dummy: a character (controller, CharacterDamage as an enemy, no regeneration) leaving a bleeding body.
 	public static GameObject Dummy(string name, Vector3 position)
 	{
-		GameObject go = Obj(name, null, position);
+		GameObject go = Rigs.Obj(name, null, position);
 		go.tag = "Enemy";
 		CharacterController controller = go.AddComponent<CharacterController>();
 		controller.center = new Vector3(0f, 1f, 0f);
 		go.AddComponent<AudioSource>();
 		CharacterDamage damage = go.AddComponent<CharacterDamage>();
 		damage.regenerateHealth = false;
-		damage.painLittle = Sound("dummy pain little");
-		damage.painBig = Sound("dummy pain big");
-		damage.dieSound = new AudioClip[] { Sound("dummy die") };
+		damage.painLittle = Rigs.Sound("dummy pain little");
+		damage.painBig = Rigs.Sound("dummy pain big");
+		damage.dieSound = new AudioClip[] { Rigs.Sound("dummy die") };
 		damage.deadReplacement = DeadBody("Dead " + name).transform;
 		return go;
 	}
@@ -297,7 +297,7 @@ public static class WeaponRigs
 	static GameObject Splat()
 	{
 		GameObject go = new GameObject("Blood splat");
-		Projector projector = Obj("Projector", go.transform, Vector3.zero).AddComponent<Projector>();
+		Projector projector = Rigs.Obj("Projector", go.transform, Vector3.zero).AddComponent<Projector>();
 		projector.orthographicSize = 0.1f;
 		TimedObjectDestructor timer = go.AddComponent<TimedObjectDestructor>();
 		timer.timeOut = 5f;
@@ -317,20 +317,6 @@ public static class WeaponRigs
 
 	static AudioClip[] Hit(string tag)
 	{
-		return new AudioClip[] { Sound("hit " + tag) };
-	}
-
-	static GameObject Obj(string name, Transform parent, Vector3 localPosition)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent;
-		go.transform.localPosition = localPosition;
-		return go;
-	}
-
-	static AudioClip Sound(string name)
-	{
-		return new AudioClip(name, 0.5f);
+		return new AudioClip[] { Rigs.Sound("hit " + tag) };
 	}
 }
