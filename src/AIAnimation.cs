@@ -13,7 +13,6 @@ using UnityEngine;
 
 [Serializable]
 [RequireComponent(typeof(CharacterMotor))]
-[AddComponentMenu("Shooter Engine/Enemy/AI Animation")]
 public class AIAnimation : MonoBehaviour
 {
 	public AIMovement aiMovement = new AIMovement();

@@ -22,7 +22,6 @@ public class IKArm
 }
 
 [System.Serializable]
-[AddComponentMenu("Shooter Engine/Misc/Arm IK")]
 public class ArmIK : MonoBehaviour
 {
 	public IKArm[] arms = new IKArm[1];

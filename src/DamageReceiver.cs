@@ -8,7 +8,6 @@
 using System;
 
 [Serializable]
-[UnityEngine.AddComponentMenu("Shooter Engine/Enemy/Damage Receiver")]
 public class DamageReceiver : UnityEngine.MonoBehaviour
 {
 	public float maximumHitPoints = 100f;

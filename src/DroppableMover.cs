@@ -8,7 +8,6 @@ using UnityEngine;
 using System.Collections;
 
 [System.Serializable]
-[AddComponentMenu("Shooter Engine/Level/Droppable Mover")]
 public class DroppableMover : MonoBehaviour
 {
 	[HideInInspector]

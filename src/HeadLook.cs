@@ -7,7 +7,6 @@
 using UnityEngine;
 
 [System.Serializable]
-[AddComponentMenu("Shooter Engine/Player/Head Look")]
 public class HeadLook : MonoBehaviour
 {
 	public Transform head;

@@ -11,7 +11,6 @@
 using UnityEngine;
 
 [System.Serializable]
-[AddComponentMenu("Shooter Engine/Misc/Head Look Controller")]
 public class HeadLookController : MonoBehaviour
 {
 	public BendingSegment[] segments;

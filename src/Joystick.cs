@@ -10,7 +10,6 @@ using UnityEngine;
 
 [System.Serializable]
 [RequireComponent(typeof(GUITexture))]
-[AddComponentMenu("Shooter Engine/Mobile/Joystick")]
 public class Joystick : MonoBehaviour
 {
 	public JoystickType type = JoystickType.Joystick;

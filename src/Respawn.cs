@@ -8,7 +8,6 @@ using UnityEngine;
 using System.Collections;
 
 [System.Serializable]
-[AddComponentMenu("Shooter Engine/Level/Respawn")]
 public class Respawn : MonoBehaviour
 {
 	public static Respawn currentRespawn;

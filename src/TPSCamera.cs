@@ -11,7 +11,6 @@ using UnityEngine;
 //THIS SCRIPT SHOULD ONLY BE USED ON THIRD PERSON PLAYER (AND ITS DEAD REPLACEMENT)
 //Attach this script to the camera in the character's children
 [System.Serializable] // This allows the class to be saved when the scene is saved
-[AddComponentMenu("Shooter Engine/Camera/TPS Camera")]
 public class TPSCamera : MonoBehaviour
 {
 	public bool useKeyboard = true;
