@@ -10,7 +10,6 @@ using UnityEngine;
 
 [Serializable]
 [RequireComponent(typeof(CharacterController))]
-[AddComponentMenu("Shooter Engine/Player/Character Motor")]
 public class CharacterMotor : MonoBehaviour
 {
 	public CharacterMotorMovement movement = new CharacterMotorMovement();
@@ -119,7 +118,6 @@ public class CharacterMotor : MonoBehaviour
 		Vector3 horizontal = Vector3.MoveTowards(new Vector3(velocity.x, 0f, velocity.z), desired, acceleration * dt);
 
 		float verticalSpeed = grounded ? 0f : velocity.y;
-		bool jumped = false;
 		if (jumpPressed && grounded && jumping.enabled)
 		{
 			// The height is read now, so a later change of baseHeight does not alter this jump.
@@ -130,29 +128,12 @@ public class CharacterMotor : MonoBehaviour
 			horizontal += new Vector3(jumpVelocity.x, 0f, jumpVelocity.z);
 			verticalSpeed = jumpVelocity.y;
 			grounded = false;
-			jumped = true;
 		}
 
 		// Moving with the mean of the old and new vertical speed makes a jump peak at its height.
 		float newVerticalSpeed = grounded ? 0f : Mathf.Max(verticalSpeed - movement.gravity * dt, -movement.maxFallSpeed);
 		Vector3 move = horizontal * dt + Vector3.up * ((verticalSpeed + newVerticalSpeed) * 0.5f * dt);
 		Vector3 start = tr.position;
-		if (grounded && !jumped && horizontal.x == 0f && horizontal.z == 0f)
-		{
-			// Standing: only feel for the ground, and settle onto flat ground a little below. Any
-			// other shift (a push along a slope's normal) is undone, so a character that stands
-			// still keeps its place and a velocity of exactly zero.
-			grounded = (MoveController(Vector3.down * controller.stepOffset) & CollisionFlags.Below) != 0;
-			Vector3 shift = tr.position - start;
-			bool settled = grounded && shift.y < -0.01f && groundNormal.y > 0.999f;
-			if (!settled && shift != Vector3.zero)
-			{
-				tr.position = start;
-				controller.Move(Vector3.zero);
-			}
-			movement.velocity = Vector3.zero;
-			return;
-		}
 
 		// On the ground the move also reaches down, to keep to slopes and steps down.
 		float stick = 0f;

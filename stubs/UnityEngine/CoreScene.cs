@@ -77,6 +77,7 @@ namespace UnityEngine
         internal static void LoadNow(string name, Action build)
         {
             ClearForLoad();
+            RenderSettings.InternalReset(); // the render settings belong to the scene
             Application.loadedLevelName = name;
             Time.timeSinceLevelLoad = 0f;
             Build(build);

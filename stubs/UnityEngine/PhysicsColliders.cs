@@ -162,7 +162,8 @@ namespace UnityEngine
         bool Walkable(Solid o, Vector3 n) { return n.y >= cosLimit || (n.y > 0.01f && o.b.center.y + o.b.extents.y - feetY <= stepOffset); }
 
         // Collide-and-slide in small sub-steps, pushing the capsule out of what it enters; walkable contacts first,
-        // too steep ones push sideways only. A drop stops on the first thing below; landing on a steep one reports Above.
+        // too steep ones push sideways only, and on a move without a sideways part walkable ones push straight up.
+        // A drop stops on the first thing below; landing on a steep one reports Above.
         CollisionFlags Slide(ref Vector3 pos, Vector3 motion, List<Solid> obst, List<ControllerColliderHit> hits, bool drop)
         {
             CollisionFlags f = CollisionFlags.None;
@@ -198,6 +199,11 @@ namespace UnityEngine
                     {
                         push = new Vector3(hn.x, 0f, hn.z).normalized;
                         dist = hd / Geo.Dot(hn, push);
+                    }
+                    else if (hn.y > 0.01f && motion.x == 0f && motion.z == 0f)
+                    {
+                        push = Vector3.up;
+                        dist = hd / hn.y;
                     }
                     pos += push * dist;
                     float into = Geo.Dot(step, push);
