@@ -28,6 +28,8 @@ public static class Program
 					case "touch": Driver.TouchDown(int.Parse(w[1]), float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture)); break;
 					case "lift": Driver.TouchUp(int.Parse(w[1])); break;
 					case "screen": Console.WriteLine(Driver.ScreenDump()); break;
+					case "look": Console.Write(Driver.Look(rest)); break;
+					case "menu": Console.WriteLine(Driver.Menu(rest) + " called: " + rest); break;
 					case "sounds": Console.WriteLine("played: " + string.Join(", ", Driver.Played)); Driver.Played.Clear(); break;
 					case "quit": return;
 					case "": break;

@@ -25,8 +25,9 @@ public static class PropRigs
 		ResumeButton(Rigs.EnsureGame());
 		int mask = Physics.DefaultRaycastLayers & ~(1 << Rigs.PlayerLayer);
 		CameraAimTargets cam = player.GetComponentInChildren<CameraAimTargets>();
-		GunCrosshair(player.GetComponentInChildren<PlayerWeapons>().transform, mask);
-		FixedCrosshair(cam.transform, cam.distanceFrom, mask);
+		Transform weapons = player.GetComponentInChildren<PlayerWeapons>().transform;
+		GunCrosshair(weapons, mask);
+		FixedCrosshair(weapons, cam.distanceFrom, mask);
 		MissileCrosshair(cam.transform);
 		FriendlyAI friend = AiRigs.Friend(new Vector3(-3f, 0f, -3f));
 		AiRigs.Waypoints("Shared", 2f, new Vector3(-3f, 0f, -3f), new Vector3(-8f, 0f, -3f));
@@ -215,6 +216,7 @@ public static class PropRigs
 	static GUITexture Image(string name, int width, int height)
 	{
 		GameObject go = Rigs.Obj(name, null, new Vector3(0.5f, 0.5f, 0f));
+		go.transform.localScale = Vector3.zero;   // sized by its pixel inset alone
 		go.AddComponent<HideGuiWhenPaused>();
 		GUITexture image = go.AddComponent<GUITexture>();
 		Texture2D texture = new Texture2D(width, height);

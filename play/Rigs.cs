@@ -314,7 +314,6 @@ public static partial class Rigs
 	static Joystick Stick(Transform hud, string name, float x, float y, Rect inset, JoystickType type)
 	{
 		GUITexture image = Image(hud, name, x, y, inset, Tex(name));
-		image.transform.localScale = Vector3.zero;
 		Joystick stick = image.gameObject.AddComponent<Joystick>();
 		stick.type = type;
 		return stick;
@@ -323,6 +322,7 @@ public static partial class Rigs
 	static GUITexture Image(Transform hud, string name, float x, float y, Rect inset, Texture texture)
 	{
 		GameObject go = Obj(name, hud, new Vector3(x, y, 0f));
+		go.transform.localScale = Vector3.zero;   // sized by its pixel inset alone
 		go.AddComponent<HideGuiWhenPaused>();
 		GUITexture image = go.AddComponent<GUITexture>();
 		image.pixelInset = inset;

@@ -1,6 +1,9 @@
 // Stand-in host entry point (not part of Unity's API): registers and builds scenes, feeds input, steps frames and reads back state.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -66,6 +69,70 @@ namespace UnityEngine
         public static void Click(string text) { GUI.pendingClick = text; }
         public static void TouchDown(int finger, float x, float y) { Touches.Down(finger, new Vector2(x, y)); }
         public static void TouchUp(int finger) { Touches.Up(finger); }
-        public static string ScreenDump() { return GUI.InternalDump(); }
+        public static string ScreenDump() { return GUI.InternalDump() + View(); }
+
+        // The view: the active camera (the main one, else the last enabled), its enabled behaviours, fog, cursor and time scale.
+        static string View()
+        {
+            Camera cam = Camera.main;
+            if (cam == null) foreach (Camera c in Scene.LiveComponents<Camera>()) if (c.enabled) cam = c;
+            StringBuilder sb = new StringBuilder("view ");
+            if (cam == null) sb.Append("no camera");
+            else sb.Append('"').Append(cam.name).Append("\" at ").Append(cam.transform.position).Append(" rot ").Append(cam.transform.eulerAngles)
+                .Append(" fov ").Append(N(cam.fieldOfView)).Append(" behaviours [").Append(Behaviours(cam.gameObject)).Append(']');
+            sb.Append(RenderSettings.fog ? " fog on " : " fog off ").Append(N(RenderSettings.fogDensity));
+            sb.Append(Screen.lockCursor ? " cursor locked" : " cursor free").Append(" timeScale ").Append(N(Time.timeScale)).Append('\n');
+            return sb.ToString();
+        }
+
+        // The editor's scene view: a block for each active object whose name contains text.
+        public static string Look(string text)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (GameObject go in Scene.Live())
+            {
+                if (!go.activeInHierarchy || !go.name.Contains(text)) continue;
+                Transform t = go.transform;
+                sb.Append('"').Append(go.name).Append("\"\n  position ").Append(t.position).Append(" rotation ").Append(t.eulerAngles).Append('\n');
+                List<string> children = new List<string>();
+                foreach (Transform c in t.children) if (c.go.activeSelf) children.Add(c.name);
+                if (children.Count > 0) sb.Append("  children ").Append(string.Join(", ", children)).Append('\n');
+                string behaviours = Behaviours(go);
+                if (behaviours != "") sb.Append("  behaviours ").Append(behaviours).Append('\n');
+                foreach (Component c in go.components)
+                {
+                    Animation anim = c as Animation;
+                    if (anim != null)
+                        foreach (AnimationState s in anim.states)
+                            if (s.enabled) sb.Append("  animation ").Append(s.name).Append(" weight ").Append(N(s.weight)).Append('\n');
+                    AudioSource source = c as AudioSource;
+                    if (source != null && source.isPlaying) sb.Append("  audio ").Append(source.clip.name).Append('\n');
+                }
+            }
+            return sb.Length > 0 ? sb.ToString() : "nothing named " + text + "\n";
+        }
+
+        // The inspector's context menu: calls the methods marked [ContextMenu(text)] on the loaded scene's components.
+        public static int Menu(string text)
+        {
+            int called = 0;
+            foreach (MonoBehaviour mb in Scene.LiveComponents<MonoBehaviour>())
+                foreach (MethodInfo mi in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    ContextMenu menu = (ContextMenu)Attribute.GetCustomAttribute(mi, typeof(ContextMenu));
+                    if (menu != null && menu.name == text) { Scene.Call(mb, mi, null); called++; }
+                }
+            return called;
+        }
+
+        static string Behaviours(GameObject go)
+        {
+            List<string> names = new List<string>();
+            foreach (Component c in go.components)
+                if (c is MonoBehaviour && ((Behaviour)c).enabled && !c.destroyed) names.Add(c.GetType().Name);
+            return string.Join(", ", names);
+        }
+
+        static string N(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
     }
 }

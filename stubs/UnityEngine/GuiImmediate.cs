@@ -118,7 +118,16 @@ namespace UnityEngine
             foreach (GUIText t in Scene.LiveComponents<GUIText>())
                 if (t.enabled) sb.Append("guitext \"").Append(t.text).Append("\"\n");
             foreach (GUITexture t in Scene.LiveComponents<GUITexture>())
-                if (t.enabled) sb.Append("guitexture <").Append(t.texture != null ? t.texture.name : "none").Append("> ").Append(R(t.pixelInset)).Append('\n');
+                if (t.enabled)
+                {
+                    // on screen as Unity places it: the object's position and scale in screen fractions, plus the pixel inset
+                    Vector3 p = t.transform.position, s = t.transform.localScale;
+                    Rect i = t.pixelInset;
+                    Rect r = new Rect(p.x * Screen.width - s.x * Screen.width * 0.5f + i.x, p.y * Screen.height - s.y * Screen.height * 0.5f + i.y, s.x * Screen.width + i.width, s.y * Screen.height + i.height);
+                    sb.Append("guitexture <").Append(t.texture != null ? t.texture.name : "none").Append("> ").Append(R(r));
+                    if (N(t.color.a) != "1") sb.Append(" alpha=").Append(N(t.color.a));
+                    sb.Append('\n');
+                }
             return sb.ToString();
         }
     }

@@ -22,7 +22,7 @@ namespace UnityEngine
     public sealed class HideInInspector : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+    public sealed class ContextMenu : Attribute { internal readonly string name; public ContextMenu(string name) { this.name = name; } }
 
     public sealed class Debug
     {

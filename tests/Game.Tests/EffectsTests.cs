@@ -287,8 +287,8 @@ public class EffectsTests : SceneTest
 		});
 		Driver.Step(3);
 		string screen = Driver.ScreenDump();
-		Assert.Contains("guitexture <Inscribed> (-512,-256,1024,512)", screen);
-		Assert.Contains("guitexture <Covering> (-768,-384,1536,768)", screen);
+		Assert.Contains("guitexture <Inscribed> (0,128,1024,512)", screen);
+		Assert.Contains("guitexture <Covering> (-256,0,1536,768)", screen);
 		Assert.DoesNotContain("Other camera", screen);
 	}
 

@@ -197,7 +197,7 @@ public class FlowTests : SceneTest
 		Assert.InRange(Player.playerHealth.hitPoints, 42f, 43f);   // then it regenerates
 		Assert.Equal(2, GameStatus.totalPlayerDeaths);
 		Assert.Equal(0, GameStatus.playerDeaths);
-		Game.DeleteSaved();   // F10
+		Assert.Equal(1, Driver.Menu("Delete All Saved Games"));   // F10, from the inspector's context menu
 		Assert.False(PlayerPrefs.HasKey("Level01") || PlayerPrefs.HasKey("1hitPoints") || PlayerPrefs.HasKey("1clips1"));
 	}
 
