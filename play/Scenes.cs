@@ -63,11 +63,14 @@ public static class Scenes
 		Rigs.Level("Level 01 - Outpost", true, true, goal, gateway);
 	}
 
-	// No requirements: the goal ahead is open from the start.
+	// No requirements: the goal ahead is open from the start. The main room (x within 10) has side rooms west and east
+	// (to x 34), entered through gaps by the south wall.
 	static void Level02()
 	{
 		Rigs.EnsureGame();
-		Room(20f, 20f);
+		Room(68f, 20f);
+		Rigs.Box("Wall to the west room", new Vector3(-10.5f, 1.5f, 6.5f), new Vector3(1f, 3f, 17f), false);
+		Rigs.Box("Wall to the east room", new Vector3(10.5f, 1.5f, 6.5f), new Vector3(1f, 3f, 17f), false);
 		GameObject player = Rigs.TpsPlayer(Vector3.zero);
 		Rigs.RespawnPoint(Vector3.zero);
 		Rigs.Water(new Vector3(-6f, 0.8f, 3f), 6f, 6f);
