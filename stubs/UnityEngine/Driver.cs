@@ -85,7 +85,7 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        // The editor's scene view: a block for each active object whose name contains text.
+        // The editor's scene view: a block for each active object whose name contains text (its renderer's material too).
         public static string Look(string text)
         {
             StringBuilder sb = new StringBuilder();
@@ -105,6 +105,8 @@ namespace UnityEngine
                     if (anim != null)
                         foreach (AnimationState s in anim.states)
                             if (s.enabled) sb.Append("  animation ").Append(s.name).Append(" weight ").Append(N(s.weight)).Append('\n');
+                    Renderer renderer = c as Renderer;
+                    if (renderer != null && renderer.sharedMaterial != null) sb.Append("  material ").Append(renderer.sharedMaterial.name).Append('\n');
                     AudioSource source = c as AudioSource;
                     if (source != null && source.isPlaying) sb.Append("  audio ").Append(source.clip.name).Append('\n');
                 }
