@@ -123,6 +123,7 @@ public static partial class Rigs
 		UniversalGun scope = Gun(rifles.transform, "Rifle scope", BurstMode.Single, 0.5f, 10, 3, 2f, 60f);
 		scope.scopeTexture = Tex("Scope");
 		UniversalGun pistol = Gun(pistols.transform, "Pistol", BurstMode.Single, 0.25f, 12, 3, 1.5f, 15f);
+		WeaponRigs.LaserSightOn(rifle.transform);   // the rifle's laser, toggled with LaserSight
 		rifles.primaryWeapon = rifle.gameObject;
 		rifles.secondaryWeapon = scope.gameObject;
 		pistols.primaryWeapon = pistol.gameObject;

@@ -77,9 +77,10 @@ public static class Scenes
 		Rigs.FloatingCrate(new Vector3(-6f, 3f, 5f));
 		Rigs.Blood(new Vector3(5f, 0.05f, 3f), new Vector3(2f, 0.1f, 2f));
 		Rigs.Slope(new Vector3(7.5f, 0f, 11f), 60f, 2.5f, 3f); // too steep to stand on: slides down
+		WeaponRigs.Level02();   // pickups by the south wall; the east room's checkpoint, launcher, bomb and target dummy
 		PropRigs.Level02(player);
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 10f));
-		Rigs.Level("Level 02 - Exit", false, false, goal, null);
+		Rigs.TpsLevel02(Rigs.Level("Level 02 - Exit", false, false, goal, null));   // jump pad, wet strip, ladders, pool, goal camera
 	}
 
 	// A floor with its top at y 0 and four walls, from z -5 to length - 5.

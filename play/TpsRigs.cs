@@ -46,7 +46,7 @@ public static partial class Rigs
 
 		tps.spine = spine;
 		tps.tpsAnims = new TPSAnims[] { TpsAnims("hands", "hands", false), TpsAnims("rifle", "rifle", true),
-			TpsAnims("pistol", "pistol", true), TpsAnims("scope", "rifle", true) };
+			TpsAnims("pistol", "pistol", true), TpsAnims("scope", "rifle", true), TpsAnims("launcher", "rifle", true) };
 		legs.motions = Motions("hands stand", "hands crouch", "rifle stand", "rifle aim", "rifle fire", "rifle crouch",
 			"rifle crouch aim", "rifle crouch fire", "pistol stand", "pistol aim", "pistol fire", "pistol crouch",
 			"pistol crouch aim", "pistol crouch fire");
@@ -95,13 +95,27 @@ public static partial class Rigs
 		aimTargets.aimRaycastMask = Physics.DefaultRaycastLayers & ~(1 << PlayerLayer);
 		aimTargets.fixedRaycastMask = Physics.DefaultRaycastLayers & ~(1 << PlayerLayer);
 		headLook.targetTransform = aimTargets.aimTarget;
+		cam.AddComponent<BlurEffect>().enabled = false;   // UnderwaterEffects turns these on under water
+		cam.AddComponent<TwirlEffect>().enabled = false;
+		Audio(cam, null);
 
-		Arm(player, rightArm[2], new Vector3(0f, 0f, 0.1f), dropPosition);
+		LauncherSlot(player, Arm(player, rightArm[2], new Vector3(0f, 0f, 0.1f), dropPosition).transform, dropPosition);
 		foreach (Weapons slot in player.weapons)
 			if (slot.weapon != null)
 				slot.weapon.leftArmPos = Obj("Left hand grip", slot.weapon.transform, new Vector3(0f, 0f, 0.3f)).transform;
 		player.playerHealth.deadReplacement = TpsDeadPlayer();
 		return root;
+	}
+
+	// Slot 4: a missile launcher homing on enemies, in a fourth weapons group (key 3), not carried until its pickup is found.
+	static void LauncherSlot(Player player, Transform holder, Transform dropPosition)
+	{
+		SwitchWeapons group = Group(holder, "Launcher", 4, 4);
+		UniversalGun launcher = WeaponRigs.Launcher(group.transform, "Enemy");
+		group.primaryWeapon = launcher.gameObject;
+		Weapons slot = Slot(launcher, "Missile launcher", "missiles", WeaponPickup("Launcher pickup", PickupType.Ammo4), dropPosition, 5);
+		slot.hasWeapon = false;
+		player.weapons = new Weapons[] { player.weapons[0], player.weapons[1], player.weapons[2], player.weapons[3], slot };
 	}
 
 	// Upper arm, forearm and hand hanging from the shoulder.
@@ -239,6 +253,31 @@ public static partial class Rigs
 		FootPrintsStarter starter = go.AddComponent<FootPrintsStarter>();
 		starter.footprintsType = FootprintsType.Blood;
 		return starter;
+	}
+
+	// Level02's third-person extras off the walk to the goal: a jump pad south of the steep slope (a jump from it lands
+	// on the slope, which slides); in the east room a wet strip across the way in, and a ladder by the east wall whose
+	// top leads over it into a deep pool outside, with a ladder out and back over the wall (the pool's water level, below
+	// the floors, switches the camera's fog, effects and sound); the camera that shows the player at the goal.
+	public static void TpsLevel02(LevelStatus level)
+	{
+		FpsRigs.JumpPad(new Vector3(8f, 0f, 7f), 2.5f);
+		WetStrip(new Vector3(14f, 0f, -3.5f), 1f, 3f);
+		FpsRigs.Ladder(new Vector3(33.5f, 0f, 8f), 3f);
+		FpsRigs.Pool(new Vector3(45f, -4f, 5f), -0.5f).uAudio = Sound("underwater");
+		Box("Pool wall", new Vector3(34.5f, -2f, 5f), new Vector3(1f, 4f, 20f), false);
+		Water(new Vector3(45f, -0.5f, 5f), 20f, 20f);
+		FpsRigs.Ladder(new Vector3(36f, -4f, 12f), 7f);
+		level.levelCompleteCamera = Obj("Level complete camera", null, new Vector3(6f, 2f, 10f));
+		level.levelCompleteCamera.transform.LookAt(new Vector3(0f, 1f, 10f));
+		level.levelCompleteCamera.AddComponent<Camera>();
+	}
+
+	// A shallow strip of water to wade through: a floor tagged Water (FootPrints wets the feet on it) under its surface.
+	public static GameObject WetStrip(Vector3 center, float width, float length)
+	{
+		Box("Wet floor", center + new Vector3(0f, 0.02f, 0f), new Vector3(width, 0.04f, length), false).tag = "Water";
+		return Water(center + new Vector3(0f, 0.2f, 0f), width, length);
 	}
 
 	// A ramp rising angle degrees toward +x: a slab whose top face starts on the floor at foot and runs length

@@ -6,6 +6,24 @@ public static class WeaponRigs
 {
 	const int IgnoreRaycast = 2;
 
+	// Level02's weapons off the walk to the goal: rifle clips, a life and points on the way to the east room; there a
+	// checkpoint, the missile launcher's pickup, a ghost bomb to arm (then timed) and defuse, and a target dummy, tagged
+	// Enemy but not counted, that leaves a bleeding body and comes back at the checkpoint until its lives are spent.
+	public static void Level02()
+	{
+		Rigs.PickupAt(PickupType.Ammo1, new Vector3(4f, 0.5f, -3f), 2);
+		Rigs.PickupAt(PickupType.Life, new Vector3(6f, 0.5f, -3f), 1);
+		Rigs.PickupAt(PickupType.Score, new Vector3(8f, 0.5f, -3f), 1).GetComponent<Pickup>().score = 500;
+		Rigs.PickupAt(PickupType.Ammo4, new Vector3(17f, 0.5f, -3.5f), 2).GetComponent<Pickup>().isWeapon = true;
+		Rigs.RespawnPoint(new Vector3(17f, 0f, 0f));
+		BombAt(new Vector3(24f, 0.2f, 2f), BombType.ActivateBomb, true, 10f);
+		CharacterDamage dummy = Dummy("Target dummy", new Vector3(28f, 0f, 10f)).GetComponent<CharacterDamage>();
+		dummy.isEnemy = false;
+		dummy.respawn = true;
+		dummy.lives = 3;
+		dummy.respawnTime = 3f;
+	}
+
 	// Hit marks for a bullet: a spark, a hole and a sound per surface tag ("hit Concrete", ...).
 	public static void Marks(UniversalBullet b)
 	{
@@ -106,11 +124,11 @@ public static class WeaponRigs
 		source.playOnAwake = false;
 		GameObject mesh = Rigs.Obj("Bomb mesh", go.transform, Vector3.zero);
 		mesh.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
-		mesh.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { new Material() };
+		mesh.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { Material("Bomb") };
 		Rigs.Obj("Tripwire", go.transform, Vector3.zero).AddComponent<LineRenderer>();
 		Bomb bomb = go.AddComponent<Bomb>();
 		bomb.bombType = type;
-		bomb.ghostMaterial = new Material[] { new Material() };
+		bomb.ghostMaterial = new Material[] { Material("Bomb ghost") };
 		bomb.isTimedBomb = timed;
 		bomb.timeToDetonate = timeToDetonate;
 		bomb.detonatorLength = 5f;
@@ -161,10 +179,11 @@ public static class WeaponRigs
 		return gun;
 	}
 
-	// A laser sight on a gun: a line from the gun to what it points at, toggled with the LaserSight button.
+	// A laser sight on a gun: a line from the gun to what it points at, toggled with the LaserSight button. Its name is
+	// the one PlayerWeapons.ShowOptics leaves shown while the scope is up.
 	public static LaserSight LaserSightOn(Transform gun)
 	{
-		GameObject go = Rigs.Obj("Laser sight", gun, Vector3.zero);
+		GameObject go = Rigs.Obj("laserSight", gun, Vector3.zero);
 		LaserSight sight = go.AddComponent<LaserSight>();
 		sight.raycastMask = Physics.DefaultRaycastLayers;
 		return sight;
@@ -304,6 +323,13 @@ public static class WeaponRigs
 		timer.isProjector = true;
 		Driver.MarkPrefab(go);
 		return go;
+	}
+
+	static Material Material(string name)
+	{
+		Material material = new Material();
+		material.name = name;
+		return material;
 	}
 
 	// An effect prefab removed after life seconds.

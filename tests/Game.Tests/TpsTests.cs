@@ -334,8 +334,6 @@ public class TpsTests : SceneTest
 		TPSCamera cam = root.GetComponentInChildren<TPSCamera>();
 		cam.SwitchView(false);
 		LevelStatus level = (LevelStatus)Object.FindObjectOfType(typeof(LevelStatus));
-		level.levelCompleteCamera = new GameObject("Complete camera");
-		level.levelCompleteCamera.AddComponent<Camera>();
 		level.StartCoroutine(level.LevelCompleted());
 		Assert.True(cam.headRenderers[0].enabled);
 	}

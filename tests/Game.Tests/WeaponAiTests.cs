@@ -117,7 +117,7 @@ public class WeaponAiTests : SceneTest
 			Rigs.Box("Wall", new Vector3(0f, 1.5f, 10f), new Vector3(20f, 3f, 1f), false);
 			loose = WeaponRigs.LaserSightOn(new GameObject("Loose gun").transform);
 		});
-		sight = WeaponRigs.LaserSightOn(player.weapons[1].weapon.transform);
+		sight = player.weapons[1].weapon.GetComponentInChildren<LaserSight>();
 		LineRenderer line = sight.GetComponent<LineRenderer>();
 		Driver.Step(2);
 		Vector3[] points = (Vector3[])typeof(LineRenderer).GetField("positions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(line);

@@ -83,6 +83,30 @@ public class WeaponDamageTests : SceneTest
 		Assert.True((Projector)Object.FindObjectOfType(typeof(Projector)) == null);
 	}
 
+	// Level02's target dummy (respawn on, 3 lives) comes back at the current checkpoint, whole, after each of its first
+	// two deaths (once the player is away from it), and is gone after the third; each death leaves a body.
+	[Fact]
+	public void RespawningCharacterComesBackUntilItsLivesAreSpent()
+	{
+		Driver.LoadScene("Level02");
+		Transform player = ((Player)Object.FindObjectOfType(typeof(Player))).transform;
+		player.position = new Vector3(17f, 0f, 0f); // the east room's checkpoint
+		Driver.Step(2);
+		player.position = new Vector3(20f, 0f, 0f);
+		CharacterDamage dummy = GameObject.Find("Target dummy").GetComponent<CharacterDamage>();
+		for (int i = 0; i < 2; i++)
+		{
+			dummy.ApplyDamage(100f);
+			Driver.Step(160);
+			Assert.Equal(new Vector3(17f, 0f, 0f), dummy.transform.position);
+			Assert.Equal(100f, dummy.hitPoints);
+		}
+		dummy.ApplyDamage(100f);
+		Driver.Step(2);
+		Assert.True(dummy == null);
+		Assert.Equal(3, Count("Dead Target dummy"));
+	}
+
 	// Under water (its top below waterLevel) a character loses health once maxUnderwaterTime is over; one whose head is
 	// above the water does not.
 	[Theory]
