@@ -249,7 +249,7 @@ public class Bomb : UnityEngine.MonoBehaviour
 		return UnityEngine.Vector3.Distance((UnityEngine.Vector3)t.position, (UnityEngine.Vector3)target.position) <= ghostDistance && new Func<bool>(delegate() 
 		{
 			UnityEngine.RaycastHit raycastHit = default(UnityEngine.RaycastHit);
-			return UnityEngine.Physics.Linecast((UnityEngine.Vector3)t.position, (UnityEngine.Vector3)target.position, out raycastHit) && raycastHit.transform == target;
+			return UnityEngine.Physics.Linecast((UnityEngine.Vector3)t.position, (UnityEngine.Vector3)target.position, out raycastHit) && raycastHit.transform == target.root;
 		})();
 	}
 	

@@ -265,6 +265,18 @@ public class TpsTests : SceneTest
 		Assert.False(tps.crouch);
 	}
 
+	// Bomb takes the model (tagged Player) as its target, while its line of sight meets the root's controller.
+	[Fact]
+	public void ArmsLevel02sGhostBomb()
+	{
+		Load();
+		root.position = new Vector3(24f, 0f, 0f);
+		Driver.Step(2);
+		Driver.Press("Action");
+		Driver.Step(80);
+		Assert.Contains("bomb activated", Driver.Played);
+	}
+
 	[Fact]
 	public void LadderClimbs()
 	{
