@@ -94,6 +94,7 @@ public static partial class Rigs
 		GameObject cam = Obj("Camera", head.transform, Vector3.zero);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
+		cam.AddComponent<PauseMenuEffect>();
 		FPSCamera fpsCam = cam.AddComponent<FPSCamera>();
 		fpsCam.headBobObject = head.transform;
 		CameraAimTargets aimTargets = cam.AddComponent<CameraAimTargets>();

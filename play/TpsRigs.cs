@@ -84,6 +84,7 @@ public static partial class Rigs
 		GameObject cam = Obj("Camera", root.transform, new Vector3(0.4f, 1.6f, -3f));
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
+		cam.AddComponent<PauseMenuEffect>();
 		TPSCamera tpsCam = cam.AddComponent<TPSCamera>();
 		tpsCam.startThirdPerson = true;
 		tpsCam.firstPersonPoint = head;

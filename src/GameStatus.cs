@@ -178,6 +178,8 @@ public class GameStatus : MonoBehaviour {
 		paused = !paused;
 		Time.timeScale = paused ? 0 : 1;
 		Screen.lockCursor = !paused;
+		MonoBehaviour effect = Camera.main ? Camera.main.GetComponent(pauseEffect) as MonoBehaviour : null;
+		if(effect) effect.enabled = paused;
 		foreach(GameObject go in FindObjectsOfType(typeof(GameObject)))
 			if(go.transform.parent == null)
 				go.BroadcastMessage("DidPause", paused, SendMessageOptions.DontRequireReceiver);

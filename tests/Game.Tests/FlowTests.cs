@@ -214,6 +214,7 @@ public class FlowTests : SceneTest
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(Screen.lockCursor);
 		Assert.True(effect.enabled);
+		Assert.True(Camera.main.GetComponent<PauseMenuEffect>().enabled);   // the camera's pause filter
 		string screen = Driver.ScreenDump();
 		Assert.Contains("box \"\" (332,324,360,120) style=background", screen);
 		Assert.Contains("button <Standing>", screen);
@@ -229,6 +230,7 @@ public class FlowTests : SceneTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Screen.lockCursor);
 		Assert.False(effect.enabled);
+		Assert.False(Camera.main.GetComponent<PauseMenuEffect>().enabled);
 		Assert.Contains("guitext \"Enemies", Driver.ScreenDump());
 		Driver.LoadScene("Score");   // not a level: escape does not pause
 		Driver.Press("escape");
