@@ -1,6 +1,6 @@
 // The start program: the host's part. It registers the game's scenes, loads the one named on the command line
-// (default StartMenu) and runs frames, reading one command per line from standard input ("sounds" lists and clears
-// what was played since).
+// (default StartMenu; a second word "touch" makes a touch build) and runs frames, reading one command per line from
+// standard input ("sounds" lists and clears what was played since).
 using System;
 using UnityEngine;
 
@@ -11,6 +11,7 @@ public static class Program
 		Driver.EchoLog = true;
 		Driver.PrefsPath = "game.prefs";
 		Scenes.Register();
+		Rigs.TouchBuild = args.Length > 1 && args[1] == "touch";
 		Driver.LoadScene(args.Length > 0 ? args[0] : "StartMenu");
 		string line;
 		while ((line = Console.ReadLine()) != null && !Driver.QuitRequested)

@@ -7,6 +7,9 @@ public static partial class Rigs
 	// Trigger volumes and bullets sit on Unity's "Ignore Raycast" layer, so line-of-sight checks and bullets pass them.
 	const int IgnoreRaycast = 2;
 
+	// A touch build (set by the start program): the first-person player walks by its move stick, not the keyboard.
+	public static bool TouchBuild;
+
 	// The GameStatus object that lives through all levels, with its SlowMo (Player.Die needs one).
 	public static GameStatus Game()
 	{
@@ -75,6 +78,7 @@ public static partial class Rigs
 		FPSAnimation fpsAnim = root.AddComponent<FPSAnimation>();
 		root.AddComponent<AudioSource>();
 		root.AddComponent<FirstPersonPushBodies>();
+		Steps(root.AddComponent<FootPrints>(), root.GetComponent<AudioSource>());
 		Transform dropPosition = Obj("DropPosition", root.transform, new Vector3(0f, 1.2f, 1f)).transform;
 
 		GameObject body = Obj("Body", root.transform, new Vector3(0f, 1.6f, 0f));
@@ -107,7 +111,19 @@ public static partial class Rigs
 		Arm(player, downSight.transform, new Vector3(0.15f, -0.25f, 0.5f), dropPosition);
 		player.playerHealth.deadReplacement = DeadPlayer();
 		TouchControls(fpsAnim.fpsMovement, fpsCam);
+		fpsAnim.fpsMovement.useKeyboard = !TouchBuild;
 		return root;
+	}
+
+	// The first-person player's footsteps: FPSAnimation's OnFootStrike plays a step by the tag of the ground below.
+	static void Steps(FootPrints prints, AudioSource source)
+	{
+		prints.footAudioSource = source;
+		prints.dirtSteps = new AudioClip[] { Sound("step dirt") };
+		prints.concreteSteps = new AudioClip[] { Sound("step concrete") };
+		prints.woodSteps = new AudioClip[] { Sound("step wood") };
+		prints.metalSteps = new AudioClip[] { Sound("step metal") };
+		prints.soundLayers = Physics.DefaultRaycastLayers;
 	}
 
 	// The weapons holder with its groups and guns, the player's weapon slots and sounds, and the HUD; both rigs share them.

@@ -43,13 +43,14 @@ public static class Scenes
 		WeaponRigs.Sentry(new Vector3(16f, 0f, 48f), WeaponRigs.AiBullet("Sentry bullet", 5f), 6f, 10, 2);
 		// AI and spawning: two pooled soldiers (bullets pooled too) patrol the waypoints behind the door, two dogs come
 		// there one at a time down the middle (into the fire of a player coming from the door); a friendly soldier and a
-		// friendly dog follow the player from the start.
+		// friendly dog follow the player from the start; the soldier aims its gun at its target while it is off-screen.
 		GameObject soldier = Rigs.Enemy("Soldier");
 		Rigs.EnemySpawn(new Vector3(0f, 0f, 45f), soldier, 2, 18f);
 		AiRigs.Pool(4, soldier, soldier.GetComponentInChildren<BulletMachineGun>().bullet[0]);
 		AiRigs.Waypoints("Shared", 2f, new Vector3(-8f, 0f, 40f), new Vector3(8f, 0f, 40f), new Vector3(8f, 0f, 52f), new Vector3(-8f, 0f, 52f), new Vector3(0f, 0f, 8f));
 		AiRigs.MassSpawn(new Vector3(0f, 0f, 50f), AiRigs.DogPrefab(), 2, 15f, new Vector3(0f, 0f, 50f), new Vector3(0f, 0f, 54f));
-		AiRigs.Friend(new Vector3(-2f, 0f, -2f));
+		FriendlyAI friend = AiRigs.Friend(new Vector3(-2f, 0f, -2f));
+		PropRigs.OffscreenAim(friend.transform.Find("Skin"), friend.GetComponentInChildren<BulletMachineGun>().transform);
 		AiRigs.Animal("Friendly dog", new Vector3(2f, 0f, -2f), true);
 		GameObject gateway = Rigs.Box("Exit gateway", new Vector3(0f, 1.5f, 60f), new Vector3(40f, 3f, 0.3f), false);
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 65f));

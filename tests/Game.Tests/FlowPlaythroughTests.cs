@@ -65,8 +65,8 @@ frames 10
 axis Vertical 0
 hold Fire1 1
 frames 5
-hold Fire1 300
-frames 300
+hold Fire1 700
+frames 700
 axis Vertical 1
 frames 170
 axis Vertical 0

@@ -257,6 +257,7 @@ public class FpsTests : SceneTest
 		Driver.Step(30);
 		Assert.True(mesh.IsPlaying("walk1"));
 		Assert.True(steps.strikes >= 2 && steps.prints == steps.strikes);
+		Assert.Contains("step concrete", Driver.Played);   // the rig's FootPrints, by the floor's tag
 		Driver.SetAxis("Vertical", 0f);
 		Driver.Step(30);
 		Assert.True(mesh.IsPlaying("stand1"));

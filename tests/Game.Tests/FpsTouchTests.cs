@@ -18,10 +18,10 @@ public class FpsTouchTests : SceneTest
 		Driver.FrameStep = 0.02f;
 		FPSAnimation.busy = false;
 		FPSCamera.downSight = false;
+		Rigs.TouchBuild = true;   // the start program's touch build: the keyboard would win
 		Driver.LoadScene("Level01");
 		GameObject root = GameObject.FindWithTag("Player");
 		FPSAnimation anim = root.GetComponent<FPSAnimation>();
-		anim.fpsMovement.useKeyboard = false;   // a touch device: the keyboard would win
 		Driver.Step(5);
 		Vector3 start = root.transform.position;
 

@@ -10,6 +10,7 @@ public abstract class SceneTest : IDisposable
 	protected SceneTest()
 	{
 		Driver.Reset();
+		Rigs.TouchBuild = false;
 		Scenes.Register();
 	}
 
