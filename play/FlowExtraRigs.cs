@@ -1,5 +1,5 @@
-// Game-flow extras beside Rigs: a level's intro (camera shot or movie), the intro-only level, the background music
-// and the player's voice.
+// Game-flow extras beside Rigs: a level's intro (camera shot or movie), the intro-only level, the background music,
+// the player's voice, closets, a level gate and a radio.
 using UnityEngine;
 
 public static class FlowExtraRigs
@@ -85,6 +85,39 @@ public static class FlowExtraRigs
 	{
 		PlayerSpeechTrigger trigger = Rigs.Box("Speech trigger", center, size, true).AddComponent<PlayerSpeechTrigger>();
 		trigger.soundIndex = index;
+		return trigger;
+	}
+
+	// A closet 3 m wide and 3 m deep on the +z side of front, walled on three sides; its open side takes a door or a gate.
+	public static void Closet(Vector3 front)
+	{
+		Rigs.Box("Closet wall", front + new Vector3(-1.65f, 1.5f, 1.5f), new Vector3(0.3f, 3f, 3f), false);
+		Rigs.Box("Closet wall", front + new Vector3(1.65f, 1.5f, 1.5f), new Vector3(0.3f, 3f, 3f), false);
+		Rigs.Box("Closet wall", front + new Vector3(0f, 1.5f, 3.15f), new Vector3(3.6f, 3f, 0.3f), false);
+	}
+
+	// The level's gate (LevelStatus.gate) at front: a 3 m box that hides, with a sound and a moment's camera shot from
+	// cameraPosition, once its condition is met.
+	public static GameObject Gate(LevelStatus level, GateType type, Vector3 front, Vector3 cameraPosition)
+	{
+		GameObject gate = Rigs.Box("Gate", front + new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 0.3f), false);
+		GameObject cam = new GameObject("Gate camera");
+		cam.transform.position = cameraPosition;
+		cam.transform.LookAt(gate.transform.position);
+		cam.AddComponent<Camera>();
+		level.gate.gateType = type;
+		level.gate.gateObject = gate;
+		level.gate.gateCamera = cam;
+		level.gate.gateSound = new AudioClip("gate open", 1f);
+		return gate;
+	}
+
+	// A radio (a designer trigger): Action beside it plays its message once.
+	public static Trigger Radio(Vector3 position)
+	{
+		Trigger trigger = Rigs.TriggerAt(position, new Vector3(0.5f, 0.5f, 0.5f), TriggerType.ActionKey, ActionType.PlayAudio, "");
+		trigger.name = "Radio";
+		Rigs.Audio(trigger.gameObject, new AudioClip("radio: message", 3f));
 		return trigger;
 	}
 }

@@ -61,7 +61,23 @@ public static class Scenes
 		FpsRigs.Radar(30f);
 		FpsRigs.Ladder(new Vector3(15f, 0f, -4.5f), 3f);
 		FpsRigs.Pool(new Vector3(15f, -6f, -16f), -1f);
-		Rigs.Level("Level 01 - Outpost", true, true, goal, gateway);
+		// Flow extras off the main path: the yellow card west and its closet by the dividing wall, holding the red card on
+		// a metal plate; east the red card's closet and a gate closet with rifle clips, whose gate opens once all three
+		// doors are open; a second goal by the dividing wall's east end that says what is missing until the level's goals
+		// are met; a radio west of the path that plays on Action.
+		Rigs.PickupAt(PickupType.SecondKey, new Vector3(-13f, 0.5f, 15f), 1);
+		FlowExtraRigs.Closet(new Vector3(-13f, 0f, 24f));
+		Rigs.KeyDoor(new Vector3(-13f, 0f, 24f), KeyType.SecondKey);
+		Rigs.Box("Metal plate", new Vector3(-13f, 0f, 25.5f), new Vector3(3f, 0.04f, 3f), false).tag = "Metal";
+		Rigs.PickupAt(PickupType.ThirdKey, new Vector3(-13f, 0.5f, 25.5f), 1);
+		FlowExtraRigs.Closet(new Vector3(12.5f, 0f, 16f));
+		Rigs.KeyDoor(new Vector3(12.5f, 0f, 16f), KeyType.ThirdKey);
+		FlowExtraRigs.Closet(new Vector3(17.5f, 0f, 16f));
+		Rigs.PickupAt(PickupType.Ammo1, new Vector3(17.5f, 0.5f, 17.5f), 2);
+		Rigs.Goal(new Vector3(17.5f, 0f, 27.5f));
+		FlowExtraRigs.Radio(new Vector3(-12f, 0.5f, 12f));
+		LevelStatus level = Rigs.Level("Level 01 - Outpost", true, true, goal, gateway);
+		FlowExtraRigs.Gate(level, GateType.AllDoorsOpened, new Vector3(17.5f, 0f, 16f), new Vector3(15f, 2.5f, 10f));
 	}
 
 	// No requirements: the goal ahead is open from the start. The main room (x within 10) has side rooms west and east

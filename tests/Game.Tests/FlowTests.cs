@@ -262,6 +262,29 @@ public class FlowTests : SceneTest
 		Assert.Contains(withCard ? "card used" : "door locked", Driver.Played);
 	}
 
+	// Level01: the yellow card opens the west closet with the red card, which opens the east closet; with the blue door
+	// open too, the gate opens, shown by its camera for a moment; the radio plays on Action beside it.
+	[Fact]
+	public void F4_F11_F12_Level01_gate_opens_after_the_three_doors_and_the_radio_plays_on_action()
+	{
+		Driver.LoadScene("Level01");
+		Driver.Step(2);
+		foreach (Vector3 at in new[] { new Vector3(-13f, 0f, 15f), new Vector3(-13f, 0f, 25.5f), new Vector3(12.5f, 0f, 14f),
+			new Vector3(-13f, 0f, 22.5f), new Vector3(0f, 0f, 15f) })
+			Walk(at);
+		Assert.True(Player.secondKeyUsed && Player.thirdKeyUsed && GameObject.Find("Gate").active);
+		Walk(new Vector3(0f, 0f, 27.5f));
+		Assert.Equal("Gate camera", Camera.main.name);
+		Assert.Null(GameObject.Find("Gate"));
+		Assert.Contains("gate open", Driver.Played);
+		Driver.Step(110);
+		Assert.Equal("Camera", Camera.main.name);
+		Walk(new Vector3(-11f, 0f, 12f));
+		Driver.Press("Action");
+		Driver.Step(2);
+		Assert.Contains("radio: message", Driver.Played);
+	}
+
 	[Theory]
 	[InlineData(TriggerType.OnCollide)]
 	[InlineData(TriggerType.ActionKey)]
