@@ -68,6 +68,7 @@ public static class FlowExtraRigs
 		speech.currEnemyDeadSound = Voices("voice: got him");
 		speech.enemyDeadSound = Voices("voice: one down");
 		speech.triggeredSound = Voices("voice: door ahead");
+		speech.conversationSound = Voices("voice: ready?", "voice: all clear?");   // the friend answers the same index (AiRigs.Friend)
 		speech.layerMask = Physics.DefaultRaycastLayers;
 		return speech;
 	}

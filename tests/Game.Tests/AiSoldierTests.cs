@@ -202,6 +202,19 @@ public class AiSoldierTests : SceneTest
 		Assert.DoesNotContain("friend: ready", Driver.Played);
 	}
 
+	[Fact]
+	public void InLevel01ThePlayerTalksAndTheFriendNearAnswersWhenNoEnemyIsInSight()
+	{
+		Driver.LoadScene("Level01");
+		Driver.Step(5);
+		Driver.SetAxis("Vertical", 1f);   // a few steps; the friend stays within conversationDistance
+		Driver.Step(30);
+		Driver.SetAxis("Vertical", 0f);
+		Driver.Step(700);
+		Assert.Contains(Driver.Played, s => s.StartsWith("voice: ") && s.EndsWith("?"));
+		Assert.Contains(Driver.Played, s => s.StartsWith("friend: "));
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
