@@ -1,5 +1,5 @@
-// Builders of the AI and spawning parts (jobs A1–A10): the soldier's body and gun (shared by the enemy in Rigs.Enemy and
-// the friend), waypoint groups, animals, the trickle spawn and the pool. Art is blank placeholders.
+// Builders of the AI and spawning parts (jobs A1–A10): the soldier's body and guns (shared by the enemy in Rigs.Enemy and
+// the friend), waypoint groups, animals, the trickle spawn, the pool and Level02's west room. Art is blank placeholders.
 using UnityEngine;
 
 public static class AiRigs
@@ -66,6 +66,53 @@ public static class AiRigs
 		bullet.bulletLayerMask = Physics.DefaultRaycastLayers;
 		Driver.MarkPrefab(go);
 		return go;
+	}
+
+	// A second gun in slot 1 of a soldier prefab (Rigs.Enemy), with its clips, and on its dead body, so AIWeapons picks
+	// between the two.
+	public static BulletMachineGun SecondGun(GameObject soldier, string name)
+	{
+		BulletMachineGun gun = Gun(soldier.transform, name);
+		AIWeapons weapons = soldier.GetComponent<AIWeapons>();
+		weapons.weapons = new GameObject[] { weapons.weapons[0], gun.gameObject };
+		AIAnims clips = new AIAnims();
+		clips.aimingAnim = new AnimationClip(name + " aim", 1f);
+		clips.shootAnim = new AnimationClip(name + " shoot", 0.1f);
+		clips.reloadAnim = new AnimationClip(name + " reload", 1.5f);
+		AIAnimation anim = soldier.GetComponent<AIAnimation>();
+		anim.aiAnims = new AIAnims[] { anim.aiAnims[0], clips };
+		AIWeapons dropped = soldier.GetComponent<CharacterDamage>().deadReplacement.GetComponent<AIWeapons>();
+		dropped.weapons = new GameObject[] { dropped.weapons[0], Rigs.Obj("Dropped " + name, dropped.transform, new Vector3(0.2f, 1.4f, 0.5f)) };
+		Driver.MarkPrefab(soldier);
+		Driver.MarkPrefab(dropped.gameObject);
+		return gun;
+	}
+
+	// Level02's west room (x -34..-11, off the walk to the goal): a pooled soldier with two guns, its spawn picking the
+	// second; it comes in the far corner only once the player, within spawnRange of the room's middle, holds the access
+	// card found there, comes back after a kill, holds its ground and is hidden while far from the camera. It is not
+	// counted as an enemy: Level02's goal is open and its score counts none.
+	public static void Level02()
+	{
+		GameObject soldier = Rigs.Enemy("West soldier");
+		SecondGun(soldier, "Carbine");
+		soldier.GetComponent<CharacterDamage>().isEnemy = false;
+		Pool(1, soldier);
+		Waypoints("West", 2f, new Vector3(-30f, 0f, 13f), new Vector3(-30f, 0f, 7f));
+		EnemyRespawn spawn = Rigs.EnemySpawn(new Vector3(-22f, 0f, 5f), soldier, 1, 10f);
+		spawn.respawnPoint = Rigs.Obj("West spawn point", null, new Vector3(-32f, 0f, 13f));
+		spawn.respawnType = RespawnIf.PlayerHasFirstKey;
+		spawn.oneTimeRespawn = false;
+		spawn.respawnDelayMin = 2f;
+		spawn.respawnDelayMax = 2f;
+		spawn.deleteRange = 21f;
+		spawn.weaponIndex = 1;
+		spawn.setMove = true;
+		spawn.moveTowardsEnemies = false;
+		spawn.setSearch = true;
+		spawn.searchForEnemies = false;
+		spawn.waypointsGroupName = new string[] { "West" };
+		Rigs.PickupAt(PickupType.FirstKey, new Vector3(-19f, 0.5f, 1f), 1);
 	}
 
 	// A friendly soldier that follows the player and fights enemies; its radio lines for Conversation.

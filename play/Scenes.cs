@@ -78,6 +78,7 @@ public static class Scenes
 		Rigs.Blood(new Vector3(5f, 0.05f, 3f), new Vector3(2f, 0.1f, 2f));
 		Rigs.Slope(new Vector3(7.5f, 0f, 11f), 60f, 2.5f, 3f); // too steep to stand on: slides down
 		PropRigs.Level02(player);
+		AiRigs.Level02();   // the west room: a spawn waiting for its card, a pooled soldier with two guns
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 10f));
 		Rigs.Level("Level 02 - Exit", false, false, goal, null);
 	}

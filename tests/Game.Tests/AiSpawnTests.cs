@@ -1,5 +1,6 @@
 // Jobs A7–A10: group spawn (EnemyRespawn) with RespawnIf, trickle spawn (EnemyMassRespawn) with SpawnIf, the pool
-// (Spawner + ObjectCache) with the soldier's random outfit, and the counts LevelStatus takes from spawners.
+// (Spawner + ObjectCache) with the soldier's random outfit, Level02's west room, and the counts LevelStatus takes from
+// spawners.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -154,6 +155,26 @@ public class AiSpawnTests : SceneTest
 		Spawner.Destroy(loose);
 		Driver.Step(1);
 		Assert.True(loose == null);
+	}
+
+	[Fact]
+	public void Level02sWestSoldierComesWithTheKeyWithItsSecondGunAndComesBackFromThePoolAfterAKill()
+	{
+		Driver.LoadScene("Level02");
+		Transform player = ((Player)Object.FindObjectOfType(typeof(Player))).transform;
+		player.position = new Vector3(-17f, 0f, -1f);   // within spawnRange, no key yet
+		Driver.Step(60);
+		Assert.Empty(Enemies());
+		player.position = new Vector3(-19f, 0f, 1f);   // the key; the soldier comes 2 s later
+		Driver.Step(220);
+		GameObject soldier = Enemies().Single();
+		Assert.True(soldier.transform.Find("Carbine").gameObject.active);
+		Assert.False(soldier.transform.Find("Machine gun").gameObject.active);
+		soldier.SendMessage("ApplyDamage", 500f);
+		Driver.Step(2);
+		Assert.Empty(Enemies());
+		Driver.Step(110);
+		Assert.Same(soldier, Enemies().Single());
 	}
 
 	[Fact]
