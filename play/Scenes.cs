@@ -43,7 +43,7 @@ public static class Scenes
 		WeaponRigs.Sentry(new Vector3(16f, 0f, 48f), WeaponRigs.AiBullet("Sentry bullet", 5f), 6f, 10, 2);
 		// AI and spawning: two pooled soldiers (bullets pooled too) patrol the waypoints behind the door, two dogs come
 		// there one at a time down the middle (into the fire of a player coming from the door); a friendly soldier and a
-		// friendly dog follow the player from the start; the soldier aims its gun at its target while it is off-screen.
+		// friendly dog follow the player from the start; the friend aims its gun at its target while it is off-screen.
 		GameObject soldier = Rigs.Enemy("Soldier");
 		Rigs.EnemySpawn(new Vector3(0f, 0f, 45f), soldier, 2, 18f);
 		AiRigs.Pool(4, soldier, soldier.GetComponentInChildren<BulletMachineGun>().bullet[0]);
