@@ -43,13 +43,14 @@ public static class Scenes
 		WeaponRigs.Sentry(new Vector3(16f, 0f, 48f), WeaponRigs.AiBullet("Sentry bullet", 5f), 6f, 10, 2);
 		// AI and spawning: two pooled soldiers (bullets pooled too) patrol the waypoints behind the door, two dogs come
 		// there one at a time down the middle (into the fire of a player coming from the door); a friendly soldier and a
-		// friendly dog follow the player from the start.
+		// friendly dog follow the player from the start; the friend aims its gun at its target while it is off-screen.
 		GameObject soldier = Rigs.Enemy("Soldier");
 		Rigs.EnemySpawn(new Vector3(0f, 0f, 45f), soldier, 2, 18f);
 		AiRigs.Pool(4, soldier, soldier.GetComponentInChildren<BulletMachineGun>().bullet[0]);
 		AiRigs.Waypoints("Shared", 2f, new Vector3(-8f, 0f, 40f), new Vector3(8f, 0f, 40f), new Vector3(8f, 0f, 52f), new Vector3(-8f, 0f, 52f), new Vector3(0f, 0f, 8f));
 		AiRigs.MassSpawn(new Vector3(0f, 0f, 50f), AiRigs.DogPrefab(), 2, 15f, new Vector3(0f, 0f, 50f), new Vector3(0f, 0f, 54f));
-		AiRigs.Friend(new Vector3(-2f, 0f, -2f));
+		FriendlyAI friend = AiRigs.Friend(new Vector3(-2f, 0f, -2f));
+		PropRigs.OffscreenAim(friend.transform.Find("Skin"), friend.GetComponentInChildren<BulletMachineGun>().transform);
 		AiRigs.Animal("Friendly dog", new Vector3(2f, 0f, -2f), true);
 		GameObject gateway = Rigs.Box("Exit gateway", new Vector3(0f, 1.5f, 60f), new Vector3(40f, 3f, 0.3f), false);
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 65f));
@@ -60,7 +61,23 @@ public static class Scenes
 		FpsRigs.Radar(30f);
 		FpsRigs.Ladder(new Vector3(15f, 0f, -4.5f), 3f);
 		FpsRigs.Pool(new Vector3(15f, -6f, -16f), -1f);
-		Rigs.Level("Level 01 - Outpost", true, true, goal, gateway);
+		// Flow extras off the main path: the yellow card west and its closet by the dividing wall, holding the red card on
+		// a metal plate; east the red card's closet and a gate closet with rifle clips, whose gate opens once all three
+		// doors are open; a second goal by the dividing wall's east end that says what is missing until the level's goals
+		// are met; a radio west of the path that plays on Action.
+		Rigs.PickupAt(PickupType.SecondKey, new Vector3(-13f, 0.5f, 15f), 1);
+		FlowExtraRigs.Closet(new Vector3(-13f, 0f, 24f));
+		Rigs.KeyDoor(new Vector3(-13f, 0f, 24f), KeyType.SecondKey);
+		Rigs.Box("Metal plate", new Vector3(-13f, 0f, 25.5f), new Vector3(3f, 0.04f, 3f), false).tag = "Metal";
+		Rigs.PickupAt(PickupType.ThirdKey, new Vector3(-13f, 0.5f, 25.5f), 1);
+		FlowExtraRigs.Closet(new Vector3(12.5f, 0f, 16f));
+		Rigs.KeyDoor(new Vector3(12.5f, 0f, 16f), KeyType.ThirdKey);
+		FlowExtraRigs.Closet(new Vector3(17.5f, 0f, 16f));
+		Rigs.PickupAt(PickupType.Ammo1, new Vector3(17.5f, 0.5f, 17.5f), 2);
+		Rigs.Goal(new Vector3(17.5f, 0f, 27.5f));
+		FlowExtraRigs.Radio(new Vector3(-12f, 0.5f, 12f));
+		LevelStatus level = Rigs.Level("Level 01 - Outpost", true, true, goal, gateway);
+		FlowExtraRigs.Gate(level, GateType.AllDoorsOpened, new Vector3(17.5f, 0f, 16f), new Vector3(15f, 2.5f, 10f));
 	}
 
 	// No requirements: the goal ahead is open from the start. The main room (x within 10) has side rooms west and east
@@ -79,6 +96,7 @@ public static class Scenes
 		Rigs.Slope(new Vector3(7.5f, 0f, 11f), 60f, 2.5f, 3f); // too steep to stand on: slides down
 		WeaponRigs.Level02();   // pickups by the south wall; the east room's checkpoint, launcher, bomb and target dummy
 		PropRigs.Level02(player);
+		AiRigs.Level02();   // the west room: a spawn waiting for its card, a pooled soldier with two guns
 		GameObject goal = Rigs.Goal(new Vector3(0f, 0f, 10f));
 		Rigs.TpsLevel02(Rigs.Level("Level 02 - Exit", false, false, goal, null));   // jump pad, wet strip, ladders, pool, goal camera
 	}
