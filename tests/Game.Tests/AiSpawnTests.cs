@@ -7,7 +7,7 @@ using Xunit;
 
 public class AiSpawnTests : SceneTest
 {
-	static GameObject[] Enemies() { return GameObject.FindGameObjectsWithTag("Enemy").Where(e => e.GetComponent<CharacterDamage>() != null).ToArray(); }
+	static GameObject[] Enemies(float maxX = 1000f) { return GameObject.FindGameObjectsWithTag("Enemy").Where(e => e.GetComponent<CharacterDamage>() != null && e.transform.position.x < maxX).ToArray(); }
 
 	[Theory]
 	[InlineData(false)]
@@ -164,17 +164,17 @@ public class AiSpawnTests : SceneTest
 		Transform player = ((Player)Object.FindObjectOfType(typeof(Player))).transform;
 		player.position = new Vector3(-17f, 0f, -1f);   // within spawnRange, no key yet
 		Driver.Step(60);
-		Assert.Empty(Enemies());
+		Assert.Empty(Enemies(-10f));   // in the west room (the east room's target dummy is tagged Enemy too)
 		player.position = new Vector3(-19f, 0f, 1f);   // the key; the soldier comes 2 s later
 		Driver.Step(220);
-		GameObject soldier = Enemies().Single();
+		GameObject soldier = Enemies(-10f).Single();
 		Assert.True(soldier.transform.Find("Carbine").gameObject.active);
 		Assert.False(soldier.transform.Find("Machine gun").gameObject.active);
 		soldier.SendMessage("ApplyDamage", 500f);
 		Driver.Step(2);
-		Assert.Empty(Enemies());
+		Assert.Empty(Enemies(-10f));
 		Driver.Step(110);
-		Assert.Same(soldier, Enemies().Single());
+		Assert.Same(soldier, Enemies(-10f).Single());
 	}
 
 	[Fact]
