@@ -265,7 +265,8 @@ public class TpsTests : SceneTest
 		Assert.False(tps.crouch);
 	}
 
-	// Bomb takes the model (tagged Player) as its target, while its line of sight meets the root's controller.
+	// The third-person player arms Level02's ghost bomb with Action: the bomb targets the model tagged Player, and its
+	// line of sight meets the controller on the model's root.
 	[Fact]
 	public void ArmsLevel02sGhostBomb()
 	{
