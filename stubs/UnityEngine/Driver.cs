@@ -85,7 +85,7 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        // The editor's scene view: a block for each active object whose name contains text (its renderer's material too).
+        // The editor's scene view: a block for each active object whose name contains text (its renderers and projector too).
         public static string Look(string text)
         {
             StringBuilder sb = new StringBuilder();
@@ -106,7 +106,16 @@ namespace UnityEngine
                         foreach (AnimationState s in anim.states)
                             if (s.enabled) sb.Append("  animation ").Append(s.name).Append(" weight ").Append(N(s.weight)).Append('\n');
                     Renderer renderer = c as Renderer;
-                    if (renderer != null && renderer.sharedMaterial != null) sb.Append("  material ").Append(renderer.sharedMaterial.name).Append('\n');
+                    if (renderer != null)
+                    {
+                        sb.Append("  renderer ").Append(c.GetType().Name).Append(renderer.enabled ? "" : " off");
+                        if (renderer.sharedMaterial != null && renderer.sharedMaterial.name != "") sb.Append(" material ").Append(renderer.sharedMaterial.name);
+                        LineRenderer line = c as LineRenderer;
+                        if (line != null && line.positions.Length > 0) sb.Append(" from ").Append(line.positions[0]).Append(" to ").Append(line.positions[line.positions.Length - 1]);
+                        sb.Append('\n');
+                    }
+                    Projector projector = c as Projector;
+                    if (projector != null) sb.Append("  projector size ").Append(N(projector.orthographicSize)).Append('\n');
                     AudioSource source = c as AudioSource;
                     if (source != null && source.isPlaying) sb.Append("  audio ").Append(source.clip.name).Append('\n');
                 }
