@@ -14,11 +14,7 @@ public static class AiRigs
 		go.AddComponent<Animation>();
 		go.AddComponent<PathAgent>();
 		AIAnimation anim = go.AddComponent<AIAnimation>();
-		AIAnims clips = new AIAnims();
-		clips.aimingAnim = new AnimationClip("rifle aim", 1f);
-		clips.shootAnim = new AnimationClip("rifle shoot", 0.1f);
-		clips.reloadAnim = new AnimationClip("rifle reload", 1.5f);
-		anim.aiAnims = new AIAnims[] { clips };
+		anim.aiAnims = new AIAnims[] { Clips("rifle") };
 		AIWeapons weapons = go.AddComponent<AIWeapons>();
 		weapons.weapons = new GameObject[] { Gun(go.transform, "Machine gun").gameObject };
 		RandomCharacter outfit = go.AddComponent<RandomCharacter>();
@@ -26,7 +22,7 @@ public static class AiRigs
 		outfit.tops = new GameObject[] { Rigs.Obj("Jacket", go.transform, Vector3.up * 1.3f), Rigs.Obj("Vest", go.transform, Vector3.up * 1.3f) };
 		GameObject skin = Rigs.Obj("Skin", go.transform, Vector3.up);
 		skin.AddComponent<MeshRenderer>();
-		skin.AddComponent<RandomMaterial>().materials = new Material[] { Mat("Camo green"), Mat("Camo sand") };
+		skin.AddComponent<RandomMaterial>().materials = new Material[] { Rigs.Mat("Camo green"), Rigs.Mat("Camo sand") };
 		CharacterDamage damage = go.GetComponent<CharacterDamage>();
 		GameObject dead = new GameObject(go.name + " body");
 		AIWeapons dropped = dead.AddComponent<AIWeapons>();
@@ -35,6 +31,16 @@ public static class AiRigs
 		Driver.MarkPrefab(dead);
 		damage.deadReplacement = dead.transform;
 		return Rigs.Obj("Eyes", go.transform, Vector3.up * 1.6f).transform;
+	}
+
+	// A weapon's aim, shoot and reload clips for AIAnimation.
+	static AIAnims Clips(string weapon)
+	{
+		AIAnims clips = new AIAnims();
+		clips.aimingAnim = new AnimationClip(weapon + " aim", 1f);
+		clips.shootAnim = new AnimationClip(weapon + " shoot", 0.1f);
+		clips.reloadAnim = new AnimationClip(weapon + " reload", 1.5f);
+		return clips;
 	}
 
 	// The AI's machine gun: short clips, so it reloads now and then; it fires Bullet prefabs.
@@ -75,12 +81,8 @@ public static class AiRigs
 		BulletMachineGun gun = Gun(soldier.transform, name);
 		AIWeapons weapons = soldier.GetComponent<AIWeapons>();
 		weapons.weapons = new GameObject[] { weapons.weapons[0], gun.gameObject };
-		AIAnims clips = new AIAnims();
-		clips.aimingAnim = new AnimationClip(name + " aim", 1f);
-		clips.shootAnim = new AnimationClip(name + " shoot", 0.1f);
-		clips.reloadAnim = new AnimationClip(name + " reload", 1.5f);
 		AIAnimation anim = soldier.GetComponent<AIAnimation>();
-		anim.aiAnims = new AIAnims[] { anim.aiAnims[0], clips };
+		anim.aiAnims = new AIAnims[] { anim.aiAnims[0], Clips(name) };
 		AIWeapons dropped = soldier.GetComponent<CharacterDamage>().deadReplacement.GetComponent<AIWeapons>();
 		dropped.weapons = new GameObject[] { dropped.weapons[0], Rigs.Obj("Dropped " + name, dropped.transform, new Vector3(0.2f, 1.4f, 0.5f)) };
 		Driver.MarkPrefab(soldier);
@@ -214,10 +216,7 @@ public static class AiRigs
 	{
 		GameObject go = Rigs.Obj(name, null, position);
 		go.tag = tag;
-		CharacterController controller = go.AddComponent<CharacterController>();
-		controller.height = 2f;
-		controller.radius = 0.4f;
-		controller.center = new Vector3(0f, 1f, 0f);
+		Rigs.Controller(go);
 		go.AddComponent<AudioSource>();
 		CharacterDamage damage = go.AddComponent<CharacterDamage>();
 		damage.isEnemy = enemy;
@@ -227,12 +226,5 @@ public static class AiRigs
 		damage.painBig = Rigs.Sound(name + " pain big");
 		damage.dieSound = new AudioClip[] { Rigs.Sound(name + " die") };
 		return go;
-	}
-
-	static Material Mat(string name)
-	{
-		Material m = new Material();
-		m.name = name;
-		return m;
 	}
 }

@@ -69,10 +69,7 @@ public static partial class Rigs
 	{
 		GameObject root = Obj("Player", null, position);
 		root.tag = "Player";
-		CharacterController controller = root.AddComponent<CharacterController>();
-		controller.height = 2f;
-		controller.radius = 0.4f;
-		controller.center = new Vector3(0f, 1f, 0f);
+		Controller(root);
 		root.AddComponent<CharacterMotor>();
 		Player player = root.AddComponent<Player>();
 		FPSAnimation fpsAnim = root.AddComponent<FPSAnimation>();
@@ -115,7 +112,7 @@ public static partial class Rigs
 		return root;
 	}
 
-	// The first-person player's footsteps: FPSAnimation's OnFootStrike plays a step by the tag of the ground below.
+	// A player's footsteps (both rigs): the animation's OnFootStrike plays a step by the tag of the ground below.
 	static void Steps(FootPrints prints, AudioSource source)
 	{
 		prints.footAudioSource = source;
@@ -420,10 +417,7 @@ public static partial class Rigs
 	{
 		GameObject go = new GameObject(name);
 		go.tag = "Enemy";
-		CharacterController controller = go.AddComponent<CharacterController>();
-		controller.height = 2f;
-		controller.radius = 0.4f;
-		controller.center = new Vector3(0f, 1f, 0f);
+		Controller(go);
 		go.AddComponent<AudioSource>();
 		CharacterDamage damage = go.AddComponent<CharacterDamage>();
 		damage.isEnemy = true;
@@ -503,6 +497,16 @@ public static partial class Rigs
 		return go;
 	}
 
+	// A character's controller: 2 m tall, standing on the object's origin.
+	internal static CharacterController Controller(GameObject go)
+	{
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.height = 2f;
+		controller.radius = 0.4f;
+		controller.center = new Vector3(0f, 1f, 0f);
+		return controller;
+	}
+
 	internal static AudioSource Audio(GameObject go, AudioClip clip)
 	{
 		AudioSource source = go.AddComponent<AudioSource>();
@@ -521,6 +525,13 @@ public static partial class Rigs
 	internal static AudioClip Sound(string name)
 	{
 		return new AudioClip(name, 0.5f);
+	}
+
+	internal static Material Mat(string name)
+	{
+		Material material = new Material();
+		material.name = name;
+		return material;
 	}
 
 	internal static Texture2D Tex(string name)

@@ -19,10 +19,7 @@ public static partial class Rigs
 		root.layer = PlayerLayer;
 		model.transform.parent = root.transform;
 		model.transform.localPosition = new Vector3(0f, 1f, 0f);
-		CharacterController controller = root.AddComponent<CharacterController>();
-		controller.height = 2f;
-		controller.radius = 0.4f;
-		controller.center = new Vector3(0f, 1f, 0f);
+		Controller(root);
 		root.AddComponent<CharacterMotor>();
 		Player player = root.AddComponent<Player>();
 		TPSAnimation tps = root.AddComponent<TPSAnimation>();
@@ -67,12 +64,8 @@ public static partial class Rigs
 		left.hand = leftArm[2];
 		armIK.arms = new IKArm[] { left };
 
-		prints.footAudioSource = voice;
+		Steps(prints, voice);
 		prints.runSounds = new AudioClip[0];
-		prints.dirtSteps = new AudioClip[] { Sound("step dirt") };
-		prints.concreteSteps = new AudioClip[] { Sound("step concrete") };
-		prints.woodSteps = new AudioClip[] { Sound("step wood") };
-		prints.metalSteps = new AudioClip[] { Sound("step metal") };
 		prints.soundLayers = Physics.DefaultRaycastLayers & ~(1 << PlayerLayer);
 		prints.footprintLayers = Physics.DefaultRaycastLayers & ~(1 << PlayerLayer);
 		prints.bloodFootprintL = Print("Blood print L");

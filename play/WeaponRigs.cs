@@ -124,11 +124,11 @@ public static class WeaponRigs
 		source.playOnAwake = false;
 		GameObject mesh = Rigs.Obj("Bomb mesh", go.transform, Vector3.zero);
 		mesh.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
-		mesh.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { Material("Bomb") };
+		mesh.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { Rigs.Mat("Bomb") };
 		Rigs.Obj("Tripwire", go.transform, Vector3.zero).AddComponent<LineRenderer>();
 		Bomb bomb = go.AddComponent<Bomb>();
 		bomb.bombType = type;
-		bomb.ghostMaterial = new Material[] { Material("Bomb ghost") };
+		bomb.ghostMaterial = new Material[] { Rigs.Mat("Bomb ghost") };
 		bomb.isTimedBomb = timed;
 		bomb.timeToDetonate = timeToDetonate;
 		bomb.detonatorLength = 5f;
@@ -323,13 +323,6 @@ public static class WeaponRigs
 		timer.isProjector = true;
 		Driver.MarkPrefab(go);
 		return go;
-	}
-
-	static Material Material(string name)
-	{
-		Material material = new Material();
-		material.name = name;
-		return material;
 	}
 
 	// An effect prefab removed after life seconds.

@@ -1,7 +1,6 @@
 // Stand-in host entry point (not part of Unity's API): registers and builds scenes, feeds input, steps frames and reads back state.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Reflection;
 using System.Text;
 
@@ -79,9 +78,9 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder("view ");
             if (cam == null) sb.Append("no camera");
             else sb.Append('"').Append(cam.name).Append("\" at ").Append(cam.transform.position).Append(" rot ").Append(cam.transform.eulerAngles)
-                .Append(" fov ").Append(N(cam.fieldOfView)).Append(" behaviours [").Append(Behaviours(cam.gameObject)).Append(']');
-            sb.Append(RenderSettings.fog ? " fog on " : " fog off ").Append(N(RenderSettings.fogDensity));
-            sb.Append(Screen.lockCursor ? " cursor locked" : " cursor free").Append(" timeScale ").Append(N(Time.timeScale)).Append('\n');
+                .Append(" fov ").Append(GUI.N(cam.fieldOfView)).Append(" behaviours [").Append(Behaviours(cam.gameObject)).Append(']');
+            sb.Append(RenderSettings.fog ? " fog on " : " fog off ").Append(GUI.N(RenderSettings.fogDensity));
+            sb.Append(Screen.lockCursor ? " cursor locked" : " cursor free").Append(" timeScale ").Append(GUI.N(Time.timeScale)).Append('\n');
             return sb.ToString();
         }
 
@@ -104,7 +103,7 @@ namespace UnityEngine
                     Animation anim = c as Animation;
                     if (anim != null)
                         foreach (AnimationState s in anim.states)
-                            if (s.enabled) sb.Append("  animation ").Append(s.name).Append(" weight ").Append(N(s.weight)).Append('\n');
+                            if (s.enabled) sb.Append("  animation ").Append(s.name).Append(" weight ").Append(GUI.N(s.weight)).Append('\n');
                     Renderer renderer = c as Renderer;
                     if (renderer != null)
                     {
@@ -115,7 +114,7 @@ namespace UnityEngine
                         sb.Append('\n');
                     }
                     Projector projector = c as Projector;
-                    if (projector != null) sb.Append("  projector size ").Append(N(projector.orthographicSize)).Append('\n');
+                    if (projector != null) sb.Append("  projector size ").Append(GUI.N(projector.orthographicSize)).Append('\n');
                     AudioSource source = c as AudioSource;
                     if (source != null && source.isPlaying) sb.Append("  audio ").Append(source.clip.name).Append('\n');
                 }
@@ -143,7 +142,5 @@ namespace UnityEngine
                 if (c is MonoBehaviour && ((Behaviour)c).enabled && !c.destroyed) names.Add(c.GetType().Name);
             return string.Join(", ", names);
         }
-
-        static string N(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
     }
 }

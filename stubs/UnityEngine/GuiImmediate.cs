@@ -100,7 +100,7 @@ namespace UnityEngine
             Record("texture", position, null, image, null);
         }
 
-        static string N(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
+        internal static string N(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
         static string R(Rect r) { return "(" + N(r.x) + "," + N(r.y) + "," + N(r.width) + "," + N(r.height) + ")"; }
 
         internal static string InternalDump()
