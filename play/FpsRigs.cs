@@ -17,11 +17,13 @@ public static class FpsRigs
 	}
 
 	// A tower of the given height with a ladder on its -z face: the "Ladder" trigger up to just below the top,
-	// the "TopLadder" trigger above it (carrying Ladder), and the plate it shows at the top to step off onto.
+	// the "TopLadder" trigger above it (carrying Ladder), and the plate it shows at the top to step off onto. The Ladder
+	// trigger is half as deep as the others, so a climber starts over the plate: the step down after the climb lands on
+	// it rather than dipping out of TopLadder and entering it a second time.
 	public static Ladder Ladder(Vector3 foot, float height)
 	{
 		Rigs.Box("Tower", foot + new Vector3(0f, height * 0.5f, 1.5f), new Vector3(3f, height, 2f), false);
-		Rigs.Box("Ladder", foot + new Vector3(0f, (height - 0.1f) * 0.5f, 0f), new Vector3(1f, height - 0.1f, 1f), true).tag = "Ladder";
+		Rigs.Box("Ladder", foot + new Vector3(0f, (height - 0.1f) * 0.5f, 0.25f), new Vector3(1f, height - 0.1f, 0.5f), true).tag = "Ladder";
 		GameObject top = Rigs.Box("Ladder top", foot + new Vector3(0f, height + 2.55f, 0f), new Vector3(1f, 1f, 1f), true);
 		top.tag = "TopLadder";
 		Ladder ladder = top.AddComponent<Ladder>();
