@@ -3,7 +3,7 @@
  * accelerations of movement and gravity up to maxFallSpeed. A press of inputJump on the ground jumps
  * to jumping.baseHeight; slopes steeper than the controller's slopeLimit make it slide; while
  * ladderClimbing it follows only the vertical part of the input. The object turns toward
- * desiredFacingDirection at maxRotationSpeed degrees per second.
+ * desiredFacingDirection at maxRotationSpeed degrees per second; with none given, toward where it moves.
  */
 using System;
 using UnityEngine;
@@ -93,6 +93,8 @@ public class CharacterMotor : MonoBehaviour
 	void TurnToFacingDirection(float dt)
 	{
 		Vector3 facing = new Vector3(desiredFacingDirection.x, 0f, desiredFacingDirection.z);
+		if (facing.sqrMagnitude < 1e-8f)
+			facing = new Vector3(inputMoveDirection.x, 0f, inputMoveDirection.z);
 		Vector3 forward = tr.forward;
 		forward.y = 0f;
 		if (facing.sqrMagnitude < 1e-8f || forward.sqrMagnitude < 1e-8f)

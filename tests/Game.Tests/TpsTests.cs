@@ -51,7 +51,7 @@ public class TpsTests : SceneTest
 	}
 
 	[Fact]
-	public void CombinedControlsMoveAlongTheCameraAndLeaveTheBody()
+	public void CombinedControlsMoveAlongTheCameraAndTurnTheBodyThatWay()
 	{
 		Load();
 		Aim(false);
@@ -60,10 +60,14 @@ public class TpsTests : SceneTest
 		Driver.SetAxis("Mouse X", 0f);
 		Assert.Equal(10 * GameStatus.mouseSensitivityX, tps.x, 2);
 		Assert.Equal(tps.x, TPSCamera.rotation.eulerAngles.y, 1);
+		Driver.SetAxis("Vertical", -1f); // toward the camera
+		Driver.Step(15);
 		Vector3 start = root.position;
-		Walk("Vertical", 1f, 20);
-		Assert.Equal(tps.x, Yaw(root.position - start), 1);
-		Assert.Equal(0f, root.eulerAngles.y, 1);
+		Walk("Vertical", -1f, 10);
+		Assert.Equal(tps.x + 180f, Mathf.Repeat(Yaw(root.position - start), 360f), 1);
+		Assert.Equal(tps.x + 180f, root.eulerAngles.y, 1);
+		Driver.Step(10);
+		Assert.Equal(tps.x + 180f, root.eulerAngles.y, 1);
 	}
 
 	[Theory]
