@@ -105,11 +105,33 @@ public static partial class Rigs
 		aimTargets.fixedRaycastMask = Physics.DefaultRaycastLayers;
 		GameObject downSight = Obj("DownSight", cam.transform, Vector3.zero);
 		fpsCam.downSightObject = downSight.transform;
-		Arm(player, downSight.transform, new Vector3(0.15f, -0.25f, 0.5f), dropPosition);
+		GameObject holder = Arm(player, downSight.transform, new Vector3(0.15f, -0.25f, 0.5f), dropPosition);
+		Fists(player, holder.transform.Find("Hands").GetComponent<SwitchWeapons>());
+		// The rifle's laser, toggled with LaserSight; first person only, where AimWeapons sends the ThirdLateUpdate that draws it.
+		WeaponRigs.LaserSightOn(holder.transform.Find("Rifle/Rifle"));
 		player.playerHealth.deadReplacement = DeadPlayer();
 		TouchControls(fpsAnim.fpsMovement, fpsCam);
 		fpsAnim.fpsMovement.useKeyboard = !TouchBuild;
 		return root;
+	}
+
+	// The first-person player's slot 0 (` selects it): fists, a trigger at the hands that strikes what it touches on the
+	// enemies' layer while Fire1 is held (MeleeStrike's player branch) and pushes a loose body.
+	static void Fists(Player player, SwitchWeapons hands)
+	{
+		GameObject fists = Obj("Fists", hands.transform, new Vector3(-0.15f, -0.35f, 0.4f));
+		fists.layer = 2;   // Ignore Raycast, like the dogs' mouths: the player's own aim passes through
+		SphereCollider reach = fists.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 0.35f;   // clear of the player's own controller, whose stays would take the strike's turns
+		fists.AddComponent<AudioSource>();
+		MeleeStrike strike = fists.AddComponent<MeleeStrike>();
+		strike.continuous = true;
+		strike.strikeInterval = 0.5f;
+		strike.damageLayers = 1;
+		strike.sounds = new AudioClip[] { Sound("strike") };
+		hands.primaryWeapon = fists;
+		player.weapons[0].hasWeapon = true;
 	}
 
 	// A player's footsteps (both rigs): the animation's OnFootStrike plays a step by the tag of the ground below.
@@ -137,7 +159,6 @@ public static partial class Rigs
 		UniversalGun scope = Gun(rifles.transform, "Rifle scope", BurstMode.Single, 0.5f, 10, 3, 2f, 60f);
 		scope.scopeTexture = Tex("Scope");
 		UniversalGun pistol = Gun(pistols.transform, "Pistol", BurstMode.Single, 0.25f, 12, 3, 1.5f, 15f);
-		WeaponRigs.LaserSightOn(rifle.transform);   // the rifle's laser, toggled with LaserSight
 		rifles.primaryWeapon = rifle.gameObject;
 		rifles.secondaryWeapon = scope.gameObject;
 		pistols.primaryWeapon = pistol.gameObject;

@@ -84,7 +84,7 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        // The editor's scene view: a block for each active object whose name contains text (its renderers and projector too).
+        // The editor's scene view: a block for each active object whose name contains text (its renderers, projector and lights too).
         public static string Look(string text)
         {
             StringBuilder sb = new StringBuilder();
@@ -115,6 +115,8 @@ namespace UnityEngine
                     }
                     Projector projector = c as Projector;
                     if (projector != null) sb.Append("  projector size ").Append(GUI.N(projector.orthographicSize)).Append('\n');
+                    Light light = c as Light;
+                    if (light != null) sb.Append("  light ").Append(light.enabled ? "intensity " + GUI.N(light.intensity) + " color (" + GUI.N(light.color.r) + ", " + GUI.N(light.color.g) + ", " + GUI.N(light.color.b) + ")" : "off").Append('\n');
                     AudioSource source = c as AudioSource;
                     if (source != null && source.isPlaying) sb.Append("  audio ").Append(source.clip.name).Append('\n');
                 }

@@ -162,4 +162,27 @@ public class WeaponAiTests : SceneTest
 		Assert.Equal(strikes, Played("spikes"));
 		Assert.Equal(100f - 10f * strikes, player.playerHealth.hitPoints);
 	}
+
+	// The first-person fists, slot 0 (` selects them): while Fire1 is held they strike what they touch on the damage
+	// layers, with a sound and the target's pain, and push a loose body; without Fire1 nothing is struck.
+	[Theory]
+	[InlineData("soldier")]
+	[InlineData("crate")]
+	public void FistsStrikeWhileFire1IsHeld(string what)
+	{
+		GameObject thing = null;
+		Vector3 at = new Vector3(0f, 0f, 1.2f);
+		Player player = Arena(() => thing = what == "soldier" ? WeaponRigs.Dummy("Soldier", at) : FpsRigs.Crate(at).gameObject);
+		Driver.Hold("`", 1);
+		Driver.Step(60);
+		Assert.Equal(0, player.currentWeapon);
+		Assert.Equal(0, Played("strike"));
+		Driver.Hold("Fire1", 40);
+		Driver.Step(60);
+		Assert.True(Played("strike") > 0);
+		if (what == "soldier")
+			Assert.True(Played("dummy pain little") > 0);
+		else
+			Assert.True(thing.transform.position.z > 2f);
+	}
 }
