@@ -211,7 +211,7 @@ public static class AiRigs
 		return spawner;
 	}
 
-	// Root of an AI character: tag, controller, voice and CharacterDamage (counted as an enemy or not).
+	// Root of an AI character: tag, controller, voice and CharacterDamage (counted as an enemy or not, short of breath).
 	static GameObject Character(string name, string tag, Vector3 position, float hitPoints, bool enemy)
 	{
 		GameObject go = Rigs.Obj(name, null, position);
@@ -225,6 +225,10 @@ public static class AiRigs
 		damage.painLittle = Rigs.Sound(name + " pain little");
 		damage.painBig = Rigs.Sound(name + " pain big");
 		damage.dieSound = new AudioClip[] { Rigs.Sound(name + " die") };
+		damage.maxUnderwaterTime = 3f;   // then it gasps, stops attacking and drowns
+		damage.underwaterDamageSpeed = 25f;
+		damage.gaspLittle = Rigs.Sound(name + " gasp little");
+		damage.gaspBig = Rigs.Sound(name + " gasp big");
 		return go;
 	}
 }

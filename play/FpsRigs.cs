@@ -47,6 +47,16 @@ public static class FpsRigs
 		return Water(level);
 	}
 
+	// A ramp from top down toward -z by depth at angle degrees, width wide: a slab whose top face ends at top.
+	public static GameObject Ramp(Vector3 top, float depth, float angle, float width)
+	{
+		float length = depth / Mathf.Sin(angle * Mathf.Deg2Rad);
+		Quaternion tilt = Quaternion.Euler(-angle, 0f, 0f);
+		GameObject go = Rigs.Box("Ramp", top - tilt * new Vector3(0f, 0.25f, length * 0.5f), new Vector3(width, 0.5f, length), false);
+		go.transform.rotation = tilt;
+		return go;
+	}
+
 	// The radar: a camera high above the player looking down, icons for friends and enemies within range.
 	public static Radar Radar(float range)
 	{

@@ -19,7 +19,7 @@ public static class Scenes
 	static void Level01()
 	{
 		Rigs.EnsureGame();
-		Room(40f, 80f);
+		Room(40f, 80f, 8.5f, 3f);   // the gap leads down a ramp into the pool
 		FlowExtraRigs.Speech(Rigs.FpsPlayer(Vector3.zero));
 		FlowExtraRigs.Music();
 		Rigs.RespawnPoint(Vector3.zero);
@@ -61,6 +61,8 @@ public static class Scenes
 		FpsRigs.Radar(30f);
 		FpsRigs.Ladder(new Vector3(15f, 0f, -4.5f), 3f);
 		FpsRigs.Pool(new Vector3(15f, -6f, -16f), -1f);
+		FpsRigs.Ramp(new Vector3(8.5f, 0f, -5f), 6f, 30f, 3f);
+		AiRigs.Waypoints("Pool", 0f, new Vector3(8.5f, 0f, -5.5f));   // the ramp's top: a path down it for the AI
 		// Flow extras off the main path: the yellow card west and its closet by the dividing wall, holding the red card on
 		// a metal plate; east the red card's closet and a gate closet with rifle clips, whose gate opens once all three
 		// doors are open; a second goal by the dividing wall's east end that says what is missing until the level's goals
@@ -101,14 +103,17 @@ public static class Scenes
 		Rigs.TpsLevel02(Rigs.Level("Level 02 - Exit", false, false, goal, null));   // jump pad, wet strip, ladders, pool, goal camera
 	}
 
-	// A floor with its top at y 0 and four walls, from z -5 to length - 5.
-	static void Room(float width, float length)
+	// A floor with its top at y 0 and four walls, from z -5 to length - 5; the south wall has a gap gapWidth wide at x gapX.
+	static void Room(float width, float length, float gapX = 0f, float gapWidth = 0f)
 	{
 		float mid = length * 0.5f - 5f;
 		Rigs.Box("Floor", new Vector3(0f, -0.5f, mid), new Vector3(width, 1f, length), false).tag = "Concrete";
 		Rigs.Box("Wall west", new Vector3(-width * 0.5f - 0.5f, 1.5f, mid), new Vector3(1f, 3f, length), false);
 		Rigs.Box("Wall east", new Vector3(width * 0.5f + 0.5f, 1.5f, mid), new Vector3(1f, 3f, length), false);
-		Rigs.Box("Wall south", new Vector3(0f, 1.5f, -5.5f), new Vector3(width, 3f, 1f), false);
+		float west = gapWidth > 0f ? width * 0.5f + gapX - gapWidth * 0.5f : width, east = width - west - gapWidth;
+		Rigs.Box("Wall south", new Vector3((west - width) * 0.5f, 1.5f, -5.5f), new Vector3(west, 3f, 1f), false);
+		if (gapWidth > 0f)
+			Rigs.Box("Wall south east of the gap", new Vector3((width - east) * 0.5f, 1.5f, -5.5f), new Vector3(east, 3f, 1f), false);
 		Rigs.Box("Wall north", new Vector3(0f, 1.5f, length - 4.5f), new Vector3(width, 3f, 1f), false);
 	}
 }

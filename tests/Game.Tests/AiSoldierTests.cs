@@ -215,6 +215,30 @@ public class AiSoldierTests : SceneTest
 		Assert.Contains(Driver.Played, s => s.StartsWith("friend: "));
 	}
 
+	// A3: in Level01 the friend follows the player through the south wall's gap down the ramp into the pool; past its
+	// breath it gasps, its CharacterDamage sends StopAttack (danger: it turns back), and it loses health.
+	[Fact]
+	public void InLevel01TheFriendFollowsIntoThePoolGaspsAndTurnsBack()
+	{
+		Driver.LoadScene("Level01");
+		Driver.Step(5);
+		FriendlyAI friend = (FriendlyAI)Object.FindObjectOfType(typeof(FriendlyAI));
+		Driver.SetAxis("Horizontal", 1f);   // right to the gap, then back down the ramp a few steps at a time
+		Driver.Step(42);
+		Driver.SetAxis("Horizontal", 0f);
+		Driver.Step(40);
+		bool danger = false;
+		for (int i = 0; i < 1000 && !danger; i++)
+		{
+			Driver.SetAxis("Vertical", i % 75 < 15 ? -1f : 0f);
+			Driver.Step(1);
+			danger = friend.danger;
+		}
+		Assert.True(danger);
+		Assert.Contains("Friend gasp little", Driver.Played);
+		Assert.True(friend.GetComponent<CharacterDamage>().hitPoints < 100f);
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
