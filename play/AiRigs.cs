@@ -93,7 +93,8 @@ public static class AiRigs
 	// Level02's west room (x -34..-11, off the walk to the goal): a pooled soldier with two guns, its spawn picking the
 	// second; it comes in the far corner only once the player, within spawnRange of the room's middle, holds the access
 	// card found there, comes back after a kill, holds its ground and is hidden while far from the camera. It is not
-	// counted as an enemy: Level02's goal is open and its score counts none.
+	// counted as an enemy: Level02's goal is open and its score counts none. In the room's south-west corner a dog waits
+	// on a ledge.
 	public static void Level02()
 	{
 		GameObject soldier = Rigs.Enemy("West soldier");
@@ -115,6 +116,7 @@ public static class AiRigs
 		spawn.searchForEnemies = false;
 		spawn.waypointsGroupName = new string[] { "West" };
 		Rigs.PickupAt(PickupType.FirstKey, new Vector3(-19f, 0.5f, 1f), 1);
+		LedgeDog(new Vector3(-33.25f, 0f, -4f), 7f);
 	}
 
 	// A friendly soldier that follows the player and fights enemies; its radio lines for Conversation.
@@ -158,6 +160,25 @@ public static class AiRigs
 		bite.damage = 10f;
 		bite.damageLayers = 1;
 		return ai;
+	}
+
+	// A hostile dog on a ledge height high (a pillar at foot): short-sighted, slow, tough, and a wild animal (tagged
+	// Flesh: no side hunts it, the radar does not show it, nor is it counted). It runs off the edge toward a player it
+	// sees (no waypoint is in sight up there) and the fall hurts it.
+	public static AnimalAI LedgeDog(Vector3 foot, float height)
+	{
+		Rigs.Box("Dog ledge", foot + new Vector3(0f, height * 0.5f, 0f), new Vector3(1.5f, height, 2f), false);
+		AnimalAI dog = Animal("Ledge dog", foot + new Vector3(0f, height, 0f), false);
+		dog.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		dog.gameObject.tag = dog.lookFrom.gameObject.tag = "Flesh";   // still hostile: AnimalAI is friendly only for "Friend" eyes
+		dog.sightRange = 10f;
+		dog.animalMovement.runSpeed = 3f;   // it lands short of the player it runs at
+		dog.waypointsGroupName = "Ledge";   // it patrols only its own spot up there
+		Waypoints("Ledge", 5f, foot + new Vector3(0f, height, 0f));
+		CharacterDamage damage = dog.GetComponent<CharacterDamage>();
+		damage.isEnemy = false;
+		damage.maximumHitPoints = damage.hitPoints = 100f;
+		return dog;
 	}
 
 	// The hostile dog as a spawn prefab.
