@@ -167,14 +167,15 @@ public static class AiRigs
 	// sees (no waypoint is in sight up there) and the fall hurts it.
 	public static AnimalAI LedgeDog(Vector3 foot, float height)
 	{
+		Vector3 top = foot + Vector3.up * height;
 		Rigs.Box("Dog ledge", foot + new Vector3(0f, height * 0.5f, 0f), new Vector3(1.5f, height, 2f), false);
-		AnimalAI dog = Animal("Ledge dog", foot + new Vector3(0f, height, 0f), false);
+		AnimalAI dog = Animal("Ledge dog", top, false);
 		dog.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 		dog.gameObject.tag = dog.lookFrom.gameObject.tag = "Flesh";   // still hostile: AnimalAI is friendly only for "Friend" eyes
 		dog.sightRange = 10f;
 		dog.animalMovement.runSpeed = 3f;   // it lands short of the player it runs at
 		dog.waypointsGroupName = "Ledge";   // it patrols only its own spot up there
-		Waypoints("Ledge", 5f, foot + new Vector3(0f, height, 0f));
+		Waypoints("Ledge", 5f, top);
 		CharacterDamage damage = dog.GetComponent<CharacterDamage>();
 		damage.isEnemy = false;
 		damage.maximumHitPoints = damage.hitPoints = 100f;

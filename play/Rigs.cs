@@ -120,7 +120,7 @@ public static partial class Rigs
 	static void Fists(Player player, SwitchWeapons hands)
 	{
 		GameObject fists = Obj("Fists", hands.transform, new Vector3(-0.15f, -0.35f, 0.4f));
-		fists.layer = 2;   // Ignore Raycast, like the dogs' mouths: the player's own aim passes through
+		fists.layer = IgnoreRaycast;   // like the dogs' mouths: the player's own aim passes through
 		SphereCollider reach = fists.AddComponent<SphereCollider>();
 		reach.isTrigger = true;
 		reach.radius = 0.35f;   // clear of the player's own controller, whose stays would take the strike's turns
