@@ -17,6 +17,7 @@ public class AmbienceRandomSound : MonoBehaviour {
 		au = audio;
 		au.loop = false;
 		au.playOnAwake = false;
+		StopAllCoroutines();
 		StartCoroutine(PlayAudio());
 	}
 

@@ -181,6 +181,7 @@ public class AnimalAI : MonoBehaviour {
 	public virtual void OnDisable ()
 	{
 		wasDetected = false;
+		StopAllCoroutines();
 	}
 
 	public virtual IEnumerator FindPlayer ()
@@ -599,8 +600,7 @@ public class AnimalAI : MonoBehaviour {
 						}
 						if(distanceToTarget > jumpRange)
 						{
-							if(jumpWhenAttack)
-								attack = false;
+							attack = false;
 							if(headLookControl != null)
 							{
 								headLookControl.targetTransform = target;
@@ -623,7 +623,7 @@ public class AnimalAI : MonoBehaviour {
 								yield return StartCoroutine("Shoot");
 								attackTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f)*attackInterval;
 							}else if(UnityEngine.Random.value <= Mathf.Clamp01(retreatProbability)){
-								Vector3 retreatPosition = t.position - targetDirection*(retreatDistance-distanceToTarget);
+								Vector3 retreatPosition = t.position - targetDirection.normalized*(retreatDistance-distanceToTarget);
 								yield return StartCoroutine("Retreat", retreatPosition);
 								yield break;
 							}else{

@@ -100,7 +100,7 @@ public class Bullet : MonoBehaviour {
 						if (bulletWaterSound.Length > 0) PlayAudioClip(bulletWaterSound[Random.Range(0, bulletWaterSound.Length)], hit.point);
 					}
 					
-					if (shootThroughGlass && glassCounter <= glassWalls) {
+					if (shootThroughGlass && glassCounter < glassWalls) {
 						newPos = hit.point - (hit.normal * 0.1f);
 						++glassCounter;
 					}
@@ -205,7 +205,7 @@ public class Bullet : MonoBehaviour {
 		source.minDistance = audioMinDistance;
 		source.pitch = Random.Range(pitchMin, pitchMax);
 		source.Play();
-		Destroy (go, clip.length);
+		Destroy (go, clip.length / source.pitch);
 		return source;
 	}
 

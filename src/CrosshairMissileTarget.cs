@@ -29,6 +29,7 @@ public class CrosshairMissileTarget : MonoBehaviour {
 
 	void Update () {
 		maxProximity = -1;
+		target = null;
 
 		GameObject[] gos = GameObject.FindGameObjectsWithTag(enemyTag);
 		for(var i = 0; i < gos.Length; i++) {

@@ -133,6 +133,7 @@ public class EnemyAI : MonoBehaviour
     public virtual void OnDisable()
     {
         wasDetected = false;
+        StopAllCoroutines();
     }
 
     public virtual IEnumerator FindPlayer()

@@ -165,7 +165,7 @@ public class EnemyMassRespawn : MonoBehaviour
 								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i);
+								arr.RemoveAt(i--);
 						else if(dr != null)
 							if(dr.hitPoints > 0)
 							{
@@ -173,7 +173,7 @@ public class EnemyMassRespawn : MonoBehaviour
 								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i);
+								arr.RemoveAt(i--);
 						else
 							arr[i].SetActiveRecursively(true);
 					}

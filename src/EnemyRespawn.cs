@@ -229,7 +229,7 @@ public class EnemyRespawn : MonoBehaviour
 								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i);
+								arr.RemoveAt(i--);
 						}
 						else if (damageReceiver != null)
 						{
@@ -239,7 +239,7 @@ public class EnemyRespawn : MonoBehaviour
 								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i);
+								arr.RemoveAt(i--);
 						}
 						else
 						{

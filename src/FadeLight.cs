@@ -13,6 +13,7 @@ public class FadeLight : MonoBehaviour
 	private Light  l ;
 	private float  fadeSpeed ;
 	private float  originalIntensity ;
+	private float  delayLeft ;
     public FadeLight(){
     }
     public virtual void OnEnable (){
@@ -21,6 +22,7 @@ public class FadeLight : MonoBehaviour
 			Destroy ( this);
 		else {
 			l.enabled = true;
+			delayLeft = delay;
 			originalIntensity = l.intensity;
 			fadeTime = Mathf.Abs ( fadeTime );
 			if (  fadeTime > 0  )
@@ -31,12 +33,13 @@ public class FadeLight : MonoBehaviour
 	}
 	
 	public virtual void OnDisable (){
-		l.intensity = originalIntensity;
+		if (  l  )
+			l.intensity = originalIntensity;
 	}
 	
 	public virtual void Update (){
-		if (  delay > 0  )
-			delay -= Time.deltaTime;
+		if (  delayLeft > 0  )
+			delayLeft -= Time.deltaTime;
 		else if (  l.intensity > 0  ) {
 			l.intensity -= fadeSpeed * Time.deltaTime;
 			if (  !( l.intensity > 0 )  )

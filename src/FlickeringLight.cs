@@ -28,7 +28,8 @@ public class FlickeringLight : MonoBehaviour
 		l = light;
 		au = audio;
 		originalColor = l.color;
-		originalVolume = au.volume;
+		if (  au  )
+			originalVolume = au.volume;
 	}
 	
 	public virtual void Update (){

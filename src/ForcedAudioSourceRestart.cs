@@ -1,7 +1,7 @@
 /*
  * Watches this object's AudioSource. Whenever its max distance drops below the value captured in
  * Awake, it destroys the source and adds a new one with the volume and the min and max distance
- * recorded at Awake.
+ * recorded at Awake and the old source's clip and loop, playing again if the old one played.
  */
 using UnityEngine;
 
@@ -26,13 +26,17 @@ public class ForcedAudioSourceRestart : MonoBehaviour
 	
 	void  Update (){
 		// Only a shrink triggers a replacement, and a raised max distance is left alone. The new
-		// source has default settings apart from the three restored values.
+		// source has default settings apart from the three restored values and the carried clip.
 		if (au.maxDistance < maxDistance){ //If sound feed as changed then change audio source on this gameobject.
+			AudioSource old = au; //Its clip, loop and play state are carried over.
 			Destroy(audio);
 			au = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
 			au.volume = vol;
 			au.minDistance = minDistance;
 			au.maxDistance = maxDistance;
+			au.clip = old.clip;
+			au.loop = old.loop;
+			if (old.isPlaying) au.Play();
 			counter ++; //Add counter for log print.
 			Debug.LogWarning("Audio replaced on " + gameObject.name + " " + counter + " times");
 		}

@@ -220,6 +220,7 @@ public class FriendlyAI : MonoBehaviour
 	public virtual void OnDisable()
 	{
 		this.wasDetected = false;
+		this.StopAllCoroutines();
 	}
 
 	public virtual System.Collections.IEnumerator FindPlayer()
@@ -869,7 +870,7 @@ public class FriendlyAI : MonoBehaviour
 				base.audio.volume = this.vol;
 				base.audio.Play();
 			}
-			if (transmitted.Length != 0 && transmitted[rnd] != null)
+			if (rnd < transmitted.Length && transmitted[rnd] != null)
 			{
 				this.player.transform.root.audio.PlayOneShot(transmitted[rnd]);
 			}
@@ -877,7 +878,7 @@ public class FriendlyAI : MonoBehaviour
 			{
 				yield return new WaitForSeconds(sound[rnd].length);
 			}
-			else if (transmitted[rnd] != null)
+			else if (rnd < transmitted.Length && transmitted[rnd] != null)
 			{
 				yield return new WaitForSeconds(transmitted[rnd].length);
 			}
@@ -927,7 +928,7 @@ public class FriendlyAI : MonoBehaviour
 			{
 				yield return new WaitForSeconds(sound.length);
 			}
-			else
+			else if (transmitted != null)
 			{
 				yield return new WaitForSeconds(transmitted.length);
 			}

@@ -41,8 +41,8 @@ public class FullscreenGUITexture : MonoBehaviour {
 		var cK = cW / cH;
 		
 		if((inscribed && cK <= tK) || (!inscribed && cK >= tK))
-			gui.pixelInset = new Rect(-gui.pixelInset.width * 0.5f, -gui.pixelInset.height * 0.5f, Screen.width, Screen.width / tK);
+			gui.pixelInset = new Rect(-Screen.width * 0.5f, -Screen.width / tK * 0.5f, Screen.width, Screen.width / tK);
 		else
-			gui.pixelInset = new Rect(-gui.pixelInset.width * 0.5f, -gui.pixelInset.height * 0.5f, Screen.height * tK, Screen.height);
+			gui.pixelInset = new Rect(-Screen.height * tK * 0.5f, -Screen.height * 0.5f, Screen.height * tK, Screen.height);
 	}
 }

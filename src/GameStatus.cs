@@ -430,7 +430,7 @@ public class GameStatus : MonoBehaviour {
 		if(player) {
 			enemiesLeftAlive = enemiesOnLevel - enemiesKilled;
 			levelTime = Time.time - timeOnLevelStart;
-			levelScore = levelScore + Mathf.RoundToInt(100000 * (100 * enemiesKilled - 50 * enemiesLeftAlive / 1 + playerDeaths) / levelTime);
+			levelScore = levelScore + Mathf.RoundToInt(100000 * ((100 * enemiesKilled - 50 * enemiesLeftAlive) / (1 + playerDeaths)) / levelTime);
 			totalEnemies = totalEnemies + enemiesOnLevel;
 			totalEnemiesKilled = totalEnemiesKilled + enemiesKilled;
 			totalEnemiesLeftAlive = totalEnemiesLeftAlive + enemiesLeftAlive;

@@ -43,6 +43,7 @@ public class HomingMissile : MonoBehaviour
 		this.rb = this.rigidbody;
 		this.Invoke("Kill", this.timeOut);
 		this.maxProximity = -1f;
+		this.target = null;
 		GameObject[] array = GameObject.FindGameObjectsWithTag(this.enemyTag);
 		GameObject[] array2 = array;
 		int i = 0;

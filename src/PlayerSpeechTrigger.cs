@@ -35,7 +35,7 @@ public class PlayerSpeechTrigger : MonoBehaviour
 		busy = true;
 		yield return new WaitForSeconds(delay);
 		player.TriggeredSound(soundIndex);
-		yield return new WaitForSeconds(player.triggeredSound[soundIndex].length);
+		yield return new WaitForSeconds(player.triggeredSound.Length != 0 ? player.triggeredSound[soundIndex].length : 0f);
 		busy = false;
 		if (oneTimeUse)
 		{

@@ -130,6 +130,7 @@ public class PlayerWeapons : MonoBehaviour
 			}
 		}
 		BroadcastMessage("HideWeapons");
+		currentWeapon = player.currentWeapon;
 	}
 
 	public virtual void SelectCurrentWeapon(int weapon)

@@ -870,7 +870,7 @@ public class TPSAnimation : MonoBehaviour
         if(tpsAnims[player.currentWeapon].setTimeForChange)
             yield return new WaitForSeconds(deactivateTime - tpsAnims[player.currentWeapon].timeForChangeWeapon);
         else
-            yield return new WaitForSeconds(deactivateTime - a["cchangeWeapon" + player.currentWeapon].length);
+            yield return new WaitForSeconds(deactivateTime - a[(crouch ? "cchangeWeapon" : "changeWeapon") + player.currentWeapon].length);
         
         a.Stop("deactivateUpperBody");
         BroadcastMessage("SelectCurrentWeapon", player.currentWeapon, SendMessageOptions.DontRequireReceiver);

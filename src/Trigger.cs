@@ -219,14 +219,14 @@ public class Trigger : MonoBehaviour
 			case ActionType.AudioPlayStopTrigger:
 				if(actionObject.audio && !actionObject.audio.isPlaying)
 					actionObject.audio.Play();
-				else 
+				else if(actionObject.audio)
 					actionObject.audio.Stop();
 				break;
 				
 			case ActionType.AudioPlayPauseTrigger:
 				if(actionObject.audio && !actionObject.audio.isPlaying)
 					actionObject.audio.Play();
-				else
+				else if(actionObject.audio)
 					actionObject.audio.Pause();
 				break;
 				
@@ -254,7 +254,7 @@ public class Trigger : MonoBehaviour
 			case ActionType.AnimationPlayStopTrigger:
 				if(actionObject.animation && !actionObject.animation.isPlaying) 
 					actionObject.animation.Play();
-				else 
+				else if(actionObject.animation)
 					actionObject.animation.Stop();
 				break;
 				

@@ -179,8 +179,8 @@ public class UniversalBullet : MonoBehaviour {
 							PlayAudioClip(bulletWaterSound[Random.Range(0, bulletWaterSound.Length)], hitInfo.point);
 					}
 
-					// Do not kill on Glass if shootThroughGlass is true and glassWalls is bigger or equal to the counter
-					if (shootThroughGlass && glassCounter <= glassWalls) {
+					// Do not kill on Glass if shootThroughGlass is true and glassWalls is bigger than the counter
+					if (shootThroughGlass && glassCounter < glassWalls) {
 						// Shooting through glass / water
 						
 						// Set the Bullet's position to the transparent surface
@@ -366,7 +366,7 @@ public class UniversalBullet : MonoBehaviour {
 		
 		// Play sound
 		source.Play ();
-		Destroy(go, clip.length);
+		Destroy(go, clip.length / source.pitch);
 		
 		return source;
 	}

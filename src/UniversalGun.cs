@@ -198,6 +198,10 @@ public class UniversalGun : MonoBehaviour {
 		if (shotDelay > 0)
 			yield return new WaitForSeconds(shotDelay);
 		
+		// An earlier delayed shot may have used the last bullet meanwhile
+		if (bulletsLeft == 0)
+			yield break;
+		
 		// Instantiate multibullets with spread based on the current inaccuracy
 		for(int i = 0; i < bullet.Length; i++) {
 			if (bullet[i] != null) {

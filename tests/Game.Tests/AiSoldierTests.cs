@@ -29,6 +29,13 @@ static class AiArena
 	public static int Shots() { return Count("Machine gun shot") + Count("Machine gun far shot"); }
 }
 
+// Counts the path requests (TargetPosition) a soldier sends.
+public class PathRequests : MonoBehaviour
+{
+	public int count;
+	void TargetPosition(Vector3 position) { count++; }
+}
+
 public class AiSoldierTests : SceneTest
 {
 	[Fact]
@@ -100,6 +107,28 @@ public class AiSoldierTests : SceneTest
 		Vector3 there = ai.transform.position;
 		Driver.Step(60);
 		Assert.True(Vector3.Distance(there, w[1].transform.position) < 2f && Vector3.Distance(there, ai.transform.position) < 0.2f, "pausing at the waypoint in front: " + there);
+	}
+
+	// Disabled and enabled again, a soldier walks its patrol in one loop: one path request a frame.
+	[Fact]
+	public void ASoldierEnabledAgainPatrolsInOneLoop()
+	{
+		EnemyAI ai = null;
+		Player player = AiArena.Build(() =>
+		{
+			AiRigs.Waypoints("Shared", 2f, new Vector3(0f, 0f, 40f));
+			ai = AiArena.Soldier(Vector3.zero, 0f);
+			ai.usePathfinding = true;
+		});
+		player.transform.position = new Vector3(0f, 0f, -80f);
+		PathRequests requests = ai.gameObject.AddComponent<PathRequests>();
+		Driver.Step(10);
+		ai.enabled = false;
+		ai.enabled = true;
+		Driver.Step(2);
+		requests.count = 0;
+		Driver.Step(20);
+		Assert.Equal(20, requests.count);
 	}
 
 	[Theory]
@@ -193,6 +222,15 @@ public class AiSoldierTests : SceneTest
 		friend.Conversation(1, 0f);
 		Driver.Step(20);
 		Assert.Contains("friend: clear", Driver.Played);
+		// A voice event with more clips than radio clips speaks each time, with the radio only where it has a clip.
+		AudioClip[] said = { new AudioClip("friend: here", 0.5f), new AudioClip("friend: there", 0.5f) };
+		for (int i = 0; i < 6; i++)
+		{
+			Driver.Step(30);
+			friend.StartCoroutine(friend.MaySpeak(said, new[] { new AudioClip("radio: here", 0.5f) }, 0f));
+		}
+		Driver.Step(30);
+		Assert.Equal(6, Driver.Played.Count(s => s == "friend: here" || s == "friend: there"));
 		enemy.transform.position = new Vector3(8f, 1f, 15f);
 		Driver.Step(150);
 		Assert.True(AiArena.Shots() > 0);

@@ -51,11 +51,16 @@ public class CrosshairTests : SceneTest
 		Driver.BuildScene(() => crosshair = PropRigs.MissileCrosshair(MainCamera().transform).crosshair);
 		Driver.Step(1);
 		Assert.Equal(new Vector3(-1000, -1000, -1000), crosshair.transform.position);
-		Obj("Tank ahead", new Vector3(0, 0, 20)).tag = "Enemy";
-		Obj("Soldier aside", new Vector3(10, 0, 5)).tag = "Enemy";
+		GameObject tank = Obj("Tank ahead", new Vector3(0, 0, 20)), aside = Obj("Soldier aside", new Vector3(10, 0, 5));
+		tank.tag = aside.tag = "Enemy";
 		Obj("Soldier too close", new Vector3(0, 0, 0.5f)).tag = "Enemy";
 		Driver.Step(1);
 		Assert.Equal(new Vector3(0.5f, 0.5f, 20), crosshair.transform.position);
+		// Behind the camera no enemy scores, and the crosshair is hidden again.
+		tank.transform.position = new Vector3(0, 0, -20);
+		aside.tag = "Untagged";
+		Driver.Step(1);
+		Assert.Equal(new Vector3(-1000, -1000, -1000), crosshair.transform.position);
 	}
 
 	[Fact]

@@ -173,6 +173,15 @@ public class EffectsTests : SceneTest
 		Assert.False(source.loop);
 		Assert.True(Driver.Played.Count >= 2);
 		Assert.All(Driver.Played, name => Assert.Equal("crickets", name));
+		// Disabled and enabled again, it plays one loop, not a second beside the first.
+		AmbienceRandomSound ambience = source.GetComponent<AmbienceRandomSound>();
+		ambience.clips = new[] { new AudioClip("crickets", 1f) };
+		ambience.fromStartDelay = 0f;
+		ambience.enabled = false;
+		ambience.enabled = true;
+		Driver.Played.Clear();
+		Driver.Step(149);
+		Assert.Equal(3, Driver.Played.Count);
 	}
 
 	[Fact]

@@ -188,7 +188,9 @@ public class FlowTests : SceneTest
 		Player.playerHealth.hitPoints = 42f;
 		Player.weapons[1].weapon.clips = 1;
 		GameStatus.playerDeaths = 2;
+		GameStatus.enemiesKilled = GameStatus.enemiesOnLevel;   // all 4 killed: 400, divided by 1 + 2 deaths
 		Game.GetScore(Player);
+		Assert.InRange(GameStatus.levelScore * GameStatus.levelTime / 100000f, 132.5f, 134f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level01"));
 		Assert.Equal(2, PlayerPrefs.GetInt("1totalPlayerDeaths"));
 		Assert.Equal(1, PlayerPrefs.GetInt("1clips1"));

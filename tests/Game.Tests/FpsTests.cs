@@ -184,6 +184,13 @@ public class FpsTests : SceneTest
 		Driver.SetAxis("Mouse ScrollWheel", 0f);
 		Driver.Step(1);
 		Assert.Equal(2, player.currentWeapon);
+		Driver.Press("1");   // the wheel steps on from the weapon a key selected
+		Driver.Step(40);
+		Driver.SetAxis("Mouse ScrollWheel", -0.1f);
+		Driver.Step(1);
+		Driver.SetAxis("Mouse ScrollWheel", 0f);
+		Driver.Step(1);
+		Assert.Equal(2, player.currentWeapon);
 		player.weapons[2].hasWeapon = false;
 		Driver.Press("1");
 		Driver.Step(2);

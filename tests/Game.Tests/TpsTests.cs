@@ -12,7 +12,7 @@ public class TpsTests : SceneTest
 	CharacterController cc;
 	Animation anim;
 
-	void Load()
+	void Load(System.Action beforeStart = null)
 	{
 		Driver.Seed(1);
 		TPSAnimation.busy = false;
@@ -25,6 +25,7 @@ public class TpsTests : SceneTest
 		root = tps.transform;
 		cc = tps.GetComponent<CharacterController>();
 		anim = tps.animation;
+		if (beforeStart != null) beforeStart();
 		Driver.Step(2);
 	}
 
@@ -267,6 +268,16 @@ public class TpsTests : SceneTest
 		Driver.Step(70);
 		Assert.False(TPSAnimation.busy);
 		Assert.False(tps.crouch);
+		// A weapon with no crouch group, crouched change clip or fixed change time defuses standing.
+		Load(() => { tps.tpsAnims[2].crouchGroup = string.Empty; tps.tpsAnims[2].crouchChangeWeapon = null; });
+		Driver.Press("2");
+		Driver.Step(32);
+		root.SendMessage("DeactivateBomb", 2f);
+		Driver.Step(40);
+		Assert.False(tps.crouch);
+		Assert.True(anim.IsPlaying("deactivateUpperBody"));
+		Driver.Step(70);
+		Assert.False(TPSAnimation.busy);
 	}
 
 	// The third-person player arms Level02's ghost bomb with Action: the bomb targets the model tagged Player, and its

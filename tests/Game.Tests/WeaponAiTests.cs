@@ -90,6 +90,7 @@ public class WeaponAiTests : SceneTest
 			launcher = WeaponRigs.Launcher(holder, "Enemy");
 			near = Enemy(new Vector3(7f, 1f, -7f));
 			target = Enemy(new Vector3(16f, 1f, 4f));
+			AiRigs.Pool(1, launcher.bullet[0].gameObject);
 		});
 		launcher.SendMessage("Fire");
 		Driver.Step(100);
@@ -97,6 +98,12 @@ public class WeaponAiTests : SceneTest
 		Assert.Equal(0, Count("Homing missile"));
 		Assert.True(target.hitPoints < 100f);
 		Assert.Equal(100f, near.hitPoints);
+		// Taken from the pool again while no enemy is tagged, the missile keeps no target from its last flight.
+		near.tag = target.tag = "Untagged";
+		Rigidbody again = Spawner.Spawn(launcher.bullet[0].gameObject, new Vector3(0f, 1f, -20f), Quaternion.identity).rigidbody;
+		again.velocity = new Vector3(0f, 0f, 20f);
+		Driver.Step(20);
+		Assert.Equal(0f, again.position.x, 2);
 	}
 
 	static DamageReceiver Enemy(Vector3 position)

@@ -141,6 +141,16 @@ public class WeaponGunTests : SceneTest
 		Assert.Equal(10, Played("Rifle shot"));
 		Assert.True(probe.empty > 0);
 		Assert.Equal(1, Played("Rifle reload"));
+		// With a shot delay longer than the fire rate, a shot begun on the last bullet does not fire again:
+		// the clip stops at 0 and reloads.
+		gun = Shooter(BurstMode.Auto, out probe);
+		gun.shotDelay = 0.25f;
+		Driver.Played.Clear();
+		Hold(gun, 50);
+		Driver.Step(30);
+		Assert.Equal(5, Played("Rifle shot"));
+		Assert.Equal(5, gun.bulletsLeft);
+		Assert.Equal(0, gun.clips);
 	}
 
 	// Each shot throws a shell that clinks when it lands hard and is gone after its life; none without a shot.
