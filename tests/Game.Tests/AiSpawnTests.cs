@@ -123,8 +123,8 @@ public class AiSpawnTests : SceneTest
 		Assert.Single(Enemies());
 		Driver.Step(20);
 		Assert.Equal(2, Enemies().Length);
-		Driver.Step(200); // the dogs crowding the player bite each other, so the third is counted by its spawn
-		Assert.Equal(3, Driver.Played.Count(p => p == "enemy spawn"));
+		Driver.Step(60); // the third 1 s after the second, before the dogs crowding the player bite each other down
+		Assert.Equal(3, Enemies().Length);
 	}
 
 	[Fact]
