@@ -64,54 +64,54 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	
 	public virtual void Awake ()
 	{
-		bool ct = true;
+		bool yes = true;
 		this.gameStatus = ((GameStatus)(UnityEngine.Object.FindObjectOfType(typeof(GameStatus))));
 		this.underwaterScript = ((UnderwaterEffects)(UnityEngine.Object.FindObjectOfType(typeof(UnderwaterEffects))));
 		this.player = ((Player)(UnityEngine.Object.FindObjectOfType(typeof(Player))));
-		this.enemySpawns = ((object)UnityEngine.Object.FindObjectsOfType(typeof(EnemyRespawn)) as EnemyRespawn[]);
-		this.enemyMassSpawns = ((object)UnityEngine.Object.FindObjectsOfType(typeof(EnemyMassRespawn)) as EnemyMassRespawn[]);
-		this.pickups = ((object)UnityEngine.Object.FindObjectsOfType(typeof(Pickup)) as Pickup[]);
-		if (((UnityEngine.Object)UnityEngine.Camera.main != (UnityEngine.Object)null) && ((UnityEngine.Object)(((UnityEngine.Component)UnityEngine.Camera.main).gameObject) != (UnityEngine.Object)((UnityEngine.Object)null)))
+		this.enemySpawns = (UnityEngine.Object.FindObjectsOfType(typeof(EnemyRespawn)) as EnemyRespawn[]);
+		this.enemyMassSpawns = (UnityEngine.Object.FindObjectsOfType(typeof(EnemyMassRespawn)) as EnemyMassRespawn[]);
+		this.pickups = (UnityEngine.Object.FindObjectsOfType(typeof(Pickup)) as Pickup[]);
+		if ((UnityEngine.Camera.main != null) && (UnityEngine.Camera.main.gameObject != null))
 		{
-			this.mainCamera = ((UnityEngine.Component)UnityEngine.Camera.main).gameObject;
+			this.mainCamera = UnityEngine.Camera.main.gameObject;
 			this.currCamera = this.mainCamera;
 		}
-		if (((UnityEngine.Object)this.intro.introCamera != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.intro.introCamera != null))
 		{
 			this.intro.introCamera.SetActiveRecursively(false);
 		}
-		if (((UnityEngine.Object)this.gate.gateCamera != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.gate.gateCamera != null))
 		{
 			this.gate.gateCamera.SetActiveRecursively(false);
 		}
-		if (((UnityEngine.Object)this.unlockedGateCamera != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.unlockedGateCamera != null))
 		{
 			this.unlockedGateCamera.SetActiveRecursively(false);
 		}
-		if (((UnityEngine.Object)this.levelCompleteCamera != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.levelCompleteCamera != null))
 		{
 			this.levelCompleteCamera.SetActiveRecursively(false);
 		}
-		if (((UnityEngine.Object)this.gate.gateObject != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.gate.gateObject != null))
 		{
-			this.gate.gateAnim = ((UnityEngine.Animation)this.gate.gateObject.GetComponentInChildren<UnityEngine.Animation>());
-			if (((UnityEngine.Object)this.gate.gateAnim != (UnityEngine.Object)((UnityEngine.Object)null)))
+			this.gate.gateAnim = this.gate.gateObject.GetComponentInChildren<UnityEngine.Animation>();
+			if ((this.gate.gateAnim != null))
 			{
 				this.gate.gateAnim.playAutomatically = false;
 			}
 		}
-		if (((UnityEngine.Object)this.exitGateway != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.exitGateway != null))
 		{
-			this.exitGatewayAnim = ((UnityEngine.Animation)this.exitGateway.GetComponentInChildren<UnityEngine.Animation>());
-			if (((UnityEngine.Object)this.exitGatewayAnim != (UnityEngine.Object)((UnityEngine.Object)null)))
+			this.exitGatewayAnim = this.exitGateway.GetComponentInChildren<UnityEngine.Animation>();
+			if ((this.exitGatewayAnim != null))
 			{
 				this.exitGatewayAnim.playAutomatically = false;
 			}
 		}
-		if (((UnityEngine.Object)this.levelGoal != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.levelGoal != null))
 		{
-			this.levelGoalAnim = ((UnityEngine.Animation)this.levelGoal.GetComponentInChildren<UnityEngine.Animation>());
-			if (((UnityEngine.Object)this.levelGoalAnim != (UnityEngine.Object)((UnityEngine.Object)null)))
+			this.levelGoalAnim = this.levelGoal.GetComponentInChildren<UnityEngine.Animation>();
+			if ((this.levelGoalAnim != null))
 			{
 				this.levelGoalAnim.playAutomatically = false;
 			}
@@ -121,52 +121,52 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		{
 			this.unlocked = true;
 		}
-		if (((UnityEngine.Object)this.gameStatus == (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.gameStatus == null))
 		{
-			if ((this.intro.isIntroLevel && ((UnityEngine.Object)this.intro.introProgressBarPrefab != (UnityEngine.Object)((UnityEngine.Object)null))))
+			if ((this.intro.isIntroLevel && (this.intro.introProgressBarPrefab != null)))
 			{
-				this.intro.progressBar = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(this.intro.introProgressBarPrefab, new UnityEngine.Vector3(0.5f, 0.5f, (float)0), UnityEngine.Quaternion.identity));
-				this.intro.progressBarGUI = ((UnityEngine.GUITexture)this.intro.progressBar.GetComponent<UnityEngine.GUITexture>());
-				this.intro.originalPixelRect = ((UnityEngine.Rect)this.intro.progressBarGUI.pixelInset);
+				this.intro.progressBar = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(this.intro.introProgressBarPrefab, new UnityEngine.Vector3(0.5f, 0.5f, 0), UnityEngine.Quaternion.identity));
+				this.intro.progressBarGUI = this.intro.progressBar.GetComponent<UnityEngine.GUITexture>();
+				this.intro.originalPixelRect = this.intro.progressBarGUI.pixelInset;
 				this.intro.progressBarGUI.enabled = false;
 			}
 		}
 		else
 		{
-			if ((UnityScript.Lang.Extensions.get_length((Array)this.enemySpawns) > 0))
+			if ((UnityScript.Lang.Extensions.get_length(this.enemySpawns) > 0))
 			{
 				{
 					int i = 0;
 					global::EnemyRespawn[] spawns = this.enemySpawns;
-					int count = ((System.Array)spawns).Length;
+					int count = spawns.Length;
 					for (; (i < count); i++)
 					{
-						if (((UnityEngine.Object)((EnemyRespawn)spawns[i]).enemyPrefab != (UnityEngine.Object)((UnityEngine.Object)null)))
+						if ((spawns[i].enemyPrefab != null))
 						{
-							CharacterDamage damage = ((CharacterDamage)((EnemyRespawn)spawns[i]).enemyPrefab.GetComponent<CharacterDamage>());
-							DamageReceiver damage2 = ((DamageReceiver)((EnemyRespawn)spawns[i]).enemyPrefab.GetComponent<DamageReceiver>());
-							if (((UnityEngine.Object)damage != (UnityEngine.Object)((UnityEngine.Object)null)))
+							CharacterDamage characterDamage = spawns[i].enemyPrefab.GetComponent<CharacterDamage>();
+							DamageReceiver damageReceiver = spawns[i].enemyPrefab.GetComponent<DamageReceiver>();
+							if ((characterDamage != null))
 							{
-								if ((damage.isEnemy == (bool)ct))
+								if ((characterDamage.isEnemy == yes))
 								{
-									this.enemiesInSpawns += ((EnemyRespawn)spawns[i]).numberOfEnemies;
+									this.enemiesInSpawns += spawns[i].numberOfEnemies;
 								}
-								if ((damage.isBoss == (bool)ct))
+								if ((characterDamage.isBoss == yes))
 								{
-									this.bossesInSpawns += ((EnemyRespawn)spawns[i]).numberOfEnemies;
+									this.bossesInSpawns += spawns[i].numberOfEnemies;
 								}
 							}
 							else
 							{
-								if (((UnityEngine.Object)damage2 != (UnityEngine.Object)((UnityEngine.Object)null)))
+								if ((damageReceiver != null))
 								{
-									if ((damage2.isEnemy == (bool)ct))
+									if ((damageReceiver.isEnemy == yes))
 									{
-										this.enemiesInSpawns += ((EnemyRespawn)spawns[i]).numberOfEnemies;
+										this.enemiesInSpawns += spawns[i].numberOfEnemies;
 									}
-									if ((damage2.isBoss == (bool)ct))
+									if ((damageReceiver.isBoss == yes))
 									{
-										this.bossesInSpawns += ((EnemyRespawn)spawns[i]).numberOfEnemies;
+										this.bossesInSpawns += spawns[i].numberOfEnemies;
 									}
 								}
 							}
@@ -174,40 +174,40 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					}
 				}
 			}
-			if ((UnityScript.Lang.Extensions.get_length((Array)this.enemyMassSpawns) > 0))
+			if ((UnityScript.Lang.Extensions.get_length(this.enemyMassSpawns) > 0))
 			{
 				{
 					int j = 0;
 					global::EnemyMassRespawn[] massSpawns = this.enemyMassSpawns;
-					int massCount = ((System.Array)massSpawns).Length;
+					int massCount = massSpawns.Length;
 					for (; (j < massCount); j++)
 					{
-						if (((UnityEngine.Object)((EnemyMassRespawn)massSpawns[j]).enemyPrefab != (UnityEngine.Object)((UnityEngine.Object)null)))
+						if ((massSpawns[j].enemyPrefab != null))
 						{
-							CharacterDamage damage3 = ((CharacterDamage)((EnemyMassRespawn)massSpawns[j]).enemyPrefab.GetComponent<CharacterDamage>());
-							DamageReceiver damage4 = ((DamageReceiver)((EnemyMassRespawn)massSpawns[j]).enemyPrefab.GetComponent<DamageReceiver>());
-							if (((UnityEngine.Object)damage3 != (UnityEngine.Object)((UnityEngine.Object)null)))
+							CharacterDamage characterDamage = massSpawns[j].enemyPrefab.GetComponent<CharacterDamage>();
+							DamageReceiver damageReceiver = massSpawns[j].enemyPrefab.GetComponent<DamageReceiver>();
+							if ((characterDamage != null))
 							{
-								if ((damage3.isEnemy == (bool)ct))
+								if ((characterDamage.isEnemy == yes))
 								{
-									this.enemiesInSpawns += ((EnemyMassRespawn)massSpawns[j]).numberOfEnemies;
+									this.enemiesInSpawns += massSpawns[j].numberOfEnemies;
 								}
-								if ((damage3.isBoss == (bool)ct))
+								if ((characterDamage.isBoss == yes))
 								{
-									this.bossesInSpawns += ((EnemyMassRespawn)massSpawns[j]).numberOfEnemies;
+									this.bossesInSpawns += massSpawns[j].numberOfEnemies;
 								}
 							}
 							else
 							{
-								if (((UnityEngine.Object)damage4 != (UnityEngine.Object)((UnityEngine.Object)null)))
+								if ((damageReceiver != null))
 								{
-									if ((damage4.isEnemy == (bool)ct))
+									if ((damageReceiver.isEnemy == yes))
 									{
-										this.enemiesInSpawns += ((EnemyMassRespawn)massSpawns[j]).numberOfEnemies;
+										this.enemiesInSpawns += massSpawns[j].numberOfEnemies;
 									}
-									if ((damage4.isBoss == (bool)ct))
+									if ((damageReceiver.isBoss == yes))
 									{
-										this.bossesInSpawns += ((EnemyMassRespawn)massSpawns[j]).numberOfEnemies;
+										this.bossesInSpawns += massSpawns[j].numberOfEnemies;
 									}
 								}
 							}
@@ -215,15 +215,15 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					}
 				}
 			}
-			if ((UnityScript.Lang.Extensions.get_length((Array)this.pickups) > 0))
+			if ((UnityScript.Lang.Extensions.get_length(this.pickups) > 0))
 			{
 				{
 					int k = 0;
 					global::Pickup[] allPickups = this.pickups;
-					int pickupCount = ((System.Array)allPickups).Length;
+					int pickupCount = allPickups.Length;
 					for (; (k < pickupCount); k++)
 					{
-						if ((((Pickup)allPickups[k]).pickupType == PickupType.Item))
+						if ((allPickups[k].pickupType == PickupType.Item))
 						{
 							this.itemsInPickups += 1;
 						}
@@ -326,7 +326,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 				GateType gateType = this.gate.gateType;
 				if (gateType == GateType.AllEnemiesKilled)
 				{
-					if ((((UnityEngine.Object)this.gate.gateObject != (UnityEngine.Object)((UnityEngine.Object)null)) && !this.gate.gateUsed && !this.unlocked && (GameStatus.enemiesOnLevel == GameStatus.enemiesKilled) && (GameStatus.bossesOnLevel == GameStatus.bossesKilled)))
+					if (((this.gate.gateObject != null) && !this.gate.gateUsed && !this.unlocked && (GameStatus.enemiesOnLevel == GameStatus.enemiesKilled) && (GameStatus.bossesOnLevel == GameStatus.bossesKilled)))
 					{
 						this.StartCoroutine_Auto(this.OpenGate());
 					}
@@ -335,7 +335,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 				{
 					if (gateType == GateType.AllItemsFound)
 					{
-						if ((((UnityEngine.Object)this.gate.gateObject != (UnityEngine.Object)((UnityEngine.Object)null)) && !this.gate.gateUsed && !this.unlocked && (GameStatus.itemsFound == GameStatus.itemsOnLevel)))
+						if (((this.gate.gateObject != null) && !this.gate.gateUsed && !this.unlocked && (GameStatus.itemsFound == GameStatus.itemsOnLevel)))
 						{
 							this.StartCoroutine_Auto(this.OpenGate());
 						}
@@ -344,7 +344,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					{
 						if (gateType == GateType.AllDoorsOpened)
 						{
-							if ((((UnityEngine.Object)this.gate.gateObject != (UnityEngine.Object)((UnityEngine.Object)null)) && !this.gate.gateUsed && !this.unlocked && this.player.firstKeyUsed && this.player.secondKeyUsed && this.player.thirdKeyUsed))
+							if (((this.gate.gateObject != null) && !this.gate.gateUsed && !this.unlocked && this.player.firstKeyUsed && this.player.secondKeyUsed && this.player.thirdKeyUsed))
 							{
 								this.StartCoroutine_Auto(this.OpenGate());
 							}
@@ -353,7 +353,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 						{
 							if (gateType == GateType.AllObjectsDestroyed)
 							{
-								if ((((UnityEngine.Object)this.gate.gateObject != (UnityEngine.Object)((UnityEngine.Object)null)) && !this.gate.gateUsed && !this.unlocked && this.CheckObjects()))
+								if (((this.gate.gateObject != null) && !this.gate.gateUsed && !this.unlocked && this.CheckObjects()))
 								{
 									this.StartCoroutine_Auto(this.OpenGate());
 								}
@@ -367,11 +367,11 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	
 	public virtual void OnGUI ()
 	{
-		if ((global::LevelStatus.introIsPlaying && ((UnityEngine.Object)this.intro.backdropTexture != (UnityEngine.Object)((UnityEngine.Object)null)) && ((UnityEngine.Object)this.intro.introMovie != (UnityEngine.Object)((UnityEngine.Object)null))))
+		if ((global::LevelStatus.introIsPlaying && (this.intro.backdropTexture != null) && (this.intro.introMovie != null)))
 		{
-			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect((float)0, (float)0, (System.Single)UnityEngine.Screen.width, (System.Single)UnityEngine.Screen.height), this.intro.backdropTexture, UnityEngine.ScaleMode.StretchToFill, false, (float)0);
-			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect((float)0, (float)0, (System.Single)UnityEngine.Screen.width, (System.Single)UnityEngine.Screen.height), this.intro.introMovie, UnityEngine.ScaleMode.ScaleToFit, (bool)true, (float)0);
-			if ((!((bool)this.intro.introMovie.isPlaying)))
+			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), this.intro.backdropTexture, UnityEngine.ScaleMode.StretchToFill, false, 0);
+			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), this.intro.introMovie, UnityEngine.ScaleMode.ScaleToFit, true, 0);
+			if ((!this.intro.introMovie.isPlaying))
 			{
 				this.intro.introMovie.Play();
 			}
@@ -381,7 +381,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			UnityEngine.GUI.skin = this.intro.introGuiSkin;
 			UnityEngine.GUI.color = this.intro.introGuiColor;
 			float progress = UnityEngine.Application.GetStreamProgressForLevel(this.intro.introNextLevel);
-			if (((UnityEngine.Object)this.intro.progressBar != (UnityEngine.Object)((UnityEngine.Object)null)))
+			if ((this.intro.progressBar != null))
 			{
 				this.intro.progressBarGUI.enabled = true;
 				float amount = (this.intro.originalPixelRect.xMin + (progress * this.intro.originalPixelRect.width));
@@ -390,14 +390,14 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 				this.intro.progressBarGUI.pixelInset = pixelRect;
 			}
 			int percentage = UnityEngine.Mathf.RoundToInt((progress * 100));
-			UnityEngine.GUI.Label(new UnityEngine.Rect((float)0, (UnityEngine.Screen.height * 0.5f), (float)UnityEngine.Screen.width, (float)20), "Loaded " + percentage.ToString() + "%", "menuText");
+			UnityEngine.GUI.Label(new UnityEngine.Rect(0, (UnityEngine.Screen.height * 0.5f), UnityEngine.Screen.width, 20), "Loaded " + percentage.ToString() + "%", "menuText");
 			if (((progress == 1) && UnityEngine.Application.CanStreamedLevelBeLoaded(this.intro.introNextLevel)))
 			{
-				if (((UnityEngine.Object)this.intro.progressBar != (UnityEngine.Object)((UnityEngine.Object)null)))
+				if ((this.intro.progressBar != null))
 				{
 					this.intro.progressBarGUI.enabled = false;
 				}
-				if (((UnityEngine.Object)this.intro.introFadeTexture != (UnityEngine.Object)((UnityEngine.Object)null)))
+				if ((this.intro.introFadeTexture != null))
 				{
 					LevelLoadFade.FadeAndLoadLevel(this.intro.introNextLevel, this.intro.introFadeTexture, this.intro.introFadeTime);
 				}
@@ -432,18 +432,18 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		this.intro.backdropTexture = new UnityEngine.Texture2D(1, 1);
 		this.intro.backdropTexture.SetPixel(0, 0, this.intro.introFadeColor);
 		this.intro.backdropTexture.Apply();
-		if (((UnityEngine.Object)this.intro.introMovie.audioClip != (UnityEngine.Object)null))
+		if ((this.intro.introMovie.audioClip != null))
 		{
 			this.intro.movieAudioObj = new UnityEngine.GameObject("MovieAudioObject");
 			this.intro.movieAudioObj.transform.position = UnityEngine.Vector3.zero;
 			UnityEngine.AudioSource movieAudio = this.intro.movieAudioObj.AddComponent<UnityEngine.AudioSource>();
 			movieAudio.rolloffMode = UnityEngine.AudioRolloffMode.Linear;
-			movieAudio.minDistance = (float)10000;
+			movieAudio.minDistance = 10000;
 			movieAudio.playOnAwake = false;
 			movieAudio.clip = this.intro.introMovie.audioClip;
 			movieAudio.Play();
 		}
-		global::LevelStatus.introDuration = ((this.intro.introTime > 0) ? this.intro.introTime : ((float)this.intro.introMovie.duration));
+		global::LevelStatus.introDuration = ((this.intro.introTime > 0) ? this.intro.introTime : this.intro.introMovie.duration);
 		global::LevelStatus.introIsPlaying = true;
 		while (global::LevelStatus.introDuration > 0)
 		{
@@ -455,17 +455,17 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		{
 			this.intro.introMovie.Stop();
 		}
-		if (((UnityEngine.Object)this.intro.backdropTexture != (UnityEngine.Object)null))
+		if ((this.intro.backdropTexture != null))
 		{
 			UnityEngine.Object.Destroy(this.intro.backdropTexture);
 		}
-		if (((UnityEngine.Object)this.intro.movieAudioObj != (UnityEngine.Object)null))
+		if ((this.intro.movieAudioObj != null))
 		{
 			UnityEngine.Object.Destroy(this.intro.movieAudioObj);
 		}
 		if (this.intro.isIntroLevel)
 		{
-			if (((UnityEngine.Object)this.gameStatus != (UnityEngine.Object)null))
+			if ((this.gameStatus != null))
 			{
 				this.gameStatus.GetScore(this.player);
 				GameStatus.LoadLevelWithProgress(GameStatus.nextLevel, GameStatus.nextTexture);
@@ -480,11 +480,11 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	public virtual IEnumerator PlayIntroCamera()
 	{
 		this.ChangeCamera(this.intro.introCamera);
-		if (((UnityEngine.Object)this.player != (UnityEngine.Object)null))
+		if ((this.player != null))
 		{
 			this.player.HideGUI(true);
 		}
-		global::LevelStatus.introDuration = ((!(this.intro.introTime > 0) && ((UnityEngine.Object)this.intro.introCamera.animation != (UnityEngine.Object)null) && ((UnityEngine.Object)this.intro.introCamera.animation.clip != (UnityEngine.Object)null)) ? ((float)this.intro.introCamera.animation.clip.length) : this.intro.introTime);
+		global::LevelStatus.introDuration = ((!(this.intro.introTime > 0) && (this.intro.introCamera.animation != null) && (this.intro.introCamera.animation.clip != null)) ? this.intro.introCamera.animation.clip.length : this.intro.introTime);
 		global::LevelStatus.introIsPlaying = true;
 		while (global::LevelStatus.introDuration > 0)
 		{
@@ -494,18 +494,18 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		global::LevelStatus.introIsPlaying = false;
 		if ((!this.intro.isIntroLevel))
 		{
-			if (((UnityEngine.Object)this.player != (UnityEngine.Object)null))
+			if ((this.player != null))
 			{
 				this.player.HideGUI(false);
 			}
-			if (((UnityEngine.Object)this.currCamera == (UnityEngine.Object)this.intro.introCamera))
+			if ((this.currCamera == this.intro.introCamera))
 			{
 				this.ChangeCamera(this.mainCamera);
 			}
 		}
 		else
 		{
-			if (((UnityEngine.Object)this.gameStatus != (UnityEngine.Object)null))
+			if ((this.gameStatus != null))
 			{
 				this.gameStatus.GetScore(this.player);
 				GameStatus.LoadLevelWithProgress(GameStatus.nextLevel, GameStatus.nextTexture);
@@ -520,15 +520,15 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	public virtual IEnumerator OpenGate()
 	{
 		this.gate.gateUsed = true;
-		if (((UnityEngine.Object)this.gate.gateObject.GetComponentInChildren<UnityEngine.AudioSource>() != (UnityEngine.Object)null))
+		if ((this.gate.gateObject.GetComponentInChildren<UnityEngine.AudioSource>() != null))
 		{
 			this.gate.gateObject.GetComponentInChildren<UnityEngine.AudioSource>().Stop();
 		}
-		if (((UnityEngine.Object)this.gate.gateSound != (UnityEngine.Object)null))
+		if ((this.gate.gateSound != null))
 		{
 			UnityEngine.AudioSource.PlayClipAtPoint(this.gate.gateSound, this.gate.gateObject.transform.position);
 		}
-		if ((((UnityEngine.Object)this.gate.gateAnim != (UnityEngine.Object)null) && ((UnityEngine.Object)this.gate.gateAnim.clip != (UnityEngine.Object)null)))
+		if (((this.gate.gateAnim != null) && (this.gate.gateAnim.clip != null)))
 		{
 			this.gate.gateAnim.Play();
 		}
@@ -537,11 +537,11 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			this.gate.gateObject.gameObject.SetActiveRecursively(false);
 		}
 		this.player.InfoText(this.gate.gateText);
-		if (((UnityEngine.Object)this.gate.gateCamera != (UnityEngine.Object)null))
+		if ((this.gate.gateCamera != null))
 		{
 			this.ChangeCamera(this.gate.gateCamera);
 			this.player.HideGUI(true);
-			global::LevelStatus.introDuration = ((!(this.gate.gateTime > 0) && ((UnityEngine.Object)this.gate.gateCamera.animation != (UnityEngine.Object)null) && ((UnityEngine.Object)this.gate.gateCamera.animation.clip != (UnityEngine.Object)null)) ? ((float)this.gate.gateCamera.animation.clip.length) : this.gate.gateTime);
+			global::LevelStatus.introDuration = ((!(this.gate.gateTime > 0) && (this.gate.gateCamera.animation != null) && (this.gate.gateCamera.animation.clip != null)) ? this.gate.gateCamera.animation.clip.length : this.gate.gateTime);
 			this.busy = true;
 			while (global::LevelStatus.introDuration > 0)
 			{
@@ -559,17 +559,17 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	
 	public virtual IEnumerator UnlockLevelExit()
 	{
-		if (((UnityEngine.Object)this.exitGateway != (UnityEngine.Object)null))
+		if ((this.exitGateway != null))
 		{
-			if (((UnityEngine.Object)this.exitGateway.GetComponentInChildren<UnityEngine.AudioSource>() != (UnityEngine.Object)null))
+			if ((this.exitGateway.GetComponentInChildren<UnityEngine.AudioSource>() != null))
 			{
 				this.exitGateway.GetComponentInChildren<UnityEngine.AudioSource>().Stop();
 			}
-			if (((UnityEngine.Object)this.unlockedGateSound != (UnityEngine.Object)null))
+			if ((this.unlockedGateSound != null))
 			{
 				UnityEngine.AudioSource.PlayClipAtPoint(this.unlockedGateSound, this.exitGateway.transform.position);
 			}
-			if ((((UnityEngine.Object)this.exitGatewayAnim != (UnityEngine.Object)null) && ((UnityEngine.Object)this.exitGatewayAnim.clip != (UnityEngine.Object)null)))
+			if (((this.exitGatewayAnim != null) && (this.exitGatewayAnim.clip != null)))
 			{
 				this.exitGatewayAnim.Play();
 			}
@@ -578,16 +578,16 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 				this.exitGateway.gameObject.SetActiveRecursively(false);
 			}
 		}
-		if (((UnityEngine.Object)this.levelGoal != (UnityEngine.Object)null))
+		if ((this.levelGoal != null))
 		{
 			this.levelGoal.gameObject.SetActiveRecursively(true);
 		}
 		this.player.InfoText(this.unlockedGateText);
-		if (((UnityEngine.Object)this.unlockedGateCamera != (UnityEngine.Object)null))
+		if ((this.unlockedGateCamera != null))
 		{
 			this.ChangeCamera(this.unlockedGateCamera);
 			this.player.HideGUI(true);
-			global::LevelStatus.introDuration = ((!(this.unlockedGateTime > 0) && ((UnityEngine.Object)this.unlockedGateCamera.animation != (UnityEngine.Object)null) && ((UnityEngine.Object)this.unlockedGateCamera.animation.clip != (UnityEngine.Object)null)) ? ((float)this.unlockedGateCamera.animation.clip.length) : this.unlockedGateTime);
+			global::LevelStatus.introDuration = ((!(this.unlockedGateTime > 0) && (this.unlockedGateCamera.animation != null) && (this.unlockedGateCamera.animation.clip != null)) ? this.unlockedGateCamera.animation.clip.length : this.unlockedGateTime);
 			this.busy = true;
 			while (global::LevelStatus.introDuration > 0)
 			{
@@ -610,19 +610,19 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	
 	public virtual IEnumerator LevelCompleted()
 	{
-		if (((UnityEngine.Object)this.levelGoal != (UnityEngine.Object)null) && this.useLevelGoal)
+		if ((this.levelGoal != null) && this.useLevelGoal)
 		{
-			if (((UnityEngine.Object)this.levelCompleteSound != (UnityEngine.Object)null))
+			if ((this.levelCompleteSound != null))
 			{
 				UnityEngine.AudioSource.PlayClipAtPoint(this.levelCompleteSound, this.levelGoal.transform.position);
 			}
-			if ((((UnityEngine.Object)this.levelGoalAnim != (UnityEngine.Object)null) && ((UnityEngine.Object)this.levelGoalAnim.clip != (UnityEngine.Object)null)))
+			if (((this.levelGoalAnim != null) && (this.levelGoalAnim.clip != null)))
 			{
 				this.levelGoalAnim.Play();
 			}
 		}
 		this.player.InfoText(this.levelCompleteText);
-		if (((UnityEngine.Object)this.levelCompleteCamera != (UnityEngine.Object)null))
+		if ((this.levelCompleteCamera != null))
 		{
 			this.player.HideGUI(true);
 			if (this.hidePlayer)
@@ -637,7 +637,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 				}
 			}
 			this.ChangeCamera(this.levelCompleteCamera);
-			global::LevelStatus.introDuration = ((!(this.levelCompleteTime > 0) && ((UnityEngine.Object)this.levelCompleteCamera.animation != (UnityEngine.Object)null) && ((UnityEngine.Object)this.levelCompleteCamera.animation.clip != (UnityEngine.Object)null)) ? ((float)this.levelCompleteCamera.animation.clip.length) : this.levelCompleteTime);
+			global::LevelStatus.introDuration = ((!(this.levelCompleteTime > 0) && (this.levelCompleteCamera.animation != null) && (this.levelCompleteCamera.animation.clip != null)) ? this.levelCompleteCamera.animation.clip.length : this.levelCompleteTime);
 			this.busy = true;
 			while (global::LevelStatus.introDuration > 0)
 			{
@@ -650,7 +650,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			yield return new UnityEngine.WaitForSeconds(this.levelCompleteTime);
 		}
 		this.gameStatus.GetScore(this.player);
-		if (((UnityEngine.Object)this.gameStatus.mainMenu.fadeTexture != (UnityEngine.Object)null))
+		if ((this.gameStatus.mainMenu.fadeTexture != null))
 		{
 			LevelLoadFade.FadeAndLoadLevel(this.gameStatus.scoreLevel, this.gameStatus.mainMenu.fadeTexture, this.gameStatus.mainMenu.fadeTime);
 		}
@@ -662,23 +662,23 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	
 	public virtual void ChangeCamera(UnityEngine.GameObject newCamera)
 	{
-		if (((UnityEngine.Object)this.currCamera != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.currCamera != null))
 		{
-			this.currCamera.tag = ((String)(""));
+			this.currCamera.tag = "";
 			this.currCamera.SetActiveRecursively(false);
 		}
 		newCamera.SetActiveRecursively(true);
 		newCamera.tag = "MainCamera";
 		this.pauseEffect = newCamera.GetComponent(GameStatus.pauseEffect) as UnityEngine.MonoBehaviour;
-		if (((UnityEngine.Object)this.pauseEffect != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.pauseEffect != null))
 		{
 			this.pauseEffect.enabled = false;
 		}
-		if (((UnityEngine.Object)this.underwaterScript != (UnityEngine.Object)((UnityEngine.Object)null)))
+		if ((this.underwaterScript != null))
 		{
 			this.underwaterScript.SwitchCamera(newCamera);
 		}
-		if ((((UnityEngine.Object)newCamera.animation != (UnityEngine.Object)((UnityEngine.Object)null)) && ((UnityEngine.Object)newCamera.animation.clip != (UnityEngine.Object)((UnityEngine.Object)null))))
+		if (((newCamera.animation != null) && (newCamera.animation.clip != null)))
 		{
 			newCamera.animation.Play();
 		}
@@ -690,10 +690,10 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		{
 			int i = 0;
 			UnityEngine.GameObject[] objects = this.objectsToDestroy;
-			int count = ((System.Array)objects).Length;
+			int count = objects.Length;
 			for (; (i < count); i++)
 			{
-				if (((UnityEngine.Object)((UnityEngine.GameObject)objects[i]) != (UnityEngine.Object)((UnityEngine.Object)null)))
+				if ((objects[i] != null))
 				{
 					return false;
 				}
