@@ -11,20 +11,20 @@ public class OnStartFog : MonoBehaviour {
 	private UnderwaterEffects underwaterScript;
 	private float underwaterFogDensity;
 	private float originalFogDensity;
-	private float desuredFogDensity;
+	private float desiredFogDensity;
 	private bool used;
 	
 	public void Start() {
 		underwaterScript = (UnderwaterEffects)FindObjectOfType(typeof(UnderwaterEffects));
 		RenderSettings.fog = true;
 		originalFogDensity = RenderSettings.fogDensity;
-		desuredFogDensity = originalFogDensity;
+		desiredFogDensity = originalFogDensity;
 		if (underwaterScript!=null) underwaterFogDensity = underwaterScript.uDensity;
 		StartCoroutine (Fog ());
 	}
 	
 	public void Update () {
-		if (!used) RenderSettings.fogDensity = underwaterScript!=null && underwaterScript.belowWater ? underwaterFogDensity : desuredFogDensity;
+		if (!used) RenderSettings.fogDensity = underwaterScript!=null && underwaterScript.belowWater ? underwaterFogDensity : desiredFogDensity;
 	}
 	
 	public IEnumerator Fog() {
@@ -39,12 +39,12 @@ public class OnStartFog : MonoBehaviour {
 	public IEnumerator DownFog(float startFog, float endFog, float time) {
 		var endTime = Time.time + time;
 		var secondStep = (startFog - endFog) / time;
-		desuredFogDensity = startFog;
+		desiredFogDensity = startFog;
 		
 		while (endTime > Time.time) {
-			desuredFogDensity -= secondStep * Time.deltaTime;
+			desiredFogDensity -= secondStep * Time.deltaTime;
 			yield return null;
 		}
-		desuredFogDensity = endFog;
+		desiredFogDensity = endFog;
 	}
 }
