@@ -194,10 +194,9 @@ public class GameStatus : MonoBehaviour {
 			float progress = Application.GetStreamProgressForLevel(levelToLoad);
 			if(mainMenu.progressBar != null) {
 				mainMenu.progressBarGUI.enabled = true;
-				float num = mainMenu.originalPixelRect.xMin + (progress * mainMenu.originalPixelRect.width);
-				Rect rect2 = mainMenu.progressBarGUI.pixelInset;
-				rect2.xMax = num;
-				mainMenu.progressBarGUI.pixelInset = rect2;
+				Rect inset = mainMenu.progressBarGUI.pixelInset;
+				inset.xMax = mainMenu.originalPixelRect.xMin + (progress * mainMenu.originalPixelRect.width);
+				mainMenu.progressBarGUI.pixelInset = inset;
 			}
 			int perCent = Mathf.RoundToInt(progress * 100);
 			GUI.Label(new Rect(0, Screen.height * 0.5f, Screen.width, 20), ((("Loaded " + perCent.ToString()) + "%")), mainMenu.textGuiStyle);
@@ -321,8 +320,7 @@ public class GameStatus : MonoBehaviour {
 	
 	[ContextMenu("Delete All Saved Games")]
 	public void DeleteSaved() {
-		Player player;
-		player = (Player)FindObjectOfType(typeof(Player));
+		Player player = (Player)FindObjectOfType(typeof(Player));
 		if(PlayerPrefs.HasKey("numberOfWeapons"))
 			PlayerPrefs.DeleteKey("numberOfWeapons");
 		for(var i = 0; i < levels.Length; i++) {
