@@ -125,12 +125,12 @@ public class BackgroundMusic : MonoBehaviour
 	void  Fight () {
 		List<GameObject> allies = new List<GameObject>(); //Create list for containing allies.
 		GameObject[] player = GameObject.FindGameObjectsWithTag("Player");
-		foreach (GameObject obj in player){ //Get all players and add it to list.
-			allies.Add(obj); //Add player to list.
+		foreach (GameObject playerObject in player){ //Get all players and add it to list.
+			allies.Add(playerObject); //Add player to list.
 		}
 		GameObject[] friends = GameObject.FindGameObjectsWithTag("Friend");
-		foreach (GameObject obj in friends){ //Get all friends and add it to list.
-			allies.Add(obj); //Add friend to list.
+		foreach (GameObject friendObject in friends){ //Get all friends and add it to list.
+			allies.Add(friendObject); //Add friend to list.
 		}
 		counter = 0; //Reset counter.
 		foreach (GameObject alMember in allies){ //Check all allies if they spot some character.
