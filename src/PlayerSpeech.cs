@@ -366,7 +366,7 @@ public class PlayerSpeech : MonoBehaviour
 	{
 		if (getItemSound.Length >= GameStatus.itemsFound)
 		{
-			StartCoroutine(IndexedSpeak(getItemSound[checked(GameStatus.itemsFound - 1)], 1f));
+			StartCoroutine(IndexedSpeak(getItemSound[GameStatus.itemsFound - 1], 1f));
 		}
 		else if (getItemSound.Length != 0)
 		{
@@ -459,7 +459,7 @@ public class PlayerSpeech : MonoBehaviour
 		float closestDistance = float.PositiveInfinity;
 		Vector3 position = playerObject.position;
 		int i = 0;
-		for (int count = enemies.Length; i < count; i = checked(i + 1))
+		for (int count = enemies.Length; i < count; i = i + 1)
 		{
 			Vector3 offset = enemies[i].transform.position - position;
 			float sqrDistance = offset.sqrMagnitude;
@@ -479,7 +479,7 @@ public class PlayerSpeech : MonoBehaviour
 		float closestDistance = float.PositiveInfinity;
 		Vector3 position = playerObject.position;
 		int i = 0;
-		for (int count = friends.Length; i < count; i = checked(i + 1))
+		for (int count = friends.Length; i < count; i = i + 1)
 		{
 			Vector3 offset = friends[i].transform.position - position;
 			float sqrDistance = offset.sqrMagnitude;
