@@ -30,7 +30,7 @@ public class Radar : MonoBehaviour
 		playerObject = GameObject.FindWithTag("Player").transform;
 		player = (Player) playerObject.root.GetComponent(typeof(Player));
 		radarCam = (Camera) radarCamera.GetComponent(typeof(Camera));
-		playerCamera = (Transform) playerObject.root.GetComponentInChildren(typeof(Camera)).transform;
+		playerCamera = playerObject.root.GetComponentInChildren(typeof(Camera)).transform;
 		
 		if(arrow != null)
 		{

@@ -18,8 +18,7 @@ public class SlowMo : MonoBehaviour {
     {
         if (adjusted)
         {
-            var time = Mathf.SmoothDamp(Time.timeScale, timeMultiplier, ref tVelocity, smoothTime);
-            Time.timeScale = time;
+            Time.timeScale = Mathf.SmoothDamp(Time.timeScale, timeMultiplier, ref tVelocity, smoothTime);
             // All audio sources are looked up on every adjusting frame, so newly spawned ones
             // follow too.
             var allAudioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];

@@ -63,9 +63,8 @@ public class TimedFadeText : MonoBehaviour
 	public virtual void ResetText ()
 	{
 		gui.text = string.Empty;
-		float alpha = startAlpha;
 		Color c = gui.material.color;
-		c.a = alpha;
+		c.a = startAlpha;
 		gui.material.color = c;
 		fade = false;
 		time = 0;
