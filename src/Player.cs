@@ -317,10 +317,10 @@ public class Player : MonoBehaviour
 		{
 			controller.detectCollisions = true;
 		}
-		AudioSource[] array = GetComponentsInChildren<AudioSource>(true);
-		for (int i = 0; i < array.Length; i++)
+		AudioSource[] audioSources = GetComponentsInChildren<AudioSource>(true);
+		for (int i = 0; i < audioSources.Length; i++)
 		{
-			array[i].pitch = 1f;
+			audioSources[i].pitch = 1f;
 		}
 		InfoText(string.Empty);
 		playerHealth.hitPoints = playerHealth.maximumHitPoints;
@@ -361,13 +361,12 @@ public class Player : MonoBehaviour
 		{
 			playerGUI.weaponGUI.texture = weapons[currentWeapon].weaponTexture;
 		}
-		float num = Mathf.Clamp01(playerHealth.hitPoints / playerHealth.maximumHitPoints);
-		float num2 = Mathf.Clamp01(playerHealth.oxigenAmount / playerHealth.maxOxigenAmount);
+		float healthFraction = Mathf.Clamp01(playerHealth.hitPoints / playerHealth.maximumHitPoints);
+		float oxigenFraction = Mathf.Clamp01(playerHealth.oxigenAmount / playerHealth.maxOxigenAmount);
 		if (playerGUI.healthGUI != null)
 		{
-			float xMax = playerGUI.healthGUI.pixelInset.xMin + (float)playerGUI.healthGUIWidth * num;
 			Rect pixelInset = playerGUI.healthGUI.pixelInset;
-			pixelInset.xMax = xMax;
+			pixelInset.xMax = pixelInset.xMin + playerGUI.healthGUIWidth * healthFraction;
 			playerGUI.healthGUI.pixelInset = pixelInset;
 		}
 		if (playerGUI.oxigenGUI != null)
@@ -382,9 +381,8 @@ public class Player : MonoBehaviour
 				{
 					playerGUI.oxigenGUI.enabled = true;
 				}
-				float xMax2 = playerGUI.oxigenGUI.pixelInset.xMin + (float)playerGUI.oxigenGUIWidth * num2;
 				Rect pixelInset = playerGUI.oxigenGUI.pixelInset;
-				pixelInset.xMax = xMax2;
+				pixelInset.xMax = pixelInset.xMin + playerGUI.oxigenGUIWidth * oxigenFraction;
 				playerGUI.oxigenGUI.pixelInset = pixelInset;
 			}
 			else
@@ -464,8 +462,8 @@ public class Player : MonoBehaviour
 	public virtual void HideGUI(bool hide)
 	{
 		hideGUI = hide;
-		HideGuiWhenPaused[] array = UnityEngine.Object.FindObjectsOfType(typeof(HideGuiWhenPaused)) as HideGuiWhenPaused[];
-		foreach (HideGuiWhenPaused hideGuiWhenPaused in array)
+		HideGuiWhenPaused[] hiders = UnityEngine.Object.FindObjectsOfType(typeof(HideGuiWhenPaused)) as HideGuiWhenPaused[];
+		foreach (HideGuiWhenPaused hideGuiWhenPaused in hiders)
 		{
 			hideGuiWhenPaused.DidPause(hide);
 		}
@@ -473,29 +471,27 @@ public class Player : MonoBehaviour
 
 	public virtual int GetWeaponsCount()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < weapons.Length; i++)
 		{
 			if (weapons[i].hasWeapon && weapons[i].droppableWeapon != null)
 			{
-				num++;
+				count++;
 			}
 		}
-		SwitchWeapons[] array = switchWeapons;
-		foreach (SwitchWeapons switchWeapon in array)
+		foreach (SwitchWeapons switchWeapon in switchWeapons)
 		{
 			if (switchWeapon.primaryWeapon != null && weapons[switchWeapon.primaryIndex].hasWeapon && switchWeapon.secondaryWeapon != null && weapons[switchWeapon.secondaryIndex].hasWeapon)
 			{
-				num--;
+				count--;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public virtual bool IsSameWeapon(int index, int otherIndex)
 	{
-		SwitchWeapons[] array = switchWeapons;
-		foreach (SwitchWeapons switchWeapon in array)
+		foreach (SwitchWeapons switchWeapon in switchWeapons)
 		{
 			if (switchWeapon.primaryIndex == index || switchWeapon.secondaryIndex == index)
 			{
@@ -511,8 +507,7 @@ public class Player : MonoBehaviour
 
 	public virtual int FindPrimary(int index)
 	{
-		SwitchWeapons[] array = switchWeapons;
-		foreach (SwitchWeapons switchWeapon in array)
+		foreach (SwitchWeapons switchWeapon in switchWeapons)
 		{
 			if (switchWeapon.primaryIndex == index || switchWeapon.secondaryIndex == index)
 			{
@@ -524,8 +519,7 @@ public class Player : MonoBehaviour
 
 	public virtual void ActivateWeapon(int index, bool has, bool activated)
 	{
-		SwitchWeapons[] array = switchWeapons;
-		foreach (SwitchWeapons switchWeapon in array)
+		foreach (SwitchWeapons switchWeapon in switchWeapons)
 		{
 			if (switchWeapon.primaryIndex == index || switchWeapon.secondaryIndex == index)
 			{
@@ -550,10 +544,10 @@ public class Player : MonoBehaviour
 			return;
 		}
 		ActivateWeapon(index, false, false);
-		Rigidbody component = Spawner.Spawn(weapons[index].droppableWeapon.gameObject, weapons[index].dropPosition.position, weapons[index].dropPosition.rotation).GetComponent<Rigidbody>();
-		component.velocity = controller.velocity + t.forward * Random.Range(0.8f, 1.25f) * weapons[index].dropSpeed;
-		component.BroadcastMessage("SetAmount", 0, SendMessageOptions.DontRequireReceiver);
-		StartCoroutine(HandleCollisions(component.gameObject));
+		Rigidbody droppedBody = Spawner.Spawn(weapons[index].droppableWeapon.gameObject, weapons[index].dropPosition.position, weapons[index].dropPosition.rotation).GetComponent<Rigidbody>();
+		droppedBody.velocity = controller.velocity + t.forward * Random.Range(0.8f, 1.25f) * weapons[index].dropSpeed;
+		droppedBody.BroadcastMessage("SetAmount", 0, SendMessageOptions.DontRequireReceiver);
+		StartCoroutine(HandleCollisions(droppedBody.gameObject));
 		if (doSelect)
 		{
 			for (int j = 0; j < weapons.Length; j++)
@@ -596,10 +590,10 @@ public class Player : MonoBehaviour
 		for (int i = 0; i < dst.childCount; i++)
 		{
 			Transform child = dst.GetChild(i);
-			Transform transform = src.Find(child.name);
-			if (transform != null)
+			Transform srcChild = src.Find(child.name);
+			if (srcChild != null)
 			{
-				CopyTransformsRecurse(transform, child);
+				CopyTransformsRecurse(srcChild, child);
 			}
 		}
 	}
