@@ -732,13 +732,11 @@ public class FPSAnimation : MonoBehaviour
 			{
 				readyToFire = false;
 			}
-			AimWeapons[] weaponsToAim = aimWeapons;
 			int index = 0;
-			int count = weaponsToAim.Length;
+			int count = aimWeapons.Length;
 			while (index < count)
 			{
-				AimWeapons aimWeapon = weaponsToAim[index];
-				aimWeapon.on = ((!noAimWhenBusy) ? aim : (aim && !busy));
+				aimWeapons[index].on = ((!noAimWhenBusy) ? aim : (aim && !busy));
 				index++;
 			}
 			// Sighting forces aim on and refreshes lastFireTime every frame, so the timeout cannot
