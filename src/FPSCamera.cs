@@ -64,8 +64,8 @@ public class FPSCamera : MonoBehaviour
 	/// while aligned in a scope.
 	/// </summary>
 	private Vector3 camToParentDiff; //Local position differences from camera to parent.
-	private Vector3 headBobDump = Vector3.zero; //Vector 3 zero.
-	private Vector3 downSightDump = Vector3.zero; //Vector 3 zero.
+	private Vector3 headBobVelocity = Vector3.zero; //Vector 3 zero.
+	private Vector3 downSightVelocity = Vector3.zero; //Vector 3 zero.
 
 	public virtual void Start (){
 		c = GetComponent (typeof(Camera)) as Camera; //Get camera component.
@@ -126,7 +126,7 @@ public class FPSCamera : MonoBehaviour
 			}else{
 				// When standing, airborne or slower than 0.6, the object eases back to its rest
 				// pose over about 0.1 s.
-				headBobObject.localPosition = Vector3.SmoothDamp (headBobObject.localPosition,initialLocalPos,ref headBobDump,0.1f);
+				headBobObject.localPosition = Vector3.SmoothDamp (headBobObject.localPosition,initialLocalPos,ref headBobVelocity,0.1f);
 			}
 		}
 	}
@@ -141,14 +141,14 @@ public class FPSCamera : MonoBehaviour
 			// Within 1 degree of zoomFOV counts as fully zoomed. A weapon with a scope texture
 			// then jumps to its scopeFOV and broadcasts ShowOptics.
 			if(Mathf.Abs(c.fieldOfView - zoomFOV) < 1.0f){ //Animate downsight.
-				downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, totalLocalPos, ref downSightDump, downSightStiffness);
+				downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, totalLocalPos, ref downSightVelocity, downSightStiffness);
 				if (player.weapons[player.currentWeapon].weapon.scopeTexture != null){ //Show optics overlay.
 					c.fieldOfView = player.weapons[player.currentWeapon].weapon.scopeFOV;
 					tr.BroadcastMessage ("ShowOptics");
 				}
 			}else{
 				if (player.weapons[player.currentWeapon].weapon.inScope){ //Camera align in scope.
-					downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, totalLocalPos, ref downSightDump, downSightStiffness); //Smoothing position of camera object.
+					downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, totalLocalPos, ref downSightVelocity, downSightStiffness); //Smoothing position of camera object.
 					if (fpsAnim.shoot){ //Easing camera.
 						//This lines use for getting "this" parent affecting to this camera position. Because we don't want see a camera shaking.
 						Vector3 tp = t.parent.InverseTransformPoint (sightT.position);
@@ -164,12 +164,12 @@ public class FPSCamera : MonoBehaviour
 					// This branch moves the field of view toward zoomFOV while sighting, because
 					// Update skips its zoom then. Once within 1 degree, the branch above takes
 					// over.
-					downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, totalLocalPos, ref downSightDump, downSightSpeed);
+					downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, totalLocalPos, ref downSightVelocity, downSightSpeed);
 					c.fieldOfView = Mathf.Lerp (c.fieldOfView, zoomFOV, Time.deltaTime * smoothSpeed);
 				}
 			}
 		}else{ //Camera isn't aligned.
-			downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, curDownSightObjPos, ref downSightDump, downSightSpeed); //Smoothing a downSight object from free position to weapon position.
+			downSightObject.localPosition = Vector3.SmoothDamp(downSightObject.localPosition, curDownSightObjPos, ref downSightVelocity, downSightSpeed); //Smoothing a downSight object from free position to weapon position.
 			t.localPosition = initialLocalPos; //Set initial local position.
 			if (player.currentWeapon != 0 && player.weapons[player.currentWeapon].weapon.inScope) tr.BroadcastMessage ("HideOptics" , SendMessageOptions.DontRequireReceiver); //Hide optics.
 			// Holding Zoom keeps the zoomed view, because Update keeps pulling the field of view
