@@ -79,7 +79,7 @@ public class WaterInteractions : MonoBehaviour
 	/// Decides whether Interactions runs in Update or, for rigidbody forces, in FixedUpdate.
 	/// </summary>
 	private bool adv;
-	private Vector3 lastPositon;
+	private Vector3 lastPosition;
 	private Vector3 currentPosition;
 
 	public virtual void Start()
@@ -173,11 +173,11 @@ public class WaterInteractions : MonoBehaviour
 		{
 			return;
 		}
-		lastPositon = currentPosition;
+		lastPosition = currentPosition;
 		currentPosition = new Vector3(tr.position.x, 0, tr.position.z);
 		// The y values are zeroed, so only horizontal movement counts. Normalizing makes the
 		// length either 1 or 0, so the 0.2 test below only separates moving from still.
-		Vector3 routeDirection = (currentPosition - lastPositon).normalized;
+		Vector3 routeDirection = (currentPosition - lastPosition).normalized;
 		float rayDistance = 0;
 		float raycastOffset = 0;
 		if (controller != null)
@@ -398,16 +398,16 @@ public class WaterInteractions : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Spawns jumpParticle at the surface point. If b is true it plays the impact sound at half
+	/// Spawns jumpParticle at the surface point. If impact is true it plays the impact sound at half
 	/// volume, otherwise the jumping sound. Each child emitter fires one burst, and the clone gets
 	/// a TimedObjectDestructor with timeOut 2.
 	/// </summary>
-	public virtual void EmitJumpParticles(bool b , RaycastHit hitBelow)
+	public virtual void EmitJumpParticles(bool impact , RaycastHit hitBelow)
 	{
 		GameObject jumpParticleClone = Spawner.Spawn(jumpParticle , hitBelow.point , Quaternion.identity);
 		if (jumpParticleClone.audio != null)
 		{
-			if (b)
+			if (impact)
 			{
 				jumpParticleClone.audio.PlayOneShot(waterImpactSound, 0.5f);
 			}
@@ -436,29 +436,29 @@ public class WaterInteractions : MonoBehaviour
 	/// Emitters are written only when the state changes; emitMovement also drives the audio fade in
 	/// Update.
 	/// </summary>
-	public virtual void ChangeMovementState(bool b)
+	public virtual void ChangeMovementState(bool emit)
 	{
-		if (b == emitMovement)
+		if (emit == emitMovement)
 		{
 			return;
 		}
-		emitMovement = b;
+		emitMovement = emit;
 		for (int i = 0; i < movementEmitters.Length; i++)
 		{
-			movementEmitters[i].emit = b;
+			movementEmitters[i].emit = emit;
 		}
 	}
 
-	public virtual void ChangeStandingState(bool b)
+	public virtual void ChangeStandingState(bool emit)
 	{
-		if (b == emitStand)
+		if (emit == emitStand)
 		{
 			return;
 		}
-		emitStand = b;
+		emitStand = emit;
 		for (int i = 0; i < standingEmitters.Length; i++)
 		{
-			standingEmitters[i].emit = b;
+			standingEmitters[i].emit = emit;
 		}
 	}
 
