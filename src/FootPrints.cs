@@ -69,7 +69,7 @@ private bool water;
 /// Tag of the last ground hit by GetAudio; it is kept when the raycast misses, so the previous
 /// surface sound is reused.
 /// </summary>
-private string cTag;
+private string groundTag;
 private float footVol = 1.0f;
 
 [HideInInspector]
@@ -153,11 +153,11 @@ public AudioClip GetAudio()
     var hit = default(RaycastHit);
     // The cast starts half a unit above the pivot so that a pivot sitting at ground level still
     // hits the floor.
-    if (Physics.Raycast(transform.position + (new Vector3(0, 0.5f, 0)), -Vector3.up, out hit, Mathf.Infinity, soundLayers)) cTag = hit.collider.tag;
+    if (Physics.Raycast(transform.position + (new Vector3(0, 0.5f, 0)), -Vector3.up, out hit, Mathf.Infinity, soundLayers)) groundTag = hit.collider.tag;
     // Metal, Wood and Concrete use their own clips when those arrays are filled; Sand, Dirt,
     // unknown tags and empty specific arrays all fall back to dirtSteps, and null is returned only
     // when dirtSteps is empty.
-    return ((metalSteps.Length != 0) && (cTag == "Metal")) ? metalSteps[Random.Range(0, metalSteps.Length)] : ((woodSteps.Length != 0) && (cTag == "Wood")) ? woodSteps[Random.Range(0, woodSteps.Length)] : ((concreteSteps.Length != 0) && (cTag == "Concrete")) ? concreteSteps[Random.Range(0, concreteSteps.Length)] : ((dirtSteps.Length != 0) && (cTag == "Dirt")) ? dirtSteps[Random.Range(0, dirtSteps.Length)] : ((dirtSteps.Length != 0) && (cTag == "Sand")) ? dirtSteps[Random.Range(0, dirtSteps.Length)] : (dirtSteps.Length == 0) ? null : dirtSteps[Random.Range(0, dirtSteps.Length)];
+    return ((metalSteps.Length != 0) && (groundTag == "Metal")) ? metalSteps[Random.Range(0, metalSteps.Length)] : ((woodSteps.Length != 0) && (groundTag == "Wood")) ? woodSteps[Random.Range(0, woodSteps.Length)] : ((concreteSteps.Length != 0) && (groundTag == "Concrete")) ? concreteSteps[Random.Range(0, concreteSteps.Length)] : ((dirtSteps.Length != 0) && (groundTag == "Dirt")) ? dirtSteps[Random.Range(0, dirtSteps.Length)] : ((dirtSteps.Length != 0) && (groundTag == "Sand")) ? dirtSteps[Random.Range(0, dirtSteps.Length)] : (dirtSteps.Length == 0) ? null : dirtSteps[Random.Range(0, dirtSteps.Length)];
 }
 
 public void OnControllerColliderHit(ControllerColliderHit hit)
@@ -200,8 +200,7 @@ public void FootPrint(Transform from)
 {
     if (!blood && !water) return;
     if (inWater || underWater) return;
-    var pos = default(Vector3);
-    pos = ((from == leftFoot) ? leftFoot.position : rightFoot.position) + ((from == leftFoot) ? footprintLOffset : footprintROffset);
+    Vector3 pos = ((from == leftFoot) ? leftFoot.position : rightFoot.position) + ((from == leftFoot) ? footprintLOffset : footprintROffset);
     var hit = default(RaycastHit);
     if (Physics.Raycast(pos, -Vector3.up, out hit, distance, footprintLayers.value))
     {
