@@ -451,7 +451,7 @@ public class TPSAnimation : MonoBehaviour
         }
         
         float noAimWeight = 1 - aimWeight;
-        float aimnoFireWeight = aimWeight - fireWeight;
+        float aimNoFireWeight = aimWeight - fireWeight;
         
         if(tpsJumping.jump || (!tpsJumping.jump && tpsJumping.fallingTimer > tpsJumping.fallTimeThreshold)
             || cm.ladderClimbing || sliding)
@@ -472,9 +472,9 @@ public class TPSAnimation : MonoBehaviour
                 if(player.weapons[0].hasWeapon || player.currentWeapon != 0)
                 {
                     //Aiming animations
-                    a[tpsAnims[i].normalAimGroup].weight = standWeight * aimnoFireWeight * groundedWeight;
+                    a[tpsAnims[i].normalAimGroup].weight = standWeight * aimNoFireWeight * groundedWeight;
                     if(tpsAnims[i].crouchAimGroup != string.Empty)
-                        a[tpsAnims[i].crouchAimGroup].weight = crouchWeight * aimnoFireWeight * groundedWeight;
+                        a[tpsAnims[i].crouchAimGroup].weight = crouchWeight * aimNoFireWeight * groundedWeight;
                     
                     //Aiming + Firing animations
                     a[tpsAnims[i].normalFireGroup].weight = standWeight * fireWeight * groundedWeight;
@@ -498,9 +498,9 @@ public class TPSAnimation : MonoBehaviour
                 {
                     //Aiming animations
                     if(tpsAnims[i].normalAimGroup != string.Empty && tpsAnims[i].normalAimGroup != tpsAnims[player.currentWeapon].normalAimGroup)
-                        a[tpsAnims[i].normalAimGroup].weight = 1 - (standWeight * aimnoFireWeight * groundedWeight);
+                        a[tpsAnims[i].normalAimGroup].weight = 1 - (standWeight * aimNoFireWeight * groundedWeight);
                     if(tpsAnims[i].crouchAimGroup != string.Empty && tpsAnims[i].crouchAimGroup != tpsAnims[player.currentWeapon].crouchAimGroup)
-                        a[tpsAnims[i].crouchAimGroup].weight = 1 - (crouchWeight * aimnoFireWeight * groundedWeight);
+                        a[tpsAnims[i].crouchAimGroup].weight = 1 - (crouchWeight * aimNoFireWeight * groundedWeight);
                     
                     //Aiming + Firing animations
                     if(tpsAnims[i].normalFireGroup != string.Empty && tpsAnims[i].normalFireGroup != tpsAnims[player.currentWeapon].normalFireGroup)
