@@ -38,21 +38,21 @@ public class Bomb : UnityEngine.MonoBehaviour
 		t = this.transform;
 		r = this.GetComponentInChildren<UnityEngine.MeshRenderer>();
 		lr = this.GetComponentInChildren<UnityEngine.LineRenderer>();
-		target = ((UnityEngine.Transform)((UnityEngine.GameObject)UnityEngine.GameObject.FindWithTag("Player")).transform);
+		target = UnityEngine.GameObject.FindWithTag("Player").transform;
 		player = ((Player)UnityEngine.Object.FindObjectOfType(typeof(Player)));
-		fpsAnim = ((FPSAnimation)player.GetComponent<FPSAnimation>());
-		tpsAnim = ((TPSAnimation)player.GetComponent<TPSAnimation>());
-		headLookControl = ((HeadLookController)player.GetComponent<HeadLookController>());
-		originalMat = ((UnityEngine.Material[])r.sharedMaterials);
+		fpsAnim = player.GetComponent<FPSAnimation>();
+		tpsAnim = player.GetComponent<TPSAnimation>();
+		headLookControl = player.GetComponent<HeadLookController>();
+		originalMat = r.sharedMaterials;
 		if (lr != null)
 		{
-			lr.SetPosition(1, (UnityEngine.Vector3)(UnityEngine.Vector3.forward * detonatorLength));
+			lr.SetPosition(1, UnityEngine.Vector3.forward * detonatorLength);
 		}
 		if (bombType == BombType.ActivateBomb)
 		{
 			if (ghostMaterial.Length != 0)
 			{
-				r.sharedMaterials = ((UnityEngine.Material[])ghostMaterial);
+				r.sharedMaterials = ghostMaterial;
 			}
 			r.enabled = false;
 			if (lr != null)
@@ -63,7 +63,7 @@ public class Bomb : UnityEngine.MonoBehaviour
 		else
 		{
 			activated = true;
-			detonateTimer = (float)((float)UnityEngine.Time.time + timeToDetonate);
+			detonateTimer = UnityEngine.Time.time + timeToDetonate;
 		}
 	}
 	
@@ -116,7 +116,7 @@ public class Bomb : UnityEngine.MonoBehaviour
 		}
 		else if (activated && !isTimedBomb)
 		{
-			if (UnityEngine.Physics.Raycast((UnityEngine.Vector3)t.position, (UnityEngine.Vector3)t.forward, out hit, detonatorLength, detonatorLayerMask.value))
+			if (UnityEngine.Physics.Raycast(t.position, t.forward, out hit, detonatorLength, detonatorLayerMask.value))
 			{
 				if (lr != null)
 				{
@@ -134,7 +134,7 @@ public class Bomb : UnityEngine.MonoBehaviour
 	
 	public virtual void OnTriggerEnter(UnityEngine.Collider col)
 	{
-		Player p = ((Player)col.GetComponent<Player>());
+		Player p = col.GetComponent<Player>();
 		if (busy || p == null)
 		{
 			return;
@@ -175,31 +175,31 @@ public class Bomb : UnityEngine.MonoBehaviour
 				player.InfoText("Deactivating bomb...");
 			}
 		}
-		yield return new UnityEngine.WaitForSeconds((bombType != BombType.ActivateBomb) ? ((float)deactivateTime) : ((float)activateTime));
+		yield return new UnityEngine.WaitForSeconds((bombType != BombType.ActivateBomb) ? deactivateTime : activateTime);
 		if (headLookControl != null)
 		{
 			headLookControl.targetTransform = currTarget;
 		}
 		if (bombType == BombType.ActivateBomb)
 		{
-			if ((bool)((UnityEngine.AudioSource)this.audio) && (bool)activatedSound)
+			if ((bool)this.audio && (bool)activatedSound)
 			{
 				this.audio.PlayOneShot(activatedSound);
 			}
-			r.sharedMaterials = ((UnityEngine.Material[])originalMat);
+			r.sharedMaterials = originalMat;
 			if (player != null)
 			{
 				player.InfoText("Bomb activated");
 			}
 			if (isTimedBomb)
 			{
-				if ((bool)((UnityEngine.AudioSource)this.audio) && (bool)counterSound)
+				if ((bool)this.audio && (bool)counterSound)
 				{
 					this.audio.clip = counterSound;
 					this.audio.loop = true;
 					this.audio.Play();
 				}
-				detonateTimer = (float)((float)UnityEngine.Time.time + timeToDetonate);
+				detonateTimer = UnityEngine.Time.time + timeToDetonate;
 			}
 			else
 			{
@@ -214,7 +214,7 @@ public class Bomb : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			if ((bool)((UnityEngine.AudioSource)this.audio))
+			if ((bool)this.audio)
 			{
 				this.audio.Stop();
 			}
@@ -231,7 +231,7 @@ public class Bomb : UnityEngine.MonoBehaviour
 			{
 				if (ghostMaterial.Length != 0)
 				{
-					r.sharedMaterials = ((UnityEngine.Material[])ghostMaterial);
+					r.sharedMaterials = ghostMaterial;
 				}
 				r.enabled = false;
 				if (lr != null)
@@ -246,17 +246,14 @@ public class Bomb : UnityEngine.MonoBehaviour
 	
 	public virtual bool CanSeeTarget()
 	{
-		return UnityEngine.Vector3.Distance((UnityEngine.Vector3)t.position, (UnityEngine.Vector3)target.position) <= ghostDistance && new Func<bool>(delegate() 
-		{
-			UnityEngine.RaycastHit raycastHit = default(UnityEngine.RaycastHit);
-			return UnityEngine.Physics.Linecast((UnityEngine.Vector3)t.position, (UnityEngine.Vector3)target.position, out raycastHit) && raycastHit.transform == target.root;
-		})();
+		UnityEngine.RaycastHit raycastHit = default(UnityEngine.RaycastHit);
+		return UnityEngine.Vector3.Distance(t.position, target.position) <= ghostDistance && UnityEngine.Physics.Linecast(t.position, target.position, out raycastHit) && raycastHit.transform == target.root;
 	}
 	
 	public virtual void OnDrawGizmosSelected()
 	{
 		UnityEngine.Gizmos.color = UnityEngine.Color.red;
-		UnityEngine.Vector3 direction = ((UnityEngine.Transform)this.transform).TransformDirection(UnityEngine.Vector3.forward) * detonatorLength;
-		UnityEngine.Gizmos.DrawRay((UnityEngine.Vector3)((UnityEngine.Transform)this.transform).position, (UnityEngine.Vector3)direction);
+		UnityEngine.Vector3 direction = this.transform.TransformDirection(UnityEngine.Vector3.forward) * detonatorLength;
+		UnityEngine.Gizmos.DrawRay(this.transform.position, direction);
 	}
 }
