@@ -51,7 +51,7 @@ public class Bullet : MonoBehaviour {
 	private Vector3 newPos;
 	private Vector3 oldPos;
 	private bool hasHit;
-	private int ricoshetCounter;
+	private int ricochetCounter;
 	private int glassCounter;
 
 	public void OnEnable () {
@@ -61,7 +61,7 @@ public class Bullet : MonoBehaviour {
 		oldPos = newPos;
 		velocity = speed * t.forward;
 		hasHit = false;
-		ricoshetCounter = 0;
+		ricochetCounter = 0;
 		glassCounter = 0;
 		Invoke("StopEmit", emitTime);
 		Invoke("Kill", life);
@@ -90,8 +90,8 @@ public class Bullet : MonoBehaviour {
 					if (hit.transform.tag == "Glass") {
 						if (bulletGlassImpact.Length > 0) Spawner.Spawn(bulletGlassImpact[Random.Range(0, bulletGlassImpact.Length)], hit.point, rotation);
 						if (bulletGlassHole.Length > 0) {
-							GameObject item1 = Spawner.Spawn(bulletGlassHole[Random.Range(0, bulletGlassHole.Length)], hit.point, rotation);
-							item1.transform.parent = hit.transform;
+							GameObject hole = Spawner.Spawn(bulletGlassHole[Random.Range(0, bulletGlassHole.Length)], hit.point, rotation);
+							hole.transform.parent = hit.transform;
 						}
 						if (bulletGlassSound.Length > 0) PlayAudioClip(bulletGlassSound[Random.Range(0, bulletGlassSound.Length)], hit.point);
 					}
@@ -120,8 +120,8 @@ public class Bullet : MonoBehaviour {
 					if (hit.transform.tag == "Thing") {
 						if (bulletThingImpact.Length > 0) Spawner.Spawn(bulletThingImpact[Random.Range(0, bulletThingImpact.Length)], hit.point, rotation);
 						if (bulletThingHole.Length > 0) {
-							GameObject item2 = Spawner.Spawn(bulletThingHole[Random.Range(0, bulletThingHole.Length)], hit.point, rotation);
-							item2.transform.parent = hit.transform;
+							GameObject hole = Spawner.Spawn(bulletThingHole[Random.Range(0, bulletThingHole.Length)], hit.point, rotation);
+							hole.transform.parent = hit.transform;
 						}
 						if (bulletThingSound.Length > 0) PlayAudioClip(bulletThingSound[Random.Range(0, bulletThingSound.Length)], hit.point);
 					}
@@ -129,8 +129,8 @@ public class Bullet : MonoBehaviour {
 					if (hit.transform.tag == "Dirt") {
 						if (bulletDirtImpact.Length > 0) Spawner.Spawn(bulletDirtImpact[Random.Range(0, bulletDirtImpact.Length)], hit.point, rotation);
 						if (bulletDirtHole.Length > 0) {
-							GameObject item3 = Spawner.Spawn(bulletDirtHole[Random.Range(0, bulletDirtHole.Length)], hit.point, rotation);
-							item3.transform.parent = hit.transform;
+							GameObject hole = Spawner.Spawn(bulletDirtHole[Random.Range(0, bulletDirtHole.Length)], hit.point, rotation);
+							hole.transform.parent = hit.transform;
 						}
 						if (bulletDirtSound.Length > 0) PlayAudioClip(bulletDirtSound[Random.Range(0, bulletDirtSound.Length)], hit.point);
 					}
@@ -138,8 +138,8 @@ public class Bullet : MonoBehaviour {
 					if (hit.transform.tag == "Concrete") {
 						if (bulletConcreteImpact.Length > 0) Spawner.Spawn(bulletConcreteImpact[Random.Range(0, bulletConcreteImpact.Length)], hit.point, rotation);
 						if (bulletConcreteHole.Length > 0) {
-							GameObject item4 = Spawner.Spawn(bulletConcreteHole[Random.Range(0, bulletConcreteHole.Length)], hit.point, rotation);
-							item4.transform.parent = hit.transform;
+							GameObject hole = Spawner.Spawn(bulletConcreteHole[Random.Range(0, bulletConcreteHole.Length)], hit.point, rotation);
+							hole.transform.parent = hit.transform;
 						}
 						if (bulletConcreteSound.Length > 0) PlayAudioClip(bulletConcreteSound[Random.Range(0, bulletConcreteSound.Length)], hit.point);
 					}
@@ -147,17 +147,17 @@ public class Bullet : MonoBehaviour {
 					if (hit.transform.tag == "Metal") {
 						if (bulletMetalImpact.Length > 0) Spawner.Spawn(bulletMetalImpact[Random.Range(0, bulletMetalImpact.Length)], hit.point, rotation);
 						if (bulletMetalHole.Length > 0) {
-							GameObject item5 = Spawner.Spawn(bulletMetalHole[Random.Range(0, bulletMetalHole.Length)], hit.point, rotation);
-							item5.transform.parent = hit.transform;
+							GameObject hole = Spawner.Spawn(bulletMetalHole[Random.Range(0, bulletMetalHole.Length)], hit.point, rotation);
+							hole.transform.parent = hit.transform;
 						}
 						if (bulletMetalSound.Length > 0) PlayAudioClip(bulletMetalSound[Random.Range(0, bulletMetalSound.Length)], hit.point);
 
-						if (ricochets && ricoshetCounter <= 3 && Vector3.Angle(displacement, -hit.normal) > 45 && Random.value < 0.5f) {
+						if (ricochets && ricochetCounter <= 3 && Vector3.Angle(displacement, -hit.normal) > 45 && Random.value < 0.5f) {
 							velocity = Vector3.Reflect(velocity, -hit.normal);
 							velocity.z *= Random.Range(0.1f, 0.3f);
 							damage *= 0.5f;
 							SendMessage("PlayAudio", SendMessageOptions.DontRequireReceiver);
-							++ricoshetCounter;
+							++ricochetCounter;
 						}
 						else {
 							Kill();
@@ -167,8 +167,8 @@ public class Bullet : MonoBehaviour {
 					if (hit.transform.tag == "Wood") {
 						if (bulletWoodImpact.Length > 0) Spawner.Spawn(bulletWoodImpact[Random.Range(0, bulletWoodImpact.Length)], hit.point, rotation);
 						if (bulletWoodHole.Length > 0) {
-							GameObject item6 = Spawner.Spawn(bulletWoodHole[Random.Range(0, bulletWoodHole.Length)], hit.point, rotation);
-							item6.transform.parent = hit.transform;
+							GameObject hole = Spawner.Spawn(bulletWoodHole[Random.Range(0, bulletWoodHole.Length)], hit.point, rotation);
+							hole.transform.parent = hit.transform;
 						}
 						if (bulletWoodSound.Length > 0) PlayAudioClip(bulletWoodSound[Random.Range(0, bulletWoodSound.Length)], hit.point);
 					}

@@ -92,7 +92,7 @@ public class UniversalBullet : MonoBehaviour {
 	private bool hasHit;
 	
 	// Counter for ricochets
-	private int ricoshetCounter;
+	private int ricochetCounter;
 	
 	// Counter for bullet to go through glass walls
 	private int glassCounter;
@@ -119,7 +119,7 @@ public class UniversalBullet : MonoBehaviour {
 		hasHit = false;
 		
 		// Reset the ricochet counter
-		ricoshetCounter = 0;
+		ricochetCounter = 0;
 		
 		// Reset glass counter
 		glassCounter = 0;
@@ -151,7 +151,7 @@ public class UniversalBullet : MonoBehaviour {
 			// Check if there was any collision
 			if (Physics.Raycast(previousPosition, movementThisStep, out hitInfo, movementMagnitude, bulletLayerMask.value)) {
 				Quaternion hitRotation = Quaternion.FromToRotation(Vector3.up, hitInfo.normal);
-				Vector3 hitPoint = hitInfo.point + hitInfo.normal * 0.5f;
+				Vector3 explosionPosition = hitInfo.point + hitInfo.normal * 0.5f;
 				
 				
 				// Hit transparent stuff
@@ -192,7 +192,7 @@ public class UniversalBullet : MonoBehaviour {
 						myRigidbody.position = hitInfo.point - ((movementThisStep / movementMagnitude) * partialExtent);
 						
 						// Create explosion on hit
-						if(explosion) Spawner.Spawn(explosion, hitPoint, hitRotation);
+						if(explosion) Spawner.Spawn(explosion, explosionPosition, hitRotation);
 						
 						Kill();
 					}
@@ -205,7 +205,7 @@ public class UniversalBullet : MonoBehaviour {
 					Quaternion hitBurstRotation = Quaternion.FromToRotation(Vector3.forward, movementThisStep);
 					
 					// Create explosion on hit
-					if(explosion) Spawner.Spawn(explosion, hitPoint, hitRotation);
+					if(explosion) Spawner.Spawn(explosion, explosionPosition, hitRotation);
 					
 					
 					// Thing tag
@@ -276,7 +276,7 @@ public class UniversalBullet : MonoBehaviour {
 						
 						// Deflect bullet
 						// Ricochet angle check and ricochet chance (50%)
-						if (ricochets == true && ricoshetCounter <= 3 && Vector3.Angle(myRigidbody.velocity, -hitInfo.normal) > 45 && Random.value < 0.5f) {
+						if (ricochets == true && ricochetCounter <= 3 && Vector3.Angle(myRigidbody.velocity, -hitInfo.normal) > 45 && Random.value < 0.5f) {
 							// Deflect the bullet
 							myRigidbody.velocity = Vector3.Reflect(myRigidbody.velocity, -hitInfo.normal);
 							
@@ -287,7 +287,7 @@ public class UniversalBullet : MonoBehaviour {
 							
 							//Can use this to play special sound for deflected bullet
 							SendMessage("PlayAudio", SendMessageOptions.DontRequireReceiver);
-							ricoshetCounter++;
+							ricochetCounter++;
 						} else {
 							Kill();
 						}
