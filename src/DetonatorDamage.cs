@@ -20,32 +20,30 @@ public class DetonatorDamage : MonoBehaviour
 	public virtual void Start()
 	{
 		Vector3 position = this.transform.position;
-		Collider[] array = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
-		Collider[] array2 = array;
+		Collider[] colliders = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
 		int i = 0;
-		int length = array2.Length;
+		int length = colliders.Length;
 		while (i < length)
 		{
-			Collider collider = array2[i];
-			Vector3 vector = collider.ClosestPointOnBounds(position);
-			float num = Vector3.Distance(vector, position);
-			float num2 = 1f - Mathf.Clamp01(num / this.explosionRadius);
-			num2 *= this.explosionDamage;
-			collider.SendMessageUpwards("ApplyDamage", num2, SendMessageOptions.DontRequireReceiver);
+			Collider collider = colliders[i];
+			Vector3 closestPoint = collider.ClosestPointOnBounds(position);
+			float distance = Vector3.Distance(closestPoint, position);
+			float damage = 1f - Mathf.Clamp01(distance / this.explosionRadius);
+			damage *= this.explosionDamage;
+			collider.SendMessageUpwards("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
 			i = checked(i + 1);
 		}
 		if (this.addForce)
 		{
-			array = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
-			Collider[] array3 = array;
+			colliders = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
 			int j = 0;
-			int length2 = array3.Length;
+			int length2 = colliders.Length;
 			while (j < length2)
 			{
-				Collider collider2 = array3[j];
-				if ((bool)collider2.rigidbody)
+				Collider collider = colliders[j];
+				if ((bool)collider.rigidbody)
 				{
-					collider2.rigidbody.AddExplosionForce(this.explosionForce, position, this.explosionRadius, 3f);
+					collider.rigidbody.AddExplosionForce(this.explosionForce, position, this.explosionRadius, 3f);
 				}
 				j = checked(j + 1);
 			}

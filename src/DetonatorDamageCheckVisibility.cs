@@ -26,50 +26,48 @@ public class DetonatorDamageCheckVisibility : MonoBehaviour
 	public virtual void Start()
 	{
 		Vector3 position = this.transform.position;
-		Collider[] array = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
-		Collider[] array2 = array;
+		Collider[] colliders = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
 		int i = 0;
-		int length = array2.Length;
+		int length = colliders.Length;
 		while (i < length)
 		{
-			Collider collider = array2[i];
+			Collider collider = colliders[i];
 			if (Physics.Linecast(position, collider.transform.position, this.obstacleLayerMask.value))
 			{
-				Vector3 vector = collider.ClosestPointOnBounds(position);
-				float num = Vector3.Distance(vector, position);
-				float num2 = 1f - Mathf.Clamp01(num / this.explosionRadius);
-				num2 *= this.invisibleDamage;
-				collider.SendMessageUpwards("ApplyDamage", num2, SendMessageOptions.DontRequireReceiver);
+				Vector3 closestPoint = collider.ClosestPointOnBounds(position);
+				float distance = Vector3.Distance(closestPoint, position);
+				float damage = 1f - Mathf.Clamp01(distance / this.explosionRadius);
+				damage *= this.invisibleDamage;
+				collider.SendMessageUpwards("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
 			}
 			else
 			{
-				Vector3 vector2 = collider.ClosestPointOnBounds(position);
-				float num3 = Vector3.Distance(vector2, position);
-				float num4 = 1f - Mathf.Clamp01(num3 / this.explosionRadius);
-				num4 *= this.explosionDamage;
-				collider.SendMessageUpwards("ApplyDamage", num4, SendMessageOptions.DontRequireReceiver);
+				Vector3 closestPoint = collider.ClosestPointOnBounds(position);
+				float distance = Vector3.Distance(closestPoint, position);
+				float damage = 1f - Mathf.Clamp01(distance / this.explosionRadius);
+				damage *= this.explosionDamage;
+				collider.SendMessageUpwards("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
 			}
 			i = checked(i + 1);
 		}
 		if (this.addForce)
 		{
-			array = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
-			Collider[] array3 = array;
+			colliders = Physics.OverlapSphere(position, this.explosionRadius, this.explosionLayerMask.value);
 			int j = 0;
-			int length2 = array3.Length;
+			int length2 = colliders.Length;
 			while (j < length2)
 			{
-				Collider collider2 = array3[j];
-				if (Physics.Linecast(position, collider2.transform.position, this.obstacleLayerMask.value))
+				Collider collider = colliders[j];
+				if (Physics.Linecast(position, collider.transform.position, this.obstacleLayerMask.value))
 				{
-					if ((bool)collider2.rigidbody)
+					if ((bool)collider.rigidbody)
 					{
-						collider2.rigidbody.AddExplosionForce(this.invisibleForce, position, this.explosionRadius, 3f);
+						collider.rigidbody.AddExplosionForce(this.invisibleForce, position, this.explosionRadius, 3f);
 					}
 				}
-				else if ((bool)collider2.rigidbody)
+				else if ((bool)collider.rigidbody)
 				{
-					collider2.rigidbody.AddExplosionForce(this.explosionForce, position, this.explosionRadius, 3f);
+					collider.rigidbody.AddExplosionForce(this.explosionForce, position, this.explosionRadius, 3f);
 				}
 				j = checked(j + 1);
 			}
