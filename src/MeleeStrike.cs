@@ -53,8 +53,7 @@ public class MeleeStrike : MonoBehaviour
 	{
 		if (this.continuous)
 		{
-			float num = Time.time;
-			if (!(num <= this.strikeTimer))
+			if (!(Time.time <= this.strikeTimer))
 			{
 				this.Strike(coll);
 				this.strikeTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.strikeInterval;
@@ -64,49 +63,48 @@ public class MeleeStrike : MonoBehaviour
 
 	public virtual void Strike(Collider col)
 	{
-		bool flag;
+		bool canStrike;
 		if (col.transform.root != this.transform.root && this.isCharacter)
 		{
-			flag = this.player != null;
-			if (flag)
+			canStrike = this.player != null;
+			if (canStrike)
 			{
-				flag = Input.GetButton("Fire1");
+				canStrike = Input.GetButton("Fire1");
 			}
-			if (!flag)
+			if (!canStrike)
 			{
 				if (this.animalAI != null)
 				{
-					flag = this.animalAI.attack;
+					canStrike = this.animalAI.attack;
 				}
 				else
 				{
-					flag = false;
+					canStrike = false;
 				}
 			}
 		}
 		else
 		{
-			flag = !this.isCharacter;
+			canStrike = !this.isCharacter;
 		}
-		if (flag)
+		if (canStrike)
 		{
-			int num = 1 << (col.gameObject.layer & 31);
-			if ((num & this.damageLayers.value) != 0)
+			int layerBit = 1 << col.gameObject.layer;
+			if ((layerBit & this.damageLayers.value) != 0)
 			{
 				col.transform.SendMessageUpwards("ApplyDamage", this.damage, SendMessageOptions.DontRequireReceiver);
 				if ((bool)this.au)
 				{
-					if (Extensions.get_length(this.sounds) != 0)
+					if (this.sounds.Length != 0)
 					{
-						this.au.clip = this.sounds[UnityEngine.Random.Range(0, Extensions.get_length(this.sounds))];
+						this.au.clip = this.sounds[UnityEngine.Random.Range(0, this.sounds.Length)];
 						this.au.Play();
 					}
 				}
 			}
 			if ((bool)col.attachedRigidbody)
 			{
-				Vector3 vector = this.transform.forward;
-				col.attachedRigidbody.AddForce(vector * this.force, ForceMode.Impulse);
+				col.attachedRigidbody.AddForce(this.transform.forward * this.force, ForceMode.Impulse);
 			}
 		}
 	}
