@@ -23,16 +23,16 @@ public class CrosshairFixedRayCast : MonoBehaviour {
 	}
 
 	void Update() {
-		var ray = t.TransformDirection(Vector3.forward);
+		var direction = t.TransformDirection(Vector3.forward);
 		var hit = new RaycastHit();
 
-		if(Physics.Raycast(t.position, ray, out hit, fixedRange, raycastMask.value)) {
+		if(Physics.Raycast(t.position, direction, out hit, fixedRange, raycastMask.value)) {
 			if(Vector3.Distance(distanceFrom.position, hit.point) < fixedRangeMinDistance)
 				ct.position = Camera.main.WorldToViewportPoint(hit.point);
 			else
-				ct.position = Camera.main.WorldToViewportPoint(t.position + ray * fixedRange);
+				ct.position = Camera.main.WorldToViewportPoint(t.position + direction * fixedRange);
 		}
 		else
-			ct.position = Camera.main.WorldToViewportPoint(t.position + ray * fixedRange);
+			ct.position = Camera.main.WorldToViewportPoint(t.position + direction * fixedRange);
 	}
 }

@@ -21,12 +21,12 @@ public class CrosshairRayCast : MonoBehaviour {
 	}
 
 	void Update() {
-		var ray = t.TransformDirection(Vector3.forward);
+		var direction = t.TransformDirection(Vector3.forward);
         var hit = new RaycastHit();
 		
-        if(Physics.Raycast(t.position, ray, out hit, range, raycastMask.value))
+        if(Physics.Raycast(t.position, direction, out hit, range, raycastMask.value))
 			ct.position = Camera.main.WorldToViewportPoint(hit.point);
 		else
-			ct.position = Camera.main.WorldToViewportPoint(t.position + ray * range);
+			ct.position = Camera.main.WorldToViewportPoint(t.position + direction * range);
    	}
 }

@@ -44,21 +44,20 @@ public class HomingMissile : MonoBehaviour
 		this.Invoke("Kill", this.timeOut);
 		this.maxProximity = -1f;
 		this.target = null;
-		GameObject[] array = GameObject.FindGameObjectsWithTag(this.enemyTag);
-		GameObject[] array2 = array;
+		GameObject[] enemies = GameObject.FindGameObjectsWithTag(this.enemyTag);
 		int i = 0;
-		int length = array2.Length;
+		int length = enemies.Length;
 		while (i < length)
 		{
-			GameObject gameObject = array2[i];
-			this.difference = gameObject.transform.position - this.t.position;
+			GameObject enemy = enemies[i];
+			this.difference = enemy.transform.position - this.t.position;
 			this.distance = this.difference.magnitude;
 			if (this.distance > 5f)
 			{
 				this.proximity = Vector3.Dot(this.difference.normalized, this.t.forward) - this.distance / this.maxEnemyDistance;
 				if (this.proximity > this.maxProximity)
 				{
-					this.target = gameObject.transform;
+					this.target = enemy.transform;
 					this.maxProximity = this.proximity;
 				}
 			}

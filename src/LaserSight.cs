@@ -45,15 +45,15 @@ public class LaserSight : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = this.t.TransformDirection(Vector3.forward);
+		Vector3 direction = this.t.TransformDirection(Vector3.forward);
 		RaycastHit hitInfo = default(RaycastHit);
-		if (Physics.Raycast(this.t.position, vector, out hitInfo, this.range, this.raycastMask.value))
+		if (Physics.Raycast(this.t.position, direction, out hitInfo, this.range, this.raycastMask.value))
 		{
 			this.target = hitInfo.point;
 		}
 		else
 		{
-			this.target = this.t.position + vector * this.range;
+			this.target = this.t.position + direction * this.range;
 		}
 		this.lr.SetPosition(0, this.t.position);
 		this.lr.SetPosition(1, this.target);
