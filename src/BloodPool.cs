@@ -21,7 +21,7 @@ public class BloodPool : MonoBehaviour
 	private Projector  projector ;
 	private bool  used ;
 	private bool  moved ;
-	private float  bVelocity ;
+	private float  sizeVelocity ;
     public BloodPool(){
     }
     public virtual void Update (){
@@ -36,7 +36,7 @@ public class BloodPool : MonoBehaviour
 				else if (  projector != null && !moved  ) {
 					// Grows smoothly toward finalSize, with bleedingTime as the SmoothDamp
 					// smoothing time.
-					float size = Mathf.SmoothDamp ( projector.orthographicSize, finalSize, ref bVelocity, bleedingTime );
+					float size = Mathf.SmoothDamp ( projector.orthographicSize, finalSize, ref sizeVelocity, bleedingTime );
 					projector.orthographicSize = size;
 				}
 				return;
@@ -65,7 +65,7 @@ public class BloodPool : MonoBehaviour
 		else 
 			droppedPool = Spawner.Spawn ( bloodPoolPrefab.gameObject, dropPosition, dropRotation ).GetComponent < Transform > ();
 		// A random spin around the projection axis keeps the stains from looking identical.
-		droppedPool.Rotate ( Vector3.forward, (float) Random.Range ( 0, 360 ) );
+		droppedPool.Rotate ( Vector3.forward, Random.Range ( 0, 360 ) );
 		projector = (Projector) droppedPool.gameObject.GetComponentInChildren ( typeof(Projector) );
 		GameStatus.projectors++;
 		used = true;

@@ -252,7 +252,7 @@ public class BulletMachineGun : MonoBehaviour
 			if (this.bullet[i] != null)
 			{
 				this.t.Rotate(UnityEngine.Random.Range(-0.5f, 0.5f) * this.triggerTime, UnityEngine.Random.Range(-0.5f, 0.5f) * this.triggerTime, 0f);
-				GameObject instantiatedProjectile = Spawner.Spawn(this.bullet[i], this.t.position, this.t.rotation);
+				Spawner.Spawn(this.bullet[i], this.t.position, this.t.rotation);
 				this.t.localRotation = this.currentRotation;
 			}
 		}
@@ -284,11 +284,10 @@ public class BulletMachineGun : MonoBehaviour
 		if (on != this.effectActive)
 		{
 			int i = 0;
-			ParticleEmitter[] array = this.childEmitters;
-			for (int length = array.Length; i < length; i = checked(i + 1))
+			ParticleEmitter[] emitters = this.childEmitters;
+			for (int length = emitters.Length; i < length; i = checked(i + 1))
 			{
-				ParticleEmitter particleEmitter = array[i];
-				particleEmitter.emit = on;
+				emitters[i].emit = on;
 			}
 			this.effectActive = on;
 		}

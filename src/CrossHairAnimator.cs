@@ -22,7 +22,7 @@ public class CrosshairAnimator : MonoBehaviour {
 		// set crosshair direction & initial size
 		transform.position = new Vector3(0.5f, 0.5f, 0);
 		transform.localScale = Vector3.zero;
-		gui.pixelInset = new Rect(-minSize * 0.5f, -minSize * 0.5f, (float)minSize, (float)minSize);
+		gui.pixelInset = new Rect(-minSize * 0.5f, -minSize * 0.5f, minSize, minSize);
 	}
 
 	void Update() {

@@ -29,9 +29,7 @@ public class Droppable : MonoBehaviour
 			direction.y = -direction.y;
 		
 		Vector3 dropPosition = transform.TransformPoint(Vector3.up * 0.5f) + direction * 0.5f;
-		DroppableMover dropped = null;
-		
-		dropped = ((GameObject) Spawner.Spawn(dropPrefab.gameObject, dropPosition, Quaternion.identity)).GetComponent<DroppableMover>();
+		DroppableMover dropped = Spawner.Spawn(dropPrefab.gameObject, dropPosition, Quaternion.identity).GetComponent<DroppableMover>();
 		
 		// Random.value lies in 0..1, so the bounce strength ranges from 0.2 to 1.2.
 		dropped.Bounce(direction * (Random.value + 0.2f));
