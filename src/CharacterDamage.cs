@@ -54,10 +54,10 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 	public virtual void Start()
 	{
 		t = this.transform;
-		player = ((UnityEngine.Transform)((UnityEngine.GameObject)UnityEngine.GameObject.FindWithTag("Player")).transform);
-		controller = ((UnityEngine.CharacterController)this.GetComponent<UnityEngine.CharacterController>());
+		player = UnityEngine.GameObject.FindWithTag("Player").transform;
+		controller = this.GetComponent<UnityEngine.CharacterController>();
 		underwaterScript = ((UnderwaterEffects)UnityEngine.Object.FindObjectOfType(typeof(UnderwaterEffects)));
-		vol = ((float)this.audio.volume);
+		vol = this.audio.volume;
 	}
 	
 	public virtual void Update()
@@ -79,20 +79,20 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 			return;
 		}
 		hitPoints -= damage;
-		hitPoints = UnityEngine.Mathf.Clamp((float)hitPoints, (float)0, (float)maximumHitPoints);
+		hitPoints = UnityEngine.Mathf.Clamp(hitPoints, 0, maximumHitPoints);
 		if (painBig != null && painLittle != null)
 		{
 			if (!(UnityEngine.Time.time <= gotHitTimer))
 			{
 				if (hitPoints < maximumHitPoints * 0.2f || !(damage <= maximumHitPoints * 0.2f))
 				{
-					this.audio.PlayOneShot(painBig, (float)(1f / vol));
-					gotHitTimer = (float)((float)UnityEngine.Time.time + UnityEngine.Random.Range((float)painBig.length * 2f, (float)painBig.length * 3f));
+					this.audio.PlayOneShot(painBig, 1f / vol);
+					gotHitTimer = UnityEngine.Time.time + UnityEngine.Random.Range(painBig.length * 2f, painBig.length * 3f);
 				}
 				else
 				{
-					this.audio.PlayOneShot(painLittle, (float)(1f / vol));
-					gotHitTimer = (float)((float)UnityEngine.Time.time + UnityEngine.Random.Range((float)painLittle.length * 2f, (float)painLittle.length * 3f));
+					this.audio.PlayOneShot(painLittle, 1f / vol);
+					gotHitTimer = UnityEngine.Time.time + UnityEngine.Random.Range(painLittle.length * 2f, painLittle.length * 3f);
 				}
 			}
 		}
@@ -110,26 +110,26 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 		}
 		if (regenerateHealth && (underwaterTimer < maxUnderwaterTime || !underWater))
 		{
-			hitPoints += (float)((float)UnityEngine.Time.deltaTime * regeneratingSpeed);
-			hitPoints = UnityEngine.Mathf.Clamp((float)hitPoints, (float)0, (float)maximumHitPoints);
+			hitPoints += UnityEngine.Time.deltaTime * regeneratingSpeed;
+			hitPoints = UnityEngine.Mathf.Clamp(hitPoints, 0, maximumHitPoints);
 		}
 		else if (underwaterDamage && underWater && !(underwaterTimer < maxUnderwaterTime))
 		{
-			hitPoints -= (float)((float)UnityEngine.Time.deltaTime * underwaterDamageSpeed);
-			hitPoints = UnityEngine.Mathf.Clamp((float)hitPoints, (float)0, (float)maximumHitPoints);
+			hitPoints -= UnityEngine.Time.deltaTime * underwaterDamageSpeed;
+			hitPoints = UnityEngine.Mathf.Clamp(hitPoints, 0, maximumHitPoints);
 			if (gaspBig != null && gaspLittle != null)
 			{
 				if (!(UnityEngine.Time.time <= gotHitTimer))
 				{
 					if (hitPoints >= maximumHitPoints * 0.2f)
 					{
-						this.audio.PlayOneShot(gaspLittle, (float)(1f / vol));
-						gotHitTimer = (float)((float)UnityEngine.Time.time + UnityEngine.Random.Range((float)gaspLittle.length * 2f, (float)gaspLittle.length * 3f));
+						this.audio.PlayOneShot(gaspLittle, 1f / vol);
+						gotHitTimer = UnityEngine.Time.time + UnityEngine.Random.Range(gaspLittle.length * 2f, gaspLittle.length * 3f);
 					}
 					else
 					{
-						this.audio.PlayOneShot(gaspBig, (float)(1f / vol));
-						gotHitTimer = (float)((float)UnityEngine.Time.time + UnityEngine.Random.Range((float)gaspBig.length * 2f, (float)gaspBig.length * 3f));
+						this.audio.PlayOneShot(gaspBig, 1f / vol);
+						gotHitTimer = UnityEngine.Time.time + UnityEngine.Random.Range(gaspBig.length * 2f, gaspBig.length * 3f);
 					}
 				}
 			}
@@ -141,7 +141,7 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 		}
 		if (underwaterDamage && underWater && !(underwaterTimer >= maxUnderwaterTime))
 		{
-			underwaterTimer += (float)UnityEngine.Time.deltaTime;
+			underwaterTimer += UnityEngine.Time.deltaTime;
 		}
 		else if (underwaterDamage && !underWater)
 		{
@@ -244,7 +244,7 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 	{
 		if (hide)
 		{
-			coms = ((UnityEngine.Behaviour[])this.GetComponents<UnityEngine.Behaviour>());
+			coms = this.GetComponents<UnityEngine.Behaviour>();
 		}
 		foreach (UnityEngine.Behaviour com in coms)
 		{
@@ -255,7 +255,7 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 		}
 		for (int index = 0; index < t.childCount; ++index)
 		{
-			((UnityEngine.Component)t.GetChild(index)).gameObject.SetActiveRecursively(!hide);
+			t.GetChild(index).gameObject.SetActiveRecursively(!hide);
 		}
 	}
 	
@@ -265,12 +265,12 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 		{
 			UnityEngine.Physics.IgnoreCollision(dst.collider, this.collider);
 		}
-		dst.position = (UnityEngine.Vector3)src.position;
-		dst.rotation = (UnityEngine.Quaternion)src.rotation;
+		dst.position = src.position;
+		dst.rotation = src.rotation;
 		for (int index = 0; index < dst.childCount; index++)
 		{
-			UnityEngine.Transform child = ((UnityEngine.Transform)dst.GetChild(index));
-			UnityEngine.Transform source = ((UnityEngine.Transform)src.Find(child.name));
+			UnityEngine.Transform child = dst.GetChild(index);
+			UnityEngine.Transform source = src.Find(child.name);
 			if (source != null)
 			{
 				CopyTransformsRecurse(source, child);
@@ -280,6 +280,6 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 	
 	public virtual void SelectWeapon(int index)
 	{
-		weaponIndex = (int)index;
+		weaponIndex = index;
 	}
 }
