@@ -278,7 +278,7 @@ public class FriendlyAI : MonoBehaviour
 			{
 				if (this.playerDetectionSound.Length > 0 || this.playerDetectionTransmit.Length > 0)
 				{
-					StartCoroutine(this.MaySpeak(this.playerDetectionSound, this.playerDetectionTransmit, (float)0.5));
+					StartCoroutine(this.MaySpeak(this.playerDetectionSound, this.playerDetectionTransmit, 0.5f));
 				}
 				this.playerDetected = true;
 				yield return StartCoroutine("GoTogether");
@@ -287,8 +287,8 @@ public class FriendlyAI : MonoBehaviour
 			{
 				if ((this.enemyDetectionSound.Length > 0 || this.enemyDetectionTransmit.Length > 0) && !(Time.time <= this.enemyDetectionTimer))
 				{
-					StartCoroutine(this.MaySpeak(this.enemyDetectionSound, this.enemyDetectionTransmit, (float)0.3));
-					this.enemyDetectionTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.enemyDetectionInterval;
+					StartCoroutine(this.MaySpeak(this.enemyDetectionSound, this.enemyDetectionTransmit, 0.3f));
+					this.enemyDetectionTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.enemyDetectionInterval;
 				}
 				if (this.shootEnemies)
 				{
@@ -305,8 +305,7 @@ public class FriendlyAI : MonoBehaviour
 				this.headLookControl.targetTransform = this.closestEnemy;
 				for (int i = 0; i < this.headLookControl.segments.Length; i++)
 				{
-					BendingSegment obj = this.headLookControl.segments[i];
-					obj.effect = Mathf.Lerp(this.headLookControl.segments[i].effect, (float)0, Time.deltaTime * 3);
+					this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, 0, Time.deltaTime * 3);
 				}
 			}
 			Vector3 prevWayPoint = currWayPoint.transform.position;
@@ -316,7 +315,7 @@ public class FriendlyAI : MonoBehaviour
 				currWayPoint = PickNextWaypoint(currWayPoint);
 				yield return StartCoroutine("Idle");
 			}
-			this.aiAnim.SetSpeed((float)((!this.danger) ? this.aiAnim.aiMovement.walkSpeed : this.aiAnim.aiMovement.runSpeed));
+			this.aiAnim.SetSpeed((!this.danger) ? this.aiAnim.aiMovement.walkSpeed : this.aiAnim.aiMovement.runSpeed);
 			FindPath(prevWayPoint);
 			yield return null;
 		}
@@ -324,7 +323,7 @@ public class FriendlyAI : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator Idle()
 	{
-		float timeout = UnityEngine.Random.Range((float)0.75, (float)1.25) * this.patrolPauseTime;
+		float timeout = UnityEngine.Random.Range(0.75f, 1.25f) * this.patrolPauseTime;
 		while (timeout > 0)
 		{
 			if (FindClosest() != null)
@@ -335,7 +334,7 @@ public class FriendlyAI : MonoBehaviour
 			{
 				yield break;
 			}
-			this.aiAnim.SetSpeed((float)0);
+			this.aiAnim.SetSpeed(0f);
 			timeout -= Time.deltaTime;
 			yield return null;
 		}
@@ -345,7 +344,7 @@ public class FriendlyAI : MonoBehaviour
 	{
 		if (!this.danger)
 		{
-			float timeout = UnityEngine.Random.Range((float)2, (float)4);
+			float timeout = UnityEngine.Random.Range(2f, 4f);
 			while (timeout > 0)
 			{
 				this.danger = true;
@@ -387,8 +386,8 @@ public class FriendlyAI : MonoBehaviour
 			{
 				if ((this.enemyDetectionSound.Length > 0 || this.enemyDetectionTransmit.Length > 0) && !(Time.time <= this.enemyDetectionTimer))
 				{
-					StartCoroutine(this.MaySpeak(this.enemyDetectionSound, this.enemyDetectionTransmit, (float)0.3));
-					this.enemyDetectionTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.enemyDetectionInterval;
+					StartCoroutine(this.MaySpeak(this.enemyDetectionSound, this.enemyDetectionTransmit, 0.3f));
+					this.enemyDetectionTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.enemyDetectionInterval;
 				}
 				if (this.shootEnemies)
 				{
@@ -415,13 +414,13 @@ public class FriendlyAI : MonoBehaviour
 						this.headLookControl.targetTransform = this.player;
 						for (i = 0; i < this.headLookControl.segments.Length; i++)
 						{
-							this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, (float)((this.headLookControl.segments[i].useForAiming) ? 0 : 1), Time.deltaTime * 3);
+							this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, (this.headLookControl.segments[i].useForAiming) ? 0 : 1, Time.deltaTime * 3);
 						}
 					}
 				}
 				else
 				{
-					this.aiAnim.SetSpeed((float)0);
+					this.aiAnim.SetSpeed(0f);
 					if (angleA > this.angleToPlayer)
 					{
 						RotateTowards(this.player.position);
@@ -430,7 +429,7 @@ public class FriendlyAI : MonoBehaviour
 					{
 						for (i = 0; i < this.headLookControl.segments.Length; i++)
 						{
-							this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, (float)0, Time.deltaTime * 3);
+							this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, 0, Time.deltaTime * 3);
 						}
 					}
 				}
@@ -495,7 +494,7 @@ public class FriendlyAI : MonoBehaviour
 		{
 			this.headLookControl.targetTransform = this.closestEnemy;
 		}
-		base.animation.CrossFade((string)("aiming" + this.aiWeapons.weaponIndex), (float)0.1);
+		base.animation.CrossFade("aiming" + this.aiWeapons.weaponIndex, 0.1f);
 		int j = default(int);
 		float timer = UnityEngine.Random.Range(this.burstIntervalMin, this.burstIntervalMax);
 		while (timer > 0)
@@ -508,7 +507,7 @@ public class FriendlyAI : MonoBehaviour
 			{
 				for (j = 0; j < this.headLookControl.segments.Length; j++)
 				{
-					this.headLookControl.segments[j].effect = Mathf.Lerp(this.headLookControl.segments[j].effect, (float)((!this.headLookControl.segments[j].useForAiming) ? 0 : 1), Time.deltaTime * 6);
+					this.headLookControl.segments[j].effect = Mathf.Lerp(this.headLookControl.segments[j].effect, (!this.headLookControl.segments[j].useForAiming) ? 0 : 1, Time.deltaTime * 6);
 				}
 			}
 			RotateTowards(this.closestEnemy.position);
@@ -518,38 +517,38 @@ public class FriendlyAI : MonoBehaviour
 		timer = UnityEngine.Random.Range(this.burstTimeMin, this.burstTimeMax);
 		while (timer > 0)
 		{
-			if (this.closestEnemy == null || !this.closestEnemy.gameObject.active || !CanSeeTarget(this.closestEnemy, this.shootRange) && UnityEngine.Random.value > (float)0.25 || this.reloading)
+			if (this.closestEnemy == null || !this.closestEnemy.gameObject.active || !CanSeeTarget(this.closestEnemy, this.shootRange) && UnityEngine.Random.value > 0.25f || this.reloading)
 			{
-				base.animation.Stop((string)("shoot" + this.aiWeapons.weaponIndex));
+				base.animation.Stop("shoot" + this.aiWeapons.weaponIndex);
 				yield break;
 			}
 			if (this.aiWeapons.bulletWeapons[this.aiWeapons.weaponIndex] != null)
 			{
 				if (this.aiWeapons.bulletWeapons[this.aiWeapons.weaponIndex].shoot)
 				{
-					base.animation.CrossFade((string)("shoot" + this.aiWeapons.weaponIndex), (float)0);
+					base.animation.CrossFade("shoot" + this.aiWeapons.weaponIndex, 0f);
 				}
 				else
 				{
-					base.animation.Stop((string)("shoot" + this.aiWeapons.weaponIndex));
+					base.animation.Stop("shoot" + this.aiWeapons.weaponIndex);
 				}
 			}
 			else if (this.aiWeapons.rigidbodyWeapons[this.aiWeapons.weaponIndex] != null)
 			{
 				if (this.aiWeapons.rigidbodyWeapons[this.aiWeapons.weaponIndex].shoot)
 				{
-					base.animation.CrossFade((string)("shoot" + this.aiWeapons.weaponIndex), (float)0);
+					base.animation.CrossFade("shoot" + this.aiWeapons.weaponIndex, 0f);
 				}
 				else
 				{
-					base.animation.Stop((string)("shoot" + this.aiWeapons.weaponIndex));
+					base.animation.Stop("shoot" + this.aiWeapons.weaponIndex);
 				}
 			}
 			if (this.headLookControl != null)
 			{
 				for (j = 0; j < this.headLookControl.segments.Length; j++)
 				{
-					this.headLookControl.segments[j].effect = Mathf.Lerp(this.headLookControl.segments[j].effect, (float)((!this.headLookControl.segments[j].useForAiming) ? 0 : 1), Time.deltaTime * 6);
+					this.headLookControl.segments[j].effect = Mathf.Lerp(this.headLookControl.segments[j].effect, (!this.headLookControl.segments[j].useForAiming) ? 0 : 1, Time.deltaTime * 6);
 				}
 			}
 			RotateTowards(this.closestEnemy.position);
@@ -557,7 +556,7 @@ public class FriendlyAI : MonoBehaviour
 			timer -= Time.deltaTime;
 			yield return null;
 		}
-		base.animation.Stop((string)("shoot" + this.aiWeapons.weaponIndex));
+		base.animation.Stop("shoot" + this.aiWeapons.weaponIndex);
 	}
 
 	public virtual void StopAim()
@@ -580,10 +579,10 @@ public class FriendlyAI : MonoBehaviour
 			this.headLookControl.targetTransform = this.closestEnemy;
 			for (int i = 0; i < this.headLookControl.segments.Length; i++)
 			{
-				this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, (float)((this.headLookControl.segments[i].useForAiming) ? 0 : 1), Time.deltaTime * 3);
+				this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, (this.headLookControl.segments[i].useForAiming) ? 0 : 1, Time.deltaTime * 3);
 			}
 		}
-		base.animation.Stop((string)("aiming" + this.aiWeapons.weaponIndex));
+		base.animation.Stop("aiming" + this.aiWeapons.weaponIndex);
 	}
 
 	public virtual System.Collections.IEnumerator Reloading(float reloadTime)
@@ -607,8 +606,8 @@ public class FriendlyAI : MonoBehaviour
 			{
 				if ((this.enemyDeadSound.Length > 0 || this.enemyDeadTransmit.Length > 0) && !(Time.time <= this.enemyDeadTimer))
 				{
-					StartCoroutine(this.MaySpeak(this.enemyDeadSound, this.enemyDeadTransmit, (float)0.5));
-					this.enemyDeadTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.enemyDeadInterval;
+					StartCoroutine(this.MaySpeak(this.enemyDeadSound, this.enemyDeadTransmit, 0.5f));
+					this.enemyDeadTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.enemyDeadInterval;
 				}
 				this.wasDetected = false;
 				if (this.playerDetected && !CanSeeTarget(this.player, this.playerLostDistance))
@@ -644,11 +643,11 @@ public class FriendlyAI : MonoBehaviour
 					this.currDistance = this.dontComeCloserRange;
 					if ((this.beforeShootSound.Length > 0 || this.beforeShootTransmit.Length > 0) && !(Time.time <= this.beforeShootTimer))
 					{
-						StartCoroutine(this.MaySpeak(this.beforeShootSound, this.beforeShootTransmit, (float)0.1));
-						this.beforeShootTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.beforeShootInterval;
+						StartCoroutine(this.MaySpeak(this.beforeShootSound, this.beforeShootTransmit, 0.1f));
+						this.beforeShootTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.beforeShootInterval;
 					}
 					RotateTowards(this.lastVisibleEnemyPosition);
-					if (!(distanceToEnemy <= (float)2) && !(angleB >= this.shootAngle) && !this.reloading)
+					if (!(distanceToEnemy <= 2f) && !(angleB >= this.shootAngle) && !this.reloading)
 					{
 						yield return StartCoroutine("Shoot");
 					}
@@ -657,24 +656,24 @@ public class FriendlyAI : MonoBehaviour
 				{
 					if ((this.beforeShootSound.Length > 0 || this.beforeShootTransmit.Length > 0) && !(Time.time <= this.beforeShootTimer))
 					{
-						StartCoroutine(this.MaySpeak(this.beforeShootSound, this.beforeShootTransmit, (float)0.1));
-						this.beforeShootTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.beforeShootInterval;
+						StartCoroutine(this.MaySpeak(this.beforeShootSound, this.beforeShootTransmit, 0.1f));
+						this.beforeShootTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.beforeShootInterval;
 					}
 					RotateTowards(this.lastVisibleEnemyPosition);
 					if (!(angleB >= this.shootAngle) && !this.reloading)
 					{
 						yield return StartCoroutine("Shoot");
 						this.currDistance = distanceToEnemy;
-						this.shootTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.shootTimeStep;
+						this.shootTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.shootTimeStep;
 					}
 				}
 				if (!(distanceToEnemy <= this.shootRange))
 				{
 					this.currDistance = this.shootRange;
 				}
-				if (!(distanceToEnemy >= (float)2))
+				if (!(distanceToEnemy >= 2f))
 				{
-					Vector3 movePos = this.t.position - toOtherE * ((float)2 - distanceToEnemy);
+					Vector3 movePos = this.t.position - toOtherE * (2f - distanceToEnemy);
 					MoveBackwards(movePos);
 				}
 			}
@@ -701,7 +700,7 @@ public class FriendlyAI : MonoBehaviour
 	public virtual System.Collections.IEnumerator SearchPlayer(Transform target)
 	{
 		float timer = (target != this.closestEnemy) ? ((float)UnityEngine.Random.Range(60, 120)) : UnityEngine.Random.Range(this.searchTimeMin, this.searchTimeMax);
-		float intStop = timer - UnityEngine.Random.Range((float)0.8, (float)1.25) * this.intuitiveSearchTime;
+		float intStop = timer - UnityEngine.Random.Range(0.8f, 1.25f) * this.intuitiveSearchTime;
 		Vector3 searchPoint = default(Vector3);
 		while (timer > 0)
 		{
@@ -741,18 +740,18 @@ public class FriendlyAI : MonoBehaviour
 				this.headLookControl.targetTransform = this.closestEnemy;
 				for (int i = 0; i < this.headLookControl.segments.Length; i++)
 				{
-					this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, (float)0, Time.deltaTime * 3);
+					this.headLookControl.segments[i].effect = Mathf.Lerp(this.headLookControl.segments[i].effect, 0, Time.deltaTime * 3);
 				}
 			}
 			if ((this.playerSearchSound.Length > 0 || this.playerSearchTransmit.Length > 0) && target == this.player && !(Time.time <= this.playerSearchTimer))
 			{
-				StartCoroutine(this.MaySpeak(this.playerSearchSound, this.playerSearchTransmit, (float)0.5));
-				this.playerSearchTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.playerSearchInterval;
+				StartCoroutine(this.MaySpeak(this.playerSearchSound, this.playerSearchTransmit, 0.5f));
+				this.playerSearchTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.playerSearchInterval;
 			}
 			if ((this.enemySearchSound.Length > 0 || this.enemySearchTransmit.Length > 0) && target == this.closestEnemy && !(Time.time <= this.enemySearchTimer))
 			{
-				StartCoroutine(this.MaySpeak(this.enemySearchSound, this.enemySearchTransmit, (float)0.5));
-				this.enemySearchTimer = Time.time + UnityEngine.Random.Range((float)0.75, (float)1.25) * this.enemySearchInterval;
+				StartCoroutine(this.MaySpeak(this.enemySearchSound, this.enemySearchTransmit, 0.5f));
+				this.enemySearchTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.enemySearchInterval;
 			}
 			this.aiAnim.SetSpeed(this.aiAnim.aiMovement.runSpeed);
 			FindPath(searchPoint);
@@ -763,7 +762,7 @@ public class FriendlyAI : MonoBehaviour
 
 	public virtual void RotateTowards(Vector3 position)
 	{
-		this.aiAnim.SetSpeed((float)0);
+		this.aiAnim.SetSpeed(0f);
 		Vector3 direction = position - this.t.position;
 		direction.y = 0;
 		if (!(direction.magnitude < 0.1f))
@@ -782,7 +781,7 @@ public class FriendlyAI : MonoBehaviour
 		}
 		else
 		{
-			this.aiAnim.SetSpeed((float)0);
+			this.aiAnim.SetSpeed(0f);
 		}
 	}
 
@@ -796,7 +795,7 @@ public class FriendlyAI : MonoBehaviour
 		}
 		else
 		{
-			this.aiAnim.SetSpeed((float)0);
+			this.aiAnim.SetSpeed(0f);
 		}
 	}
 
@@ -894,15 +893,15 @@ public class FriendlyAI : MonoBehaviour
 			{
 				if (this.conversationSound.Length == 0)
 				{
-					StartCoroutine(this.IndexedSpeak(null, this.conversationTransmit[index], delay + (float)0.3));
+					StartCoroutine(this.IndexedSpeak(null, this.conversationTransmit[index], delay + 0.3f));
 				}
 				else if (this.conversationTransmit.Length == 0)
 				{
-					StartCoroutine(this.IndexedSpeak(this.conversationSound[index], null, delay + (float)0.3));
+					StartCoroutine(this.IndexedSpeak(this.conversationSound[index], null, delay + 0.3f));
 				}
 				else
 				{
-					StartCoroutine(this.IndexedSpeak(this.conversationSound[index], this.conversationTransmit[index], delay + (float)0.3));
+					StartCoroutine(this.IndexedSpeak(this.conversationSound[index], this.conversationTransmit[index], delay + 0.3f));
 				}
 			}
 		}
