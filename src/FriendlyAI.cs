@@ -403,10 +403,10 @@ public class FriendlyAI : MonoBehaviour
 			this.aiAnim.SetSpeed(this.aiAnim.aiMovement.runSpeed);
 			if (CanSeeTarget(this.player, this.playerLostDistance))
 			{
-				Vector3 forwardA = this.t.TransformDirection(Vector3.forward);
-				Vector3 toOtherP = this.player.position - this.t.position;
-				toOtherP.y = 0;
-				float angleA = Vector3.Angle(toOtherP, forwardA);
+				Vector3 forward = this.t.TransformDirection(Vector3.forward);
+				Vector3 toPlayer = this.player.position - this.t.position;
+				toPlayer.y = 0;
+				float playerAngle = Vector3.Angle(toPlayer, forward);
 				if (distanceToPlayer >= this.minDistanceToPlayer)
 				{
 					if (this.headLookControl != null)
@@ -421,7 +421,7 @@ public class FriendlyAI : MonoBehaviour
 				else
 				{
 					this.aiAnim.SetSpeed(0f);
-					if (angleA > this.angleToPlayer)
+					if (playerAngle > this.angleToPlayer)
 					{
 						RotateTowards(this.player.position);
 					}
@@ -630,10 +630,10 @@ public class FriendlyAI : MonoBehaviour
 			{
 				this.wasDetected = true;
 				this.lastVisibleEnemyPosition = this.closestEnemy.position;
-				Vector3 forwardB = this.t.TransformDirection(Vector3.forward);
-				Vector3 toOtherE = this.lastVisibleEnemyPosition - this.t.position;
-				toOtherE.y = 0;
-				float angleB = Vector3.Angle(toOtherE, forwardB);
+				Vector3 forward = this.t.TransformDirection(Vector3.forward);
+				Vector3 toEnemy = this.lastVisibleEnemyPosition - this.t.position;
+				toEnemy.y = 0;
+				float enemyAngle = Vector3.Angle(toEnemy, forward);
 				if (this.moveTowardsEnemies && !(distanceToEnemy <= this.dontComeCloserRange))
 				{
 					FindPath(this.lastVisibleEnemyPosition);
@@ -647,7 +647,7 @@ public class FriendlyAI : MonoBehaviour
 						this.beforeShootTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.beforeShootInterval;
 					}
 					RotateTowards(this.lastVisibleEnemyPosition);
-					if (!(distanceToEnemy <= 2f) && !(angleB >= this.shootAngle) && !this.reloading)
+					if (!(distanceToEnemy <= 2f) && !(enemyAngle >= this.shootAngle) && !this.reloading)
 					{
 						yield return StartCoroutine("Shoot");
 					}
@@ -660,7 +660,7 @@ public class FriendlyAI : MonoBehaviour
 						this.beforeShootTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * this.beforeShootInterval;
 					}
 					RotateTowards(this.lastVisibleEnemyPosition);
-					if (!(angleB >= this.shootAngle) && !this.reloading)
+					if (!(enemyAngle >= this.shootAngle) && !this.reloading)
 					{
 						yield return StartCoroutine("Shoot");
 						this.currDistance = distanceToEnemy;
@@ -673,7 +673,7 @@ public class FriendlyAI : MonoBehaviour
 				}
 				if (!(distanceToEnemy >= 2f))
 				{
-					Vector3 movePos = this.t.position - toOtherE * (2f - distanceToEnemy);
+					Vector3 movePos = this.t.position - toEnemy * (2f - distanceToEnemy);
 					MoveBackwards(movePos);
 				}
 			}
@@ -700,7 +700,7 @@ public class FriendlyAI : MonoBehaviour
 	public virtual System.Collections.IEnumerator SearchPlayer(Transform target)
 	{
 		float timer = (target != this.closestEnemy) ? ((float)UnityEngine.Random.Range(60, 120)) : UnityEngine.Random.Range(this.searchTimeMin, this.searchTimeMax);
-		float intStop = timer - UnityEngine.Random.Range(0.8f, 1.25f) * this.intuitiveSearchTime;
+		float intuitiveSearchEnd = timer - UnityEngine.Random.Range(0.8f, 1.25f) * this.intuitiveSearchTime;
 		Vector3 searchPoint = default(Vector3);
 		while (timer > 0)
 		{
@@ -726,7 +726,7 @@ public class FriendlyAI : MonoBehaviour
 			}
 			if (target == this.closestEnemy)
 			{
-				if (!(timer <= intStop))
+				if (!(timer <= intuitiveSearchEnd))
 				{
 					searchPoint = this.closestEnemy.position;
 				}
@@ -803,18 +803,18 @@ public class FriendlyAI : MonoBehaviour
 	{
 		Vector3 forward = this.t.TransformDirection(Vector3.forward);
 		AutoWayPoint nextWayPoint = currentWaypoint;
-		float minAngle = -10f;
+		float bestDot = -10f;
 		System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(currentWaypoint.connected);
 		while (enumerator.MoveNext())
 		{
 			AutoWayPoint w = (AutoWayPoint)enumerator.Current;
 			Vector3 toNext = Vector3.Normalize(w.transform.position - this.t.position);
-			float angle = Vector3.Dot(toNext, forward);
-			if (!(angle <= minAngle))
+			float dot = Vector3.Dot(toNext, forward);
+			if (!(dot <= bestDot))
 			{
 				if (w != currentWaypoint)
 				{
-					minAngle = angle;
+					bestDot = dot;
 					nextWayPoint = w;
 				}
 			}
