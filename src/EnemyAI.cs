@@ -155,8 +155,8 @@ public class EnemyAI : MonoBehaviour
     {
         if (usePathfinding)
         {
-            Vector3 target = GridProjection(destination, 50f);
-            SendMessage("TargetPosition", target, SendMessageOptions.DontRequireReceiver);
+            Vector3 gridDestination = GridProjection(destination, 50f);
+            SendMessage("TargetPosition", gridDestination, SendMessageOptions.DontRequireReceiver);
             MoveTowards(currentWaypoint);
         }
         else
@@ -198,9 +198,9 @@ public class EnemyAI : MonoBehaviour
             if (headLookControl != null)
             {
                 headLookControl.targetTransform = target;
-                for (int num = 0; num < headLookControl.segments.Length; num++)
+                for (int i = 0; i < headLookControl.segments.Length; i++)
                 {
-                    headLookControl.segments[num].effect = Mathf.Lerp(headLookControl.segments[num].effect, 0, Time.deltaTime * 3f);
+                    headLookControl.segments[i].effect = Mathf.Lerp(headLookControl.segments[i].effect, 0, Time.deltaTime * 3f);
                 }
             }
             Vector3 position = autoWayPoint.transform.position;
@@ -274,10 +274,10 @@ public class EnemyAI : MonoBehaviour
         aiAnim.aim = true;
         if (aimWeapons.Length != 0)
         {
-            for (int num = 0; num < aimWeapons.Length; num++)
+            for (int i = 0; i < aimWeapons.Length; i++)
             {
-                aimWeapons[num].customTarget = target;
-                aimWeapons[num].on = true;
+                aimWeapons[i].customTarget = target;
+                aimWeapons[i].on = true;
             }
         }
         if (aimOffscreen != null)
@@ -358,17 +358,17 @@ public class EnemyAI : MonoBehaviour
         aiAnim.aim = false;
         if (aimWeapons.Length != 0)
         {
-            for (int num = 0; num < aimWeapons.Length; num++)
+            for (int i = 0; i < aimWeapons.Length; i++)
             {
-                aimWeapons[num].on = false;
+                aimWeapons[i].on = false;
             }
         }
         if (headLookControl != null)
         {
             headLookControl.targetTransform = target;
-            for (int num = 0; num < headLookControl.segments.Length; num++)
+            for (int i = 0; i < headLookControl.segments.Length; i++)
             {
-                headLookControl.segments[num].effect = Mathf.Lerp(headLookControl.segments[num].effect, headLookControl.segments[num].useForAiming ? 0 : 1, Time.deltaTime * 3f);
+                headLookControl.segments[i].effect = Mathf.Lerp(headLookControl.segments[i].effect, headLookControl.segments[i].useForAiming ? 0 : 1, Time.deltaTime * 3f);
             }
         }
         animation.Stop("aiming" + aiWeapons.weaponIndex);
@@ -418,7 +418,7 @@ public class EnemyAI : MonoBehaviour
                 Vector3 forward = t.TransformDirection(Vector3.forward);
                 Vector3 to = position - t.position;
                 to.y = 0;
-                float shootAngleSigned = Vector3.Angle(to, forward);
+                float angleToTarget = Vector3.Angle(to, forward);
                 if (distToTarget < moveOnRange && (!moveTowardsEnemies || !searchForEnemies))
                 {
                     moveTowardsEnemies = true;
@@ -440,7 +440,7 @@ public class EnemyAI : MonoBehaviour
                         beforeShootTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * beforeShootInterval;
                     }
                     RotateTowards(position);
-                    if (!((distToTarget <= 2f) || (shootAngleSigned >= shootAngle || reloading)))
+                    if (!((distToTarget <= 2f) || (angleToTarget >= shootAngle || reloading)))
                     {
                         yield return StartCoroutine("Shoot");
                     }
@@ -453,7 +453,7 @@ public class EnemyAI : MonoBehaviour
                         beforeShootTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f) * beforeShootInterval;
                     }
                     RotateTowards(position);
-                    if (!(shootAngleSigned >= shootAngle || reloading))
+                    if (!(angleToTarget >= shootAngle || reloading))
                     {
                         yield return StartCoroutine("Shoot");
                         currDistance = distToTarget;
@@ -575,45 +575,45 @@ public class EnemyAI : MonoBehaviour
     public virtual AutoWayPoint PickNextWaypoint(AutoWayPoint currentWaypoint)
     {
         Vector3 forward = t.TransformDirection(Vector3.forward);
-        AutoWayPoint autoWayPoint = currentWaypoint;
-        float num = -10f;
-        foreach (AutoWayPoint autoWayPoint2 in currentWaypoint.connected)
+        AutoWayPoint nextWaypoint = currentWaypoint;
+        float bestDot = -10f;
+        foreach (AutoWayPoint waypoint in currentWaypoint.connected)
         {
-            Vector3 lhs = Vector3.Normalize(autoWayPoint2.transform.position - t.position);
-            float dot = Vector3.Dot(lhs, forward);
-            if (dot > num && !(autoWayPoint2 == currentWaypoint))
+            Vector3 toWaypoint = Vector3.Normalize(waypoint.transform.position - t.position);
+            float dot = Vector3.Dot(toWaypoint, forward);
+            if (dot > bestDot && !(waypoint == currentWaypoint))
             {
-                num = dot;
-                autoWayPoint = autoWayPoint2;
+                bestDot = dot;
+                nextWaypoint = waypoint;
             }
         }
-        return autoWayPoint;
+        return nextWaypoint;
     }
 
     public virtual GameObject FindClosest()
     {
         List<GameObject> list = new List<GameObject>();
-        GameObject[] array = GameObject.FindGameObjectsWithTag("Friend");
-        foreach (GameObject friend in array)
+        GameObject[] friends = GameObject.FindGameObjectsWithTag("Friend");
+        foreach (GameObject friend in friends)
         {
             list.Add(friend);
         }
-        GameObject[] array3 = GameObject.FindGameObjectsWithTag("Player");
-        foreach (GameObject player in array3)
+        GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+        foreach (GameObject player in players)
         {
             list.Add(player);
         }
         GameObject result = null;
-        float num3 = float.PositiveInfinity;
+        float closestSqrDistance = float.PositiveInfinity;
         Vector3 position = t.position;
-        foreach (GameObject gameObject in list)
+        foreach (GameObject candidate in list)
         {
-            Vector3 vector = gameObject.transform.position - position;
-            float sqrMagnitude = vector.sqrMagnitude;
-            if (!(sqrMagnitude >= num3) && CanSeeTarget(gameObject.transform, attackRange))
+            Vector3 diff = candidate.transform.position - position;
+            float sqrMagnitude = diff.sqrMagnitude;
+            if (!(sqrMagnitude >= closestSqrDistance) && CanSeeTarget(candidate.transform, attackRange))
             {
-                result = gameObject;
-                num3 = sqrMagnitude;
+                result = candidate;
+                closestSqrDistance = sqrMagnitude;
             }
         }
         return result;
