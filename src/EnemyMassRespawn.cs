@@ -73,8 +73,8 @@ public class EnemyMassRespawn : MonoBehaviour
 	private bool doRespawn = true, resume;
 	private float updateInterval = 1;
 	private int respawnedEnemies;
-	private List<GameObject> arr = new List<GameObject>();
-	private int randomNumber;
+	private List<GameObject> spawned = new List<GameObject>();
+	private int waypointsGroupIndex;
 	
 	public virtual void Start ()
 	{
@@ -82,7 +82,7 @@ public class EnemyMassRespawn : MonoBehaviour
 		player = (Player) FindObjectOfType(typeof(Player));
 		
 		// One waypoint group is picked per spawner, so all of its enemies share that group.
-		randomNumber = Random.Range(0, waypointsGroupName.Length);
+		waypointsGroupIndex = Random.Range(0, waypointsGroupName.Length);
 		// A random first delay spreads the scans of several spawners across the interval.
 		float dt = Random.Range(0, updateInterval);
 		InvokeRepeating("HideEnemies", dt, updateInterval);
@@ -141,19 +141,19 @@ public class EnemyMassRespawn : MonoBehaviour
 	public virtual void HideEnemies ()
 	{
 		if(resume)
-			for(int i = 0; i < arr.Count; i++)
-				if(arr[i] != null)
+			for(int i = 0; i < spawned.Count; i++)
+				if(spawned[i] != null)
 				{
-					CharacterDamage cd = arr[i].GetComponent<CharacterDamage>();
-					DamageReceiver dr = arr[i].GetComponent<DamageReceiver>();
+					CharacterDamage cd = spawned[i].GetComponent<CharacterDamage>();
+					DamageReceiver dr = spawned[i].GetComponent<DamageReceiver>();
 					
 					// Distance is measured from the main camera, not from this spawner.
-					if(Vector3.Distance(arr[i].transform.position, Camera.main.transform.position) > deleteRange)
+					if(Vector3.Distance(spawned[i].transform.position, Camera.main.transform.position) > deleteRange)
 					{
-						if(arr[i].active)
-							arr[i].SetActiveRecursively(false);
+						if(spawned[i].active)
+							spawned[i].SetActiveRecursively(false);
 					}
-					else if(!arr[i].active)
+					else if(!spawned[i].active)
 					{
 						// Enemies are reactivated only while they have hit points left, and dead
 						// ones are dropped from the list. Weapon selection is broadcast again
@@ -161,21 +161,21 @@ public class EnemyMassRespawn : MonoBehaviour
 						if(cd != null)
 							if(cd.hitPoints > 0)
 							{
-								arr[i].SetActiveRecursively(true);
-								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
+								spawned[i].SetActiveRecursively(true);
+								spawned[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i--);
+								spawned.RemoveAt(i--);
 						else if(dr != null)
 							if(dr.hitPoints > 0)
 							{
-								arr[i].SetActiveRecursively(true);
-								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
+								spawned[i].SetActiveRecursively(true);
+								spawned[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i--);
+								spawned.RemoveAt(i--);
 						else
-							arr[i].SetActiveRecursively(true);
+							spawned[i].SetActiveRecursively(true);
 					}
 				}
 	}
@@ -196,8 +196,8 @@ public class EnemyMassRespawn : MonoBehaviour
 			
 			// Each spawn picks any respawn point at random, and repeats are allowed.
 			GameObject point = respawnPoint[Random.Range(0, respawnPoint.Length)];
-			GameObject enemy = (GameObject) Spawner.Spawn(enemyPrefab, point.transform.position, point.transform.rotation);
-			arr.Add(enemy);
+			GameObject enemy = Spawner.Spawn(enemyPrefab, point.transform.position, point.transform.rotation);
+			spawned.Add(enemy);
 			respawnedEnemies++;
 			
 			SetParams(enemy);
@@ -249,7 +249,7 @@ public class EnemyMassRespawn : MonoBehaviour
 			if(setShoot)	fAI.shootEnemies = shootEnemies;
 			if(setMove)	fAI.moveTowardsEnemies = moveTowardsEnemies;
 			if(setSearch)	fAI.searchForEnemies = searchForEnemies;
-			fAI.waypointsGroupName = waypointsGroupName[randomNumber];
+			fAI.waypointsGroupName = waypointsGroupName[waypointsGroupIndex];
 		}
 		else if(eAI != null)
 		{
@@ -262,14 +262,14 @@ public class EnemyMassRespawn : MonoBehaviour
 			if(setShoot)	eAI.shootEnemies = shootEnemies;
 			if(setMove)	eAI.moveTowardsEnemies = moveTowardsEnemies;
 			if(setSearch)	eAI.searchForEnemies = searchForEnemies;
-			eAI.waypointsGroupName = waypointsGroupName[randomNumber];
+			eAI.waypointsGroupName = waypointsGroupName[waypointsGroupIndex];
 		}
 		else if(aAI != null)
 		{	
 			if(setSightRange)	aAI.sightRange = sightRange;
 			if(setAttackRange)	aAI.attackRange = attackRange;
 			if(setRetreat)	aAI.retreatProbability = retreatProbability;
-			aAI.waypointsGroupName = waypointsGroupName[randomNumber];
+			aAI.waypointsGroupName = waypointsGroupName[waypointsGroupIndex];
 		}
 		else if(sG != null)
 			if(setAttackRange)	sG.attackRange = attackRange;

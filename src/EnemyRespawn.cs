@@ -107,8 +107,8 @@ public class EnemyRespawn : MonoBehaviour
 
 
 
-		private List<GameObject> arr = new List<GameObject>();
-		private int randomNumber;
+		private List<GameObject> spawned = new List<GameObject>();
+		private int waypointsGroupIndex;
 
 
 
@@ -117,7 +117,7 @@ public class EnemyRespawn : MonoBehaviour
 		target = GameObject.FindWithTag("Player").transform;
 		player = (Player)FindObjectOfType(typeof(Player));
 
-		randomNumber = UnityEngine.Random.Range(0, waypointsGroupName.Length);
+		waypointsGroupIndex = UnityEngine.Random.Range(0, waypointsGroupName.Length);
 
 		var interval = UnityEngine.Random.Range(0, updateInterval);
 		InvokeRepeating("HideEnemies", interval, updateInterval);
@@ -178,8 +178,8 @@ public class EnemyRespawn : MonoBehaviour
 	
 	public virtual void IsAnyoneAlive()
 	{
-		var tempArr = new List<GameObject>();
-		foreach (GameObject enemy in arr)
+		var alive = new List<GameObject>();
+		foreach (GameObject enemy in spawned)
 		{
 			if (enemy != null)
 			{
@@ -189,13 +189,13 @@ public class EnemyRespawn : MonoBehaviour
 				 || damageReceiver != null && damageReceiver.hitPoints > 0
 				 || characterDamage == null && damageReceiver == null)
 				{
-					tempArr.Add(enemy);
+					alive.Add(enemy);
 				}
 			}
 		}
-		if (tempArr.Count == 0 && arr.Count != 0)
+		if (alive.Count == 0 && spawned.Count != 0)
 		{
-			arr.Clear();
+			spawned.Clear();
 			wasOutside = true;
 		}
 	}
@@ -203,47 +203,47 @@ public class EnemyRespawn : MonoBehaviour
 	// Hide outside camera view enemies to save processor time.
 	public virtual void HideEnemies()
 	{
-		if (arr.Count > 0)
+		if (spawned.Count > 0)
 		{
-			for (var i = 0; i < arr.Count; ++i)
+			for (var i = 0; i < spawned.Count; ++i)
 			{
-				if (arr[i] != null)
+				if (spawned[i] != null)
 				{
-					var characterDamage = arr[i].GetComponent<CharacterDamage>();
-					var damageReceiver = arr[i].GetComponent<DamageReceiver>();
+					var characterDamage = spawned[i].GetComponent<CharacterDamage>();
+					var damageReceiver = spawned[i].GetComponent<DamageReceiver>();
 					// Disable enemies outside a certain distance from the Main Camera.
-					if (Vector3.Distance(arr[i].transform.position, Camera.main.transform.position) > deleteRange)
+					if (Vector3.Distance(spawned[i].transform.position, Camera.main.transform.position) > deleteRange)
 					{
-						if (arr[i].active)
+						if (spawned[i].active)
 						{
-							arr[i].SetActiveRecursively(false);
+							spawned[i].SetActiveRecursively(false);
 						}
 					}
-					else if (!arr[i].active)
+					else if (!spawned[i].active)
 					{
 						if (characterDamage != null)
 						{
 							if (characterDamage.hitPoints > 0)
 							{
-								arr[i].SetActiveRecursively(true);
-								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
+								spawned[i].SetActiveRecursively(true);
+								spawned[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i--);
+								spawned.RemoveAt(i--);
 						}
 						else if (damageReceiver != null)
 						{
 							if (damageReceiver.hitPoints > 0)
 							{
-								arr[i].SetActiveRecursively(true);
-								arr[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
+								spawned[i].SetActiveRecursively(true);
+								spawned[i].BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 							}
 							else
-								arr.RemoveAt(i--);
+								spawned.RemoveAt(i--);
 						}
 						else
 						{
-							arr[i].SetActiveRecursively(true);
+							spawned[i].SetActiveRecursively(true);
 						}
 					}	
 				}
@@ -265,7 +265,7 @@ public class EnemyRespawn : MonoBehaviour
 				var pos = new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle)) * radius;
 				var newpos = pos + respawnPoint.transform.position;
 				var radiusEnemy = Spawner.Spawn(enemyPrefab, newpos, respawnPoint.transform.rotation);
-				arr.Add(radiusEnemy);
+				spawned.Add(radiusEnemy);
 				SetParams(radiusEnemy);
 
 				if (respawnEffect != null)
@@ -286,7 +286,7 @@ public class EnemyRespawn : MonoBehaviour
 					var gridpos = new Vector3(x, 0, z) * spacing;
 					var newgridpos = gridpos + respawnPoint.transform.position;
 					var gridEnemy = Spawner.Spawn(enemyPrefab, newgridpos, Quaternion.AngleAxis(UnityEngine.Random.Range(0, 360), Vector3.up));
-					arr.Add(gridEnemy);
+					spawned.Add(gridEnemy);
 					SetParams(gridEnemy);
 
 					if (respawnEffect != null)
@@ -324,7 +324,7 @@ public class EnemyRespawn : MonoBehaviour
 			if (setShoot) friendlyAI.shootEnemies = shootEnemies;
 			if (setMove) friendlyAI.moveTowardsEnemies = moveTowardsEnemies;
 			if (setSearch) friendlyAI.searchForEnemies = searchForEnemies;
-			friendlyAI.waypointsGroupName = waypointsGroupName[randomNumber];
+			friendlyAI.waypointsGroupName = waypointsGroupName[waypointsGroupIndex];
 			
 			return;
 		}
@@ -339,7 +339,7 @@ public class EnemyRespawn : MonoBehaviour
 			if (setShoot) enemyAI.shootEnemies = shootEnemies;
 			if (setMove) enemyAI.moveTowardsEnemies = moveTowardsEnemies;
 			if (setSearch) enemyAI.searchForEnemies = searchForEnemies;
-			enemyAI.waypointsGroupName = waypointsGroupName[randomNumber];
+			enemyAI.waypointsGroupName = waypointsGroupName[waypointsGroupIndex];
 
 			return;
 		}
@@ -348,7 +348,7 @@ public class EnemyRespawn : MonoBehaviour
 			if (setSightRange) animalAI.sightRange = sightRange;
 			if (setAttackRange) animalAI.attackRange = attackRange;
 			if (setRetreat) animalAI.retreatProbability = retreatProbability;
-			animalAI.waypointsGroupName = waypointsGroupName[randomNumber];
+			animalAI.waypointsGroupName = waypointsGroupName[waypointsGroupIndex];
 
 			return;
 		}
