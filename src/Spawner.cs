@@ -36,9 +36,7 @@ public class Spawner : MonoBehaviour
 		if(cache == null)
 		// no cache, so spawn prefab normally
 		{
-			GameObject go;
-			go = (Instantiate(prefab, position, rotation) as GameObject);
-			return go;
+			return Instantiate(prefab, position, rotation) as GameObject;
 		}
 		else 
 		{
