@@ -86,16 +86,16 @@ public class AimWeapons : MonoBehaviour
 		// Example: an aimSpeed of 15 at 0.02 s per frame turns 0.3 of the way toward the target
 		// each frame, and 0.09 of the way when returning.
 		Vector3 targetDir = target - t.position;
-		Quaternion eulerAngle = Quaternion.LookRotation(targetDir , Vector3.up);
+		Quaternion lookRotation = Quaternion.LookRotation(targetDir , Vector3.up);
 		if (on && aimed)
 		{
 			if (smooth)
 			{
-				t.rotation = Quaternion.Slerp(t.rotation, eulerAngle, Time.deltaTime * aimSpeed);
+				t.rotation = Quaternion.Slerp(t.rotation, lookRotation, Time.deltaTime * aimSpeed);
 			}
 			else
 			{
-				t.rotation = eulerAngle;
+				t.rotation = lookRotation;
 			}
 		}
 		else
