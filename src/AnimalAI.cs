@@ -666,25 +666,25 @@ public class AnimalAI : MonoBehaviour {
 		}
 	}
 
-	public virtual IEnumerator SearchPlayer (Transform _object)
+	public virtual IEnumerator SearchPlayer (Transform searchTarget)
 	{
-		float timeout = _object != target ? UnityEngine.Random.Range(60,120) : UnityEngine.Random.Range(searchTimeMin,searchTimeMax);
+		float timeout = searchTarget != target ? UnityEngine.Random.Range(60,120) : UnityEngine.Random.Range(searchTimeMin,searchTimeMax);
 		float startIntuitiveSearch = timeout-UnityEngine.Random.Range(0.8f, 1.25f)*intuitiveSearchTime;
 		Vector3 lastKnownPosition = new Vector3();
 		while(timeout > 0)
 		{
 			if(danger)
 				yield break;
-			if(_object == null || !_object.gameObject.active)
+			if(searchTarget == null || !searchTarget.gameObject.active)
 				yield break;
-			if(friendly && _object == player && CanSeeTarget(player, sightRange))
+			if(friendly && searchTarget == player && CanSeeTarget(player, sightRange))
 				yield break;
 			if(FindClosest() != null)
 				target = FindClosest().transform;
 			if(CanSeeTarget(target,sightRange))
 				yield break;
 			else{
-				if(_object == target)//If target then we go to last position
+				if(searchTarget == target)//If target then we go to last position
 				{
 					if(timeout > startIntuitiveSearch)
 						lastKnownPosition = target.position;
@@ -694,13 +694,13 @@ public class AnimalAI : MonoBehaviour {
 			}
 			if(headLookControl != null)
 			{
-				headLookControl.targetTransform = _object;
+				headLookControl.targetTransform = searchTarget;
 				for(int i=0;i < headLookControl.segments.Length;i++)
 				{
 					headLookControl.segments[i].effect = Mathf.Lerp(headLookControl.segments[i].effect, headLookControl.segments[i].useForAiming ? 0 : 1, Time.deltaTime*3);
 				}
 			}
-			if(_object == target && barkSound.Length != 0 && Time.time > barkTimer && !attack && !playing)
+			if(searchTarget == target && barkSound.Length != 0 && Time.time > barkTimer && !attack && !playing)
 			{
 				StartCoroutine(PlaySounds(barkSound[UnityEngine.Random.Range(0,barkSound.Length)], vol));
 				barkTimer = Time.time + UnityEngine.Random.Range(0.75f, 1.25f)*barkInterval;
