@@ -476,11 +476,10 @@ public class FriendlyAI : MonoBehaviour
 		if (this.aimWeapons.Length != 0)
 		{
 			int j2 = default(int);
-			AimWeapons[] array2 = this.aimWeapons;
-			int len2 = array2.Length;
+			int len2 = this.aimWeapons.Length;
 			while (j2 < len2)
 			{
-				AimWeapons aimW = array2[j2];
+				AimWeapons aimW = this.aimWeapons[j2];
 				aimW.customTarget = this.closestEnemy;
 				aimW.on = true;
 				j2++;
@@ -565,11 +564,10 @@ public class FriendlyAI : MonoBehaviour
 		if (this.aimWeapons.Length != 0)
 		{
 			int j = default(int);
-			AimWeapons[] array = this.aimWeapons;
-			int len = array.Length;
+			int len = this.aimWeapons.Length;
 			while (j < len)
 			{
-				AimWeapons aimW = array[j];
+				AimWeapons aimW = this.aimWeapons[j];
 				aimW.on = false;
 				j++;
 			}
@@ -829,8 +827,7 @@ public class FriendlyAI : MonoBehaviour
 		float distance = float.PositiveInfinity;
 		Vector3 position = this.t.position;
 		int i = default(int);
-		GameObject[] array = targets;
-		int len = array.Length;
+		int len = targets.Length;
 		while (i < len)
 		{
 			Vector3 diff = targets[i].transform.position - position;
