@@ -133,7 +133,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			if ((UnityScript.Lang.Extensions.get_length(this.enemySpawns) > 0))
+			if ((this.enemySpawns.Length > 0))
 			{
 				{
 					int i = 0;
@@ -174,7 +174,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					}
 				}
 			}
-			if ((UnityScript.Lang.Extensions.get_length(this.enemyMassSpawns) > 0))
+			if ((this.enemyMassSpawns.Length > 0))
 			{
 				{
 					int j = 0;
@@ -215,7 +215,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					}
 				}
 			}
-			if ((UnityScript.Lang.Extensions.get_length(this.pickups) > 0))
+			if ((this.pickups.Length > 0))
 			{
 				{
 					int k = 0;

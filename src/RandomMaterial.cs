@@ -13,17 +13,17 @@ public class RandomMaterial : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		if (Extensions.get_length(materials) != 0)
+		if (materials.Length != 0)
 		{
 			switch (this.materialType)
 			{
 			case MaterialType.RendererMaterial:
-				this.renderer.material = this.materials[UnityEngine.Random.Range(0, Extensions.get_length(this.materials))];
+				this.renderer.material = this.materials[UnityEngine.Random.Range(0, this.materials.Length)];
 				break;
 			case MaterialType.ProjectorMaterial:
 			{
 				Projector projector = (Projector)this.GetComponent(typeof(Projector));
-				projector.material = this.materials[UnityEngine.Random.Range(0, Extensions.get_length(this.materials))];
+				projector.material = this.materials[UnityEngine.Random.Range(0, this.materials.Length)];
 				break;
 			}
 			}

@@ -3,11 +3,6 @@ using System.Collections;
 
 namespace UnityScript.Lang
 {
-    public static class Extensions
-    {
-        public static int get_length(System.Array a) { return a.Length; }
-    }
-
     public class UnityRuntimeServices
     {
         public static IEnumerator GetEnumerator(object obj)
