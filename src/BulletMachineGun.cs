@@ -134,7 +134,7 @@ public class BulletMachineGun : MonoBehaviour
 		}
 		if (this.m_LastFrameShot == Time.frameCount)
 		{
-			this.count = checked(this.count + 1);
+			this.count = this.count + 1;
 			if (this.lightFlash != null)
 			{
 				this.lightFlash.enabled = true;
@@ -247,7 +247,7 @@ public class BulletMachineGun : MonoBehaviour
 		{
 			yield return new WaitForSeconds(this.shotDelay);
 		}
-		for (int i = 0; i < this.bullet.Length; i = checked(i + 1))
+		for (int i = 0; i < this.bullet.Length; i = i + 1)
 		{
 			if (this.bullet[i] != null)
 			{
@@ -275,7 +275,7 @@ public class BulletMachineGun : MonoBehaviour
 			instantiatedHull.AddRelativeTorque(0f, -UnityEngine.Random.Range(0.5f, 2f) * this.hullTorque, 0f);
 			Physics.IgnoreCollision(instantiatedHull.collider, this.t.root.collider);
 		}
-		this.bulletsLeft = checked(this.bulletsLeft - 1);
+		this.bulletsLeft = this.bulletsLeft - 1;
 		this.m_LastFrameShot = Time.frameCount;
 	}
 
@@ -285,7 +285,7 @@ public class BulletMachineGun : MonoBehaviour
 		{
 			int i = 0;
 			ParticleEmitter[] emitters = this.childEmitters;
-			for (int length = emitters.Length; i < length; i = checked(i + 1))
+			for (int length = emitters.Length; i < length; i = i + 1)
 			{
 				emitters[i].emit = on;
 			}
@@ -304,7 +304,7 @@ public class BulletMachineGun : MonoBehaviour
 				this.audio.PlayOneShot(this.reloadSound, 0.4f);
 			}
 			yield return new WaitForSeconds(this.reloadTime);
-			this.clips = checked(this.clips - 1);
+			this.clips = this.clips - 1;
 			this.bulletsLeft = this.bulletsPerClip;
 			this.busy = false;
 		}

@@ -31,7 +31,7 @@ public class DetonatorDamage : MonoBehaviour
 			float damage = 1f - Mathf.Clamp01(distance / this.explosionRadius);
 			damage *= this.explosionDamage;
 			collider.SendMessageUpwards("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
-			i = checked(i + 1);
+			i = i + 1;
 		}
 		if (this.addForce)
 		{
@@ -45,7 +45,7 @@ public class DetonatorDamage : MonoBehaviour
 				{
 					collider.rigidbody.AddExplosionForce(this.explosionForce, position, this.explosionRadius, 3f);
 				}
-				j = checked(j + 1);
+				j = j + 1;
 			}
 		}
 	}

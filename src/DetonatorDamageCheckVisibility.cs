@@ -48,7 +48,7 @@ public class DetonatorDamageCheckVisibility : MonoBehaviour
 				damage *= this.explosionDamage;
 				collider.SendMessageUpwards("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
 			}
-			i = checked(i + 1);
+			i = i + 1;
 		}
 		if (this.addForce)
 		{
@@ -69,7 +69,7 @@ public class DetonatorDamageCheckVisibility : MonoBehaviour
 				{
 					collider.rigidbody.AddExplosionForce(this.explosionForce, position, this.explosionRadius, 3f);
 				}
-				j = checked(j + 1);
+				j = j + 1;
 			}
 		}
 	}

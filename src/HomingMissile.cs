@@ -61,7 +61,7 @@ public class HomingMissile : MonoBehaviour
 					this.maxProximity = this.proximity;
 				}
 			}
-			i = checked(i + 1);
+			i = i + 1;
 		}
 	}
 

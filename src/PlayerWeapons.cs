@@ -49,9 +49,9 @@ public class PlayerWeapons : MonoBehaviour
 		{
 			if (Screen.lockCursor && Input.GetAxis("Mouse ScrollWheel") < 0 || nextWeapon)
 			{
-				if (checked(currentWeapon + 1) < numWeapons)
+				if (currentWeapon + 1 < numWeapons)
 				{
-					currentWeapon = checked(currentWeapon + 1);
+					currentWeapon = currentWeapon + 1;
 				}
 				if (player.weapons[currentWeapon].hasWeapon && !player.IsSameWeapon(currentWeapon, player.currentWeapon))
 				{
@@ -62,9 +62,9 @@ public class PlayerWeapons : MonoBehaviour
 			}
 			else if (Screen.lockCursor && Input.GetAxis("Mouse ScrollWheel") > 0 || previousWeapon)
 			{
-				if (checked(currentWeapon - 1) >= 1)
+				if (currentWeapon - 1 >= 1)
 				{
-					currentWeapon = checked(currentWeapon - 1);
+					currentWeapon = currentWeapon - 1;
 				}
 				if (player.weapons[currentWeapon].hasWeapon && !player.IsSameWeapon(currentWeapon, player.currentWeapon))
 				{
@@ -122,7 +122,7 @@ public class PlayerWeapons : MonoBehaviour
 
 	public virtual void SelectWeapon(int index)
 	{
-		for (int i = 0; i < transform.childCount; i = checked(i + 1))
+		for (int i = 0; i < transform.childCount; i = i + 1)
 		{
 			if (i == index)
 			{
@@ -137,7 +137,7 @@ public class PlayerWeapons : MonoBehaviour
 	{
 		SwitchWeapons[] switches = GetComponentsInChildren<SwitchWeapons>();
 		int i = 0;
-		for (int count = switches.Length; i < count; i = checked(i + 1))
+		for (int count = switches.Length; i < count; i = i + 1)
 		{
 			if (switches[i].primaryIndex == weapon || switches[i].secondaryIndex == weapon)
 			{
@@ -161,7 +161,7 @@ public class PlayerWeapons : MonoBehaviour
 	{
 		Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
 		int i = 0;
-		for (int count = renderers.Length; i < count; i = checked(i + 1))
+		for (int count = renderers.Length; i < count; i = i + 1)
 		{
 			if (renderers[i].name != "laserSight")
 			{
@@ -174,7 +174,7 @@ public class PlayerWeapons : MonoBehaviour
 	{
 		Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
 		int i = 0;
-		for (int count = renderers.Length; i < count; i = checked(i + 1))
+		for (int count = renderers.Length; i < count; i = i + 1)
 		{
 			if (renderers[i].name != "laserSight")
 			{
