@@ -204,10 +204,10 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 			else
 			{
 				HideCharacter(true);
-				t.position = global::Respawn.currentRespawn.transform.position;
+				t.position = Respawn.currentRespawn.transform.position;
 				UnityEngine.Quaternion rotation = t.rotation;
 				UnityEngine.Vector3 angles = rotation.eulerAngles;
-				angles.y = global::Respawn.currentRespawn.transform.rotation.eulerAngles.y;
+				angles.y = Respawn.currentRespawn.transform.rotation.eulerAngles.y;
 				rotation.eulerAngles = angles;
 				t.rotation = rotation;
 				yield return new UnityEngine.WaitForSeconds(respawnTime);
@@ -234,7 +234,7 @@ public class CharacterDamage : UnityEngine.MonoBehaviour
 				hitPoints = maximumHitPoints;
 				this.SendMessage("IsDead", UnityEngine.SendMessageOptions.DontRequireReceiver);
 				this.BroadcastMessage("SelectWeapon", weaponIndex, UnityEngine.SendMessageOptions.DontRequireReceiver);
-				global::Respawn.currentRespawn.StartCoroutine_Auto(global::Respawn.currentRespawn.FireEffect());
+				Respawn.currentRespawn.StartCoroutine_Auto(Respawn.currentRespawn.FireEffect());
 			}
 		}
 		isDead = false;

@@ -137,7 +137,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			{
 				{
 					int i = 0;
-					global::EnemyRespawn[] spawns = this.enemySpawns;
+					EnemyRespawn[] spawns = this.enemySpawns;
 					int count = spawns.Length;
 					for (; (i < count); i++)
 					{
@@ -178,7 +178,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			{
 				{
 					int j = 0;
-					global::EnemyMassRespawn[] massSpawns = this.enemyMassSpawns;
+					EnemyMassRespawn[] massSpawns = this.enemyMassSpawns;
 					int massCount = massSpawns.Length;
 					for (; (j < massCount); j++)
 					{
@@ -219,7 +219,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			{
 				{
 					int k = 0;
-					global::Pickup[] allPickups = this.pickups;
+					Pickup[] allPickups = this.pickups;
 					int pickupCount = allPickups.Length;
 					for (; (k < pickupCount); k++)
 					{
@@ -247,11 +247,11 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	
 	public virtual void Update ()
 	{
-		if ((global::LevelStatus.introIsPlaying || this.intro.isIntroLevel || this.busy))
+		if ((LevelStatus.introIsPlaying || this.intro.isIntroLevel || this.busy))
 		{
 			if ((UnityEngine.Input.GetKeyDown("escape") || UnityEngine.Input.GetKeyDown("return") || UnityEngine.Input.GetButtonDown("Action") || (UnityEngine.Input.touchCount > 0)))
 			{
-				global::LevelStatus.introDuration = 0;
+				LevelStatus.introDuration = 0;
 			}
 			UnityEngine.Input.ResetInputAxes();
 		}
@@ -277,7 +277,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 					bool itemsDone;
 					if ((this.needToFindAllItems))
 					{
-						itemsDone = (global::GameStatus.itemsFound == global::GameStatus.itemsOnLevel);
+						itemsDone = (GameStatus.itemsFound == GameStatus.itemsOnLevel);
 					}
 					else
 					{
@@ -367,7 +367,7 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 	
 	public virtual void OnGUI ()
 	{
-		if ((global::LevelStatus.introIsPlaying && (this.intro.backdropTexture != null) && (this.intro.introMovie != null)))
+		if ((LevelStatus.introIsPlaying && (this.intro.backdropTexture != null) && (this.intro.introMovie != null)))
 		{
 			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), this.intro.backdropTexture, UnityEngine.ScaleMode.StretchToFill, false, 0);
 			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), this.intro.introMovie, UnityEngine.ScaleMode.ScaleToFit, true, 0);
@@ -443,14 +443,14 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			movieAudio.clip = this.intro.introMovie.audioClip;
 			movieAudio.Play();
 		}
-		global::LevelStatus.introDuration = ((this.intro.introTime > 0) ? this.intro.introTime : this.intro.introMovie.duration);
-		global::LevelStatus.introIsPlaying = true;
-		while (global::LevelStatus.introDuration > 0)
+		LevelStatus.introDuration = ((this.intro.introTime > 0) ? this.intro.introTime : this.intro.introMovie.duration);
+		LevelStatus.introIsPlaying = true;
+		while (LevelStatus.introDuration > 0)
 		{
-			global::LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
+			LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
 			yield return null;
 		}
-		global::LevelStatus.introIsPlaying = false;
+		LevelStatus.introIsPlaying = false;
 		if (this.intro.introMovie.isPlaying)
 		{
 			this.intro.introMovie.Stop();
@@ -484,14 +484,14 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		{
 			this.player.HideGUI(true);
 		}
-		global::LevelStatus.introDuration = ((!(this.intro.introTime > 0) && (this.intro.introCamera.animation != null) && (this.intro.introCamera.animation.clip != null)) ? this.intro.introCamera.animation.clip.length : this.intro.introTime);
-		global::LevelStatus.introIsPlaying = true;
-		while (global::LevelStatus.introDuration > 0)
+		LevelStatus.introDuration = ((!(this.intro.introTime > 0) && (this.intro.introCamera.animation != null) && (this.intro.introCamera.animation.clip != null)) ? this.intro.introCamera.animation.clip.length : this.intro.introTime);
+		LevelStatus.introIsPlaying = true;
+		while (LevelStatus.introDuration > 0)
 		{
-			global::LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
+			LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
 			yield return null;
 		}
-		global::LevelStatus.introIsPlaying = false;
+		LevelStatus.introIsPlaying = false;
 		if ((!this.intro.isIntroLevel))
 		{
 			if ((this.player != null))
@@ -541,11 +541,11 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		{
 			this.ChangeCamera(this.gate.gateCamera);
 			this.player.HideGUI(true);
-			global::LevelStatus.introDuration = ((!(this.gate.gateTime > 0) && (this.gate.gateCamera.animation != null) && (this.gate.gateCamera.animation.clip != null)) ? this.gate.gateCamera.animation.clip.length : this.gate.gateTime);
+			LevelStatus.introDuration = ((!(this.gate.gateTime > 0) && (this.gate.gateCamera.animation != null) && (this.gate.gateCamera.animation.clip != null)) ? this.gate.gateCamera.animation.clip.length : this.gate.gateTime);
 			this.busy = true;
-			while (global::LevelStatus.introDuration > 0)
+			while (LevelStatus.introDuration > 0)
 			{
-				global::LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
+				LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
 				yield return null;
 			}
 			this.busy = false;
@@ -587,11 +587,11 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 		{
 			this.ChangeCamera(this.unlockedGateCamera);
 			this.player.HideGUI(true);
-			global::LevelStatus.introDuration = ((!(this.unlockedGateTime > 0) && (this.unlockedGateCamera.animation != null) && (this.unlockedGateCamera.animation.clip != null)) ? this.unlockedGateCamera.animation.clip.length : this.unlockedGateTime);
+			LevelStatus.introDuration = ((!(this.unlockedGateTime > 0) && (this.unlockedGateCamera.animation != null) && (this.unlockedGateCamera.animation.clip != null)) ? this.unlockedGateCamera.animation.clip.length : this.unlockedGateTime);
 			this.busy = true;
-			while (global::LevelStatus.introDuration > 0)
+			while (LevelStatus.introDuration > 0)
 			{
-				global::LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
+				LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
 				yield return false;
 			}
 			this.busy = false;
@@ -631,17 +631,17 @@ public class LevelStatus : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				if (global::GameStatus.gameType == global::GameType.ThirdPerson)
+				if (GameStatus.gameType == GameType.ThirdPerson)
 				{
 					this.player.BroadcastMessage("HideHead", false);
 				}
 			}
 			this.ChangeCamera(this.levelCompleteCamera);
-			global::LevelStatus.introDuration = ((!(this.levelCompleteTime > 0) && (this.levelCompleteCamera.animation != null) && (this.levelCompleteCamera.animation.clip != null)) ? this.levelCompleteCamera.animation.clip.length : this.levelCompleteTime);
+			LevelStatus.introDuration = ((!(this.levelCompleteTime > 0) && (this.levelCompleteCamera.animation != null) && (this.levelCompleteCamera.animation.clip != null)) ? this.levelCompleteCamera.animation.clip.length : this.levelCompleteTime);
 			this.busy = true;
-			while (global::LevelStatus.introDuration > 0)
+			while (LevelStatus.introDuration > 0)
 			{
-				global::LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
+				LevelStatus.introDuration -= UnityEngine.Time.deltaTime;
 				yield return null;
 			}
 		}
