@@ -475,7 +475,7 @@ public class FriendlyAI : MonoBehaviour
 		this.aiAnim.aim = true;
 		if (this.aimWeapons.Length != 0)
 		{
-			int j2 = default(int);
+			int j2 = 0;
 			int len2 = this.aimWeapons.Length;
 			while (j2 < len2)
 			{
@@ -494,7 +494,7 @@ public class FriendlyAI : MonoBehaviour
 			this.headLookControl.targetTransform = this.closestEnemy;
 		}
 		base.animation.CrossFade("aiming" + this.aiWeapons.weaponIndex, 0.1f);
-		int j = default(int);
+		int j = 0;
 		float timer = UnityEngine.Random.Range(this.burstIntervalMin, this.burstIntervalMax);
 		while (timer > 0)
 		{
@@ -563,7 +563,7 @@ public class FriendlyAI : MonoBehaviour
 		this.aiAnim.aim = false;
 		if (this.aimWeapons.Length != 0)
 		{
-			int j = default(int);
+			int j = 0;
 			int len = this.aimWeapons.Length;
 			while (j < len)
 			{
@@ -826,7 +826,7 @@ public class FriendlyAI : MonoBehaviour
 		GameObject closest = null;
 		float distance = float.PositiveInfinity;
 		Vector3 position = this.t.position;
-		int i = default(int);
+		int i = 0;
 		int len = targets.Length;
 		while (i < len)
 		{
