@@ -342,7 +342,7 @@ public class Player : MonoBehaviour
 		{
 			playerGUI.scopeGUI.enabled = true;
 			playerGUI.scopeGUI.texture = weapons[currentWeapon].weapon.scopeTexture;
-			playerGUI.scopeGUI.pixelInset = new Rect((0f - playerGUI.scopeGUI.pixelInset.width) * 0.5f, (0f - playerGUI.scopeGUI.pixelInset.height) * 0.5f, (float)Screen.height * playerGUI.scopeAspect, Screen.height);
+			playerGUI.scopeGUI.pixelInset = new Rect(-playerGUI.scopeGUI.pixelInset.width * 0.5f, -playerGUI.scopeGUI.pixelInset.height * 0.5f, (float)Screen.height * playerGUI.scopeAspect, Screen.height);
 		}
 		else if (playerGUI.scopeGUI != null)
 		{
